@@ -1,0 +1,1020 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+class Dungeon
+{
+    /// <summary>
+    /// Rooms grouped by creation index; a group holds one cell, or two vertically stacked cells for
+    /// a start or corner room, lower-indexed first by creation order.
+    /// </summary>
+    public Dictionary<int, List<RoomBase>> roomLists = new Dictionary<int, List<RoomBase>>();
+    /// <summary>
+    /// Every grid cell from (0,0) to (sizex-1,sizey-1), plus the extra cell at (999,999) when an up
+    /// or down room is made.
+    /// </summary>
+    private Dictionary<Vector2, RoomBase> map = new Dictionary<Vector2, RoomBase>();
+    /// <summary>
+    /// Groups that will try to grow this round; cleared after each round so each group grows at
+    /// most once.
+    /// </summary>
+    private List<List<RoomBase>> forwardRoom = new List<List<RoomBase>>();
+    private int sizex;
+    private int sizey;
+    public int seed;
+    private System.Random ran;
+    private int roomNums;
+    private int roomNumMax;
+
+
+    /// <summary>
+    /// Positions outside the map report none instead of throwing.
+    /// </summary>
+    public RoomEnum getRoomData(Vector2 vector2)
+    {
+        if (!map.ContainsKey(vector2))
+        {
+            return RoomEnum.none;
+        }
+
+        return map[vector2].roomType;
+    }
+
+    /// <summary>
+    /// Fills the grid with empty rooms; calling it twice on one instance would throw on duplicate
+    /// keys.
+    /// </summary>
+    private void InitializeDungeon(int sizex, int sizey)
+    {
+        this.sizex = sizex;
+        this.sizey = sizey;
+        for (int i = 0; i < sizex; i++)
+        {
+            for (int j = 0; j < sizey; j++)
+            {
+                Vector2 pos = new Vector2(i, j);
+                RoomBase roomBase = new RoomBase();
+                roomBase.pos = pos;
+                roomBase.roomType = RoomEnum.none;
+                map.Add(pos, roomBase);
+            }
+        }
+    }
+
+    /// <summary>
+    /// One growth round. If no branch grew last round but rooms remain, restarts from up to three
+    /// of the most recent groups that are normal.
+    /// </summary>
+    void statisticsRoom()
+    {
+        if (forwardRoom.Count == 0 && roomNumMax - roomNums > 0)
+        {
+            for (int i = 0; i < 3; i++)
+            {
+                // With roomNums 10 this looks at groups 8, 7 and 6; needs roomNums of at least 4
+                // or the lookup throws.
+                int num = roomNums - (2 + i);
+                if (roomLists[num][0].roomType == RoomEnum.normal)
+                {
+                    forwardRoom.Add(roomLists[num]);
+                }
+            }
+        }
+
+        for (int i = 0; i < forwardRoom.Count; i++)
+        {
+            if (forwardRoom[i].Count > 1)
+            {
+                CreateNextOneRoom(forwardRoom[i]);
+            }
+            else
+            {
+                CreateNextRoom(forwardRoom[i][0]);
+            }
+        }
+
+        forwardRoom.Clear();
+    }
+
+    /// <summary>
+    /// The start room is two stacked cells at the grid centre, e.g. (5,5) and (5,4) on a 10x10
+    /// grid, so sizey must be at least 2.
+    /// </summary>
+    void CreateFirstRoom()
+    {
+        List<RoomBase> rooms = new List<RoomBase>();
+        Vector2 currentPos = new Vector2(sizex / 2, sizey / 2);
+        map[currentPos].roomType = RoomEnum.start;
+        map[currentPos].right = true;
+        map[currentPos].left = true;
+        rooms.Add(map[currentPos]);
+        currentPos += new Vector2(0, -1);
+        map[currentPos].roomType = RoomEnum.start;
+        map[currentPos].left = true;
+        map[currentPos].right = true;
+        rooms.Add(map[currentPos]);
+        roomLists.Add(roomNums, rooms);
+        roomNums++;
+        LevelManager.Instance.map.unRoomID = currentPos;
+        forwardRoom.Add(rooms);
+    }
+
+    /// <summary>
+    /// Grows a two-cell group sideways: rolls 3 or 4 new rooms, minus one for every blocked side,
+    /// then takes that many random open neighbours.
+    /// </summary>
+    void CreateNextOneRoom(List<RoomBase> rooms)
+    {
+        // Reseeding from seed and storing the next draw makes the whole layout repeat for the same
+        // starting seed.
+        ran = new System.Random(seed);
+        int num = ran.Next(3, 5);
+        seed = ran.Next();
+
+        List<RoomBase> list = new List<RoomBase>();
+        for (int i = 0; i < rooms.Count; i++)
+        {
+            Vector2 vector = rooms[i].pos + new Vector2(1, 0);
+            Vector2 vector2 = rooms[i].pos + new Vector2(-1, 0);
+            if (map.ContainsKey(vector) && (int)map[vector].roomType == 0)
+            {
+                list.Add(map[vector]);
+            }
+            else
+            {
+                num--;
+            }
+
+            if (map.ContainsKey(vector2) && (int)map[vector2].roomType == 0)
+            {
+                list.Add(map[vector2]);
+            }
+            else
+            {
+                num--;
+            }
+        }
+
+
+        list = GameTool.GetRandomList<RoomBase>(list);
+        for (int i = 0; i < list.Count; i++)
+        {
+            if (i < num)
+            {
+                // Stops as soon as the room budget is reached, even mid-list.
+                if (roomNums == roomNumMax)
+                {
+                    return;
+                }
+
+                List<RoomBase> rooms1 = new List<RoomBase>();
+                Vector2 vector = list[i].pos;
+                map[vector].roomType = RoomEnum.normal;
+                map[vector].right = true;
+                map[vector].left = true;
+                rooms1.Add(map[vector]);
+                roomLists.Add(roomNums, rooms1);
+                roomNums++;
+                forwardRoom.Add(rooms1);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Grows one cell sideways. Roll 0 adds nothing, 1 adds a single room, 2 or 3 add a two-cell
+    /// corner going up or down.
+    /// </summary>
+    void CreateNextRoom(RoomBase rooms)
+    {
+        ran = new System.Random(seed);
+        int num = ran.Next(0, 4);
+        seed = ran.Next();
+
+        RoomBase room = null;
+        Vector2 vector = rooms.pos + new Vector2(1, 0);
+        Vector2 vector2 = rooms.pos + new Vector2(-1, 0);
+
+        if (map.ContainsKey(vector) && (int)map[vector].roomType == 0)
+        {
+            room = map[vector];
+        }
+
+        // When both sides are open the left one wins, since it is checked last.
+        if (map.ContainsKey(vector2) && (int)map[vector2].roomType == 0)
+        {
+            room = map[vector2];
+        }
+
+        if (room == null)
+        {
+            return;
+        }
+
+        if (roomNums == roomNumMax)
+        {
+            return;
+        }
+
+        if (num == 0)//不创建房间
+        {
+            return;
+        }
+        else if (num == 1)//创建死路
+        {
+            List<RoomBase> rooms1 = new List<RoomBase>();
+            Vector2 vector7 = room.pos;
+            map[vector7].roomType = RoomEnum.normal;
+            map[vector7].right = true;
+            map[vector7].left = true;
+            rooms1.Add(map[vector7]);
+            roomLists.Add(roomNums, rooms1);
+            roomNums++;
+
+            forwardRoom.Add(rooms1);
+        }
+        else//创建拐角
+        {
+            List<RoomBase> list = new List<RoomBase>();
+            vector = room.pos + new Vector2(0, 1);
+            vector2 = room.pos + new Vector2(0, -1);
+            if (map.ContainsKey(vector) && (int)map[vector].roomType == 0)
+            {
+                list.Add(map[vector]);
+            }
+
+            if (map.ContainsKey(vector2) && (int)map[vector2].roomType == 0)
+            {
+                list.Add(map[vector2]);
+            }
+
+            if (list.Count == 0)
+            {
+                return;
+            }
+
+            list = GameTool.GetRandomList(list);
+            List<RoomBase> rooms1 = new List<RoomBase>();
+            // Keeps the upper cell first in the group, matching the start room's ordering.
+            if (list[0].pos.y > room.pos.y)
+            {
+                rooms1.Add(list[0]);
+                rooms1.Add(room);
+            }
+            else
+            {
+                rooms1.Add(room);
+                rooms1.Add(list[0]);
+            }
+
+            for (int i = 0; i < rooms1.Count; i++)
+            {
+                rooms1[i].roomType = RoomEnum.normal;
+                rooms1[i].right = true;
+                rooms1[i].left = true;
+            }
+
+            roomLists.Add(roomNums, rooms1);
+            roomNums++;
+            forwardRoom.Add(rooms1);
+        }
+    }
+
+    /// <summary>
+    /// 创建出口
+    /// </summary>
+    /// <param name="x">房间列表高宽</param>
+    /// <param name="y">房间列表高宽</param>
+    /// <param name="roomNum">房间总数</param>
+    /// <param name="seeds">种子</param>
+    public void FinishDungeon(int x, int y, int roomNum, int seeds)
+    {
+        // Order matters: the grid must exist before the start room, and special rooms attach only
+        // after growth stops.
+        this.seed = seeds;
+        roomNums = 0;
+        roomNumMax = roomNum;
+        InitializeDungeon(x, y);
+        CreateFirstRoom();
+        // At most roomNumMax rounds; a round that adds nothing can leave the level below the
+        // budget.
+        for (int i = 0; i < roomNumMax; i++)
+        {
+            if (roomNums < roomNumMax)
+            {
+                statisticsRoom();
+            }
+        }
+
+        // Each special room attaches beside the newest usable group, walking back to earlier
+        // groups when no side is free.
+        CreateNextEndRoom(roomNums - 1);
+
+        CreateNextBoxRoom(roomNums - 1);
+
+        CreateNextShopRoom(roomNums - 1);
+        CreateNextGoodsRoom(roomNums - 1);
+        //暗房间
+        CreateNextHideRoom(roomNums - 1);
+
+        // Roughly 30% down room, 29% up room, the rest neither; uses Unity's random, so it does
+        // not follow the seed.
+        int xx = UnityEngine.Random.Range(0, 100);
+        if (xx < 30)
+        {
+            CreateNextDownRoom();
+        }
+        else if (xx > 70)
+        {
+            CreateNextUPRoom();
+        }
+
+         xx = UnityEngine.Random.Range(0, 100);
+        if (xx > 50)
+        {
+            CreateNextBlackRoom(roomNums - 1);
+
+        }
+
+        Debug.Log("房间长度" + roomLists.Count);
+        // Clears any cell not listed in roomLists, undoing marks that never joined a group.
+        foreach (var item in map.Values)
+        {
+            bool isbefore = false;
+            foreach (var roomlits in roomLists.Values)
+            {
+                for (int i = 0; i < roomlits.Count; i++)
+                {
+                    if (item.pos == roomlits[i].pos)
+                    {
+                        isbefore = true;
+                    }
+                }
+            }
+
+            if (!isbefore)
+            {
+                item.roomType = RoomEnum.none;
+                item.left = false;
+                item.right = false;
+            }
+        }
+
+        // Up and down rooms sit off-grid with no side openings, and any neighbour of one loses the
+        // facing opening.
+        foreach (var item in map.Values)
+        {
+            if (map.ContainsKey(item.pos + new Vector2(-1, 0)))
+            {
+                if (map[item.pos + new Vector2(-1, 0)].roomType == RoomEnum.down ||
+                    map[item.pos + new Vector2(-1, 0)].roomType == RoomEnum.up)
+                {
+                    item.left = false;
+                }
+            }
+
+            if (map.ContainsKey(item.pos + new Vector2(1, 0)))
+            {
+                if (map[item.pos + new Vector2(1, 0)].roomType == RoomEnum.down ||
+                    map[item.pos + new Vector2(1, 0)].roomType == RoomEnum.up)
+                {
+                    item.right = false;
+                }
+            }
+
+            if (item.roomType == RoomEnum.up || item.roomType == RoomEnum.down)
+            {
+                item.left = false;
+                item.right = false;
+            }
+        }
+
+        // Normal and start rooms keep a side opening only if the neighbour there opens back toward
+        // them; grid edges always close.
+        foreach (var item in map.Values)
+        {
+            if (item.roomType == RoomEnum.normal || item.roomType == RoomEnum.start)
+            {
+                if (map.ContainsKey(item.pos + new Vector2(-1, 0)))
+                {
+                    if (map[item.pos + new Vector2(-1, 0)].roomType != RoomEnum.normal &&
+                        map[item.pos + new Vector2(-1, 0)].roomType != RoomEnum.start)
+                    {
+                        if (!map[item.pos + new Vector2(-1, 0)].right)
+                        {
+                            item.left = false;
+                        }
+                    }
+                    else if ((int)map[item.pos + new Vector2(-1, 0)].roomType == 0)
+                    {
+                        item.left = false;
+                    }
+                }
+                else
+                {
+                    item.left = false;
+                }
+
+                if (map.ContainsKey(item.pos + new Vector2(1, 0)))
+                {
+                    if (map[item.pos + new Vector2(1, 0)].roomType != RoomEnum.normal &&
+                        map[item.pos + new Vector2(1, 0)].roomType != RoomEnum.start)
+                    {
+                        if (!map[item.pos + new Vector2(1, 0)].left)
+                        {
+                            item.right = false;
+                        }
+                    }
+                    else if ((int)map[item.pos + new Vector2(1, 0)].roomType == 0)
+                    {
+                        item.right = false;
+                    }
+                }
+                else
+                {
+                    item.right = false;
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// Endless mode: one sealed arena cell and nothing else.
+    /// </summary>
+    public void FinishDungeonEndless()
+    {
+        InitializeDungeon(1, 1);
+        List<RoomBase> rooms = new List<RoomBase>();
+        Vector2 vector7 = new Vector2(0, 0);
+        map[vector7].roomType = RoomEnum.arena;
+        map[vector7].right = false;
+        map[vector7].left = false;
+        rooms.Add(map[vector7]);
+        roomLists.Add(roomNums, rooms);
+    }
+
+    /// <summary>
+    /// Recurses to earlier groups until one has a free side; below group 0 it logs and places no
+    /// exit.
+    /// </summary>
+    void CreateNextEndRoom(int roomNumsid)
+    {
+        if (!roomLists.ContainsKey(roomNumsid))
+        {
+            Debug.Log("roomNumsid" + roomNumsid);
+            return;
+        }
+
+        List<RoomBase> roomBase = roomLists[roomNumsid];
+        List<RoomBase> list = new List<RoomBase>();
+        for (int i = 0; i < roomBase.Count; i++)
+        {
+            Vector2 vector = roomBase[i].pos + new Vector2(1, 0);
+            if (map.ContainsKey(vector) && (int)map[vector].roomType == 0)
+            {
+                list.Add(map[vector]);
+            }
+
+            vector = roomBase[i].pos + new Vector2(-1, 0);
+            if (map.ContainsKey(vector) && (int)map[vector].roomType == 0)
+            {
+                list.Add(map[vector]);
+            }
+        }
+
+        if (list.Count == 0)
+        {
+            CreateNextEndRoom(roomNumsid - 1);
+            return;
+        }
+
+        list = GameTool.GetRandomList<RoomBase>(list);
+        Vector2 vector2 = list[0].pos;
+        map[vector2].roomType = RoomEnum.end;
+        // The new room opens only toward the group it hangs from.
+        if (roomBase[0].pos.x > map[vector2].pos.x)
+        {
+            map[vector2].left = false;
+            map[vector2].right = true;
+        }
+        else
+        {
+            map[vector2].left = true;
+            map[vector2].right = false;
+        }
+
+        List<RoomBase> rooms1 = new List<RoomBase>();
+        rooms1.Add(map[vector2]);
+        roomLists.Add(roomNums, rooms1);
+        roomNums++;
+    }
+
+    void CreateNextBoxRoom(int roomNumsid)
+    {
+        if (!roomLists.ContainsKey(roomNumsid))
+        {
+            return;
+        }
+
+        List<RoomBase> roomBase = roomLists[roomNumsid];
+
+        if (roomBase[0].roomType != RoomEnum.normal)
+        {
+            CreateNextBoxRoom(roomNumsid - 1);
+            return;
+        }
+
+        List<RoomBase> list = new List<RoomBase>();
+        for (int i = 0; i < roomBase.Count; i++)
+        {
+            Vector2 vector = roomBase[i].pos + new Vector2(1, 0);
+            if (map.ContainsKey(vector) && (int)map[vector].roomType == 0)
+            {
+                list.Add(map[vector]);
+            }
+
+            vector = roomBase[i].pos + new Vector2(-1, 0);
+            if (map.ContainsKey(vector) && (int)map[vector].roomType == 0)
+            {
+                list.Add(map[vector]);
+            }
+        }
+
+        if (list.Count == 0)
+        {
+            CreateNextBoxRoom(roomNumsid - 1);
+            return;
+        }
+
+        list = GameTool.GetRandomList<RoomBase>(list);
+        Vector2 vector2 = list[0].pos;
+        map[vector2].roomType = RoomEnum.box;
+        if (roomBase[0].pos.x > map[vector2].pos.x)
+        {
+            map[vector2].left = false;
+            map[vector2].right = true;
+        }
+        else
+        {
+            map[vector2].left = true;
+            map[vector2].right = false;
+        }
+
+        List<RoomBase> rooms1 = new List<RoomBase>();
+        rooms1.Add(map[vector2]);
+        roomLists.Add(roomNums, rooms1);
+        roomNums++;
+    }
+
+    void CreateNextShopRoom(int roomNumsid)
+    {
+        if (!roomLists.ContainsKey(roomNumsid))
+        {
+            return;
+        }
+
+        List<RoomBase> roomBase = roomLists[roomNumsid];
+
+        if (roomBase[0].roomType != RoomEnum.normal)
+        {
+            CreateNextShopRoom(roomNumsid - 1);
+            return;
+        }
+
+        List<RoomBase> list = new List<RoomBase>();
+        for (int i = 0; i < roomBase.Count; i++)
+        {
+            Vector2 vector = roomBase[i].pos + new Vector2(1, 0);
+            if (map.ContainsKey(vector) && (int)map[vector].roomType == 0)
+            {
+                list.Add(map[vector]);
+            }
+
+            vector = roomBase[i].pos + new Vector2(-1, 0);
+            if (map.ContainsKey(vector) && (int)map[vector].roomType == 0)
+            {
+                list.Add(map[vector]);
+            }
+        }
+
+        if (list.Count == 0)
+        {
+            CreateNextShopRoom(roomNumsid - 1);
+            return;
+        }
+
+        list = GameTool.GetRandomList<RoomBase>(list);
+        Vector2 vector2 = list[0].pos;
+        map[vector2].roomType = RoomEnum.shop;
+        if (roomBase[0].pos.x > map[vector2].pos.x)
+        {
+            map[vector2].left = false;
+            map[vector2].right = true;
+        }
+        else
+        {
+            map[vector2].left = true;
+            map[vector2].right = false;
+        }
+
+        List<RoomBase> rooms1 = new List<RoomBase>();
+        rooms1.Add(map[vector2]);
+        roomLists.Add(roomNums, rooms1);
+        roomNums++;
+    }
+
+    void CreateNextGoodsRoom(int roomNumsid)
+    {
+        if (!roomLists.ContainsKey(roomNumsid))
+        {
+            return;
+        }
+
+        List<RoomBase> roomBase = roomLists[roomNumsid];
+
+        if (roomBase[0].roomType != RoomEnum.normal)
+        {
+            CreateNextGoodsRoom(roomNumsid - 1);
+            return;
+        }
+
+        List<RoomBase> list = new List<RoomBase>();
+        for (int i = 0; i < roomBase.Count; i++)
+        {
+            Vector2 vector = roomBase[i].pos + new Vector2(1, 0);
+            if (map.ContainsKey(vector) && (int)map[vector].roomType == 0)
+            {
+                list.Add(map[vector]);
+            }
+
+            vector = roomBase[i].pos + new Vector2(-1, 0);
+            if (map.ContainsKey(vector) && (int)map[vector].roomType == 0)
+            {
+                list.Add(map[vector]);
+            }
+        }
+
+        if (list.Count == 0)
+        {
+            CreateNextGoodsRoom(roomNumsid - 1);
+            return;
+        }
+
+        list = GameTool.GetRandomList<RoomBase>(list);
+        Vector2 vector2 = list[0].pos;
+        map[vector2].roomType = RoomEnum.goods;
+        if (roomBase[0].pos.x > map[vector2].pos.x)
+        {
+            map[vector2].left = false;
+            map[vector2].right = true;
+        }
+        else
+        {
+            map[vector2].left = true;
+            map[vector2].right = false;
+        }
+
+        List<RoomBase> rooms1 = new List<RoomBase>();
+        rooms1.Add(map[vector2]);
+        roomLists.Add(roomNums, rooms1);
+        roomNums++;
+    }
+
+    void CreateNextHideRoom(int roomNumsid)
+    {
+        if (!roomLists.ContainsKey(roomNumsid))
+        {
+            Debug.Log("没有足够的房间");
+            return;
+        }
+
+        List<RoomBase> roomBase = roomLists[roomNumsid];
+
+        // Hidden rooms may also hang off the start room, unlike the other special rooms.
+        if (roomBase[0].roomType != RoomEnum.normal && roomBase[0].roomType != RoomEnum.start)
+        {
+            CreateNextHideRoom(roomNumsid - 1);
+            return;
+        }
+
+        List<RoomBase> list = new List<RoomBase>();
+        for (int i = 0; i < roomBase.Count; i++)
+        {
+            Vector2 vector = roomBase[i].pos + new Vector2(1, 0);
+            if (map.ContainsKey(vector) && (int)map[vector].roomType == 0)
+            {
+                list.Add(map[vector]);
+            }
+
+            vector = roomBase[i].pos + new Vector2(-1, 0);
+            if (map.ContainsKey(vector) && (int)map[vector].roomType == 0)
+            {
+                list.Add(map[vector]);
+            }
+        }
+
+        if (list.Count == 0)
+        {
+            CreateNextHideRoom(roomNumsid - 1);
+            return;
+        }
+
+        list = GameTool.GetRandomList<RoomBase>(list);
+        Vector2 vector2 = list[0].pos;
+        map[vector2].roomType = RoomEnum.hide;
+        if (roomBase[0].pos.x > map[vector2].pos.x)
+        {
+            map[vector2].left = false;
+            map[vector2].right = true;
+        }
+        else
+        {
+            map[vector2].left = true;
+            map[vector2].right = false;
+        }
+
+        List<RoomBase> rooms1 = new List<RoomBase>();
+        rooms1.Add(map[vector2]);
+        roomLists.Add(roomNums, rooms1);
+        roomNums++;
+    }
+    void CreateNextBlackRoom(int roomNumsid)
+    {
+        if (!roomLists.ContainsKey(roomNumsid))
+        {
+            return;
+        }
+
+        List<RoomBase> roomBase = roomLists[roomNumsid];
+
+        if (roomBase[0].roomType != RoomEnum.normal)
+        {
+            CreateNextBlackRoom(roomNumsid - 1);
+            return;
+        }
+
+        List<RoomBase> list = new List<RoomBase>();
+        for (int i = 0; i < roomBase.Count; i++)
+        {
+            Vector2 vector = roomBase[i].pos + new Vector2(1, 0);
+            if (map.ContainsKey(vector) && (int)map[vector].roomType == 0)
+            {
+                list.Add(map[vector]);
+            }
+
+            vector = roomBase[i].pos + new Vector2(-1, 0);
+            if (map.ContainsKey(vector) && (int)map[vector].roomType == 0)
+            {
+                list.Add(map[vector]);
+            }
+        }
+
+        if (list.Count == 0)
+        {
+            CreateNextBlackRoom(roomNumsid - 1);
+            return;
+        }
+
+        list = GameTool.GetRandomList<RoomBase>(list);
+        Vector2 vector2 = list[0].pos;
+        map[vector2].roomType = RoomEnum.black;
+        if (roomBase[0].pos.x > map[vector2].pos.x)
+        {
+            map[vector2].left = false;
+            map[vector2].right = true;
+        }
+        else
+        {
+            map[vector2].left = true;
+            map[vector2].right = false;
+        }
+
+        List<RoomBase> rooms1 = new List<RoomBase>();
+        rooms1.Add(map[vector2]);
+        roomLists.Add(roomNums, rooms1);
+        roomNums++;
+    }
+
+    void CreateNextRunRoom(int roomNumsid)
+    {
+        if (!roomLists.ContainsKey(roomNumsid))
+        {
+            return;
+        }
+
+        List<RoomBase> roomBase = roomLists[roomNumsid];
+
+        if (roomBase[0].roomType != RoomEnum.normal)
+        {
+            CreateNextRunRoom(roomNumsid - 1);
+            return;
+        }
+
+        List<RoomBase> list = new List<RoomBase>();
+        for (int i = 0; i < roomBase.Count; i++)
+        {
+            Vector2 vector = roomBase[i].pos + new Vector2(1, 0);
+            if (map.ContainsKey(vector) && (int)map[vector].roomType == 0)
+            {
+                list.Add(map[vector]);
+            }
+
+            vector = roomBase[i].pos + new Vector2(-1, 0);
+            if (map.ContainsKey(vector) && (int)map[vector].roomType == 0)
+            {
+                list.Add(map[vector]);
+            }
+        }
+
+        if (list.Count == 0)
+        {
+            CreateNextRunRoom(roomNumsid - 1);
+            return;
+        }
+
+        list = GameTool.GetRandomList<RoomBase>(list);
+        Vector2 vector2 = list[0].pos;
+        map[vector2].roomType = RoomEnum.run;
+        if (roomBase[0].pos.x > map[vector2].pos.x)
+        {
+            map[vector2].left = false;
+            map[vector2].right = true;
+        }
+        else
+        {
+            map[vector2].left = true;
+            map[vector2].right = false;
+        }
+
+        List<RoomBase> rooms1 = new List<RoomBase>();
+        rooms1.Add(map[vector2]);
+        roomLists.Add(roomNums, rooms1);
+        roomNums++;
+    }
+
+    void CreateNextchallengeRoom(int roomNumsid)
+    {
+        if (!roomLists.ContainsKey(roomNumsid))
+        {
+            return;
+        }
+
+        List<RoomBase> roomBase = roomLists[roomNumsid];
+
+        if (roomBase[0].roomType != RoomEnum.normal)
+        {
+            CreateNextchallengeRoom(roomNumsid - 1);
+            return;
+        }
+
+        List<RoomBase> list = new List<RoomBase>();
+        for (int i = 0; i < roomBase.Count; i++)
+        {
+            Vector2 vector = roomBase[i].pos + new Vector2(1, 0);
+            if (map.ContainsKey(vector) && (int)map[vector].roomType == 0)
+            {
+                list.Add(map[vector]);
+            }
+
+            vector = roomBase[i].pos + new Vector2(-1, 0);
+            if (map.ContainsKey(vector) && (int)map[vector].roomType == 0)
+            {
+                list.Add(map[vector]);
+            }
+        }
+
+        if (list.Count == 0)
+        {
+            CreateNextchallengeRoom(roomNumsid - 1);
+            return;
+        }
+
+        list = GameTool.GetRandomList<RoomBase>(list);
+        Vector2 vector2 = list[0].pos;
+        map[vector2].roomType = RoomEnum.challenge;
+        if (roomBase[0].pos.x > map[vector2].pos.x)
+        {
+            map[vector2].left = false;
+            map[vector2].right = true;
+        }
+        else
+        {
+            map[vector2].left = true;
+            map[vector2].right = false;
+        }
+
+        List<RoomBase> rooms1 = new List<RoomBase>();
+        rooms1.Add(map[vector2]);
+        roomLists.Add(roomNums, rooms1);
+        roomNums++;
+    }
+
+    void CreateNextRestRoom(int roomNumsid)
+    {
+        if (!roomLists.ContainsKey(roomNumsid))
+        {
+            return;
+        }
+
+        List<RoomBase> roomBase = roomLists[roomNumsid];
+
+        if (roomBase[0].roomType != RoomEnum.normal)
+        {
+            CreateNextRestRoom(roomNumsid - 1);
+            return;
+        }
+
+        List<RoomBase> list = new List<RoomBase>();
+        for (int i = 0; i < roomBase.Count; i++)
+        {
+            Vector2 vector = roomBase[i].pos + new Vector2(1, 0);
+            if (map.ContainsKey(vector) && (int)map[vector].roomType == 0)
+            {
+                list.Add(map[vector]);
+            }
+
+            vector = roomBase[i].pos + new Vector2(-1, 0);
+            if (map.ContainsKey(vector) && (int)map[vector].roomType == 0)
+            {
+                list.Add(map[vector]);
+            }
+        }
+
+        if (list.Count == 0)
+        {
+            CreateNextRestRoom(roomNumsid - 1);
+            return;
+        }
+
+        list = GameTool.GetRandomList<RoomBase>(list);
+        Vector2 vector2 = list[0].pos;
+        map[vector2].roomType = RoomEnum.rest;
+        if (roomBase[0].pos.x > map[vector2].pos.x)
+        {
+            map[vector2].left = false;
+            map[vector2].right = true;
+        }
+        else
+        {
+            map[vector2].left = true;
+            map[vector2].right = false;
+        }
+
+        List<RoomBase> rooms1 = new List<RoomBase>();
+        rooms1.Add(map[vector2]);
+        roomLists.Add(roomNums, rooms1);
+        roomNums++;
+    }
+
+    void CreateNextUPRoom()
+    {
+        // Fixed off-grid key; creating both an up and a down room would throw on the duplicate
+        // key, so FinishDungeon picks one at most.
+        Vector2 vector = new Vector2(999, 999);
+
+        RoomBase roomBase = new RoomBase();
+        roomBase.pos = vector;
+        roomBase.roomType = RoomEnum.none;
+        map.Add(vector, roomBase);
+
+
+        List<RoomBase> roomBase1 = new List<RoomBase>();
+
+
+        Vector2 vector22 = new Vector2(999, 999);
+        roomBase1.Add(map[vector22]);
+
+        Vector2 vector2 = roomBase1[0].pos;
+        map[vector2].left = false;
+        map[vector2].right = false;
+        map[vector2].roomType = RoomEnum.up;
+
+        List<RoomBase> rooms1 = new List<RoomBase>();
+        rooms1.Add(map[vector2]);
+        roomLists.Add(roomNums, rooms1);
+        roomNums++;
+    }
+
+    void CreateNextDownRoom()
+    {
+        Vector2 vector = new Vector2(999, 999);
+
+        RoomBase roomBase = new RoomBase();
+        roomBase.pos = vector;
+        roomBase.roomType = RoomEnum.none;
+        map.Add(vector, roomBase);
+
+
+        List<RoomBase> roomBase1 = new List<RoomBase>();
+        Vector2 vector22 = new Vector2(999, 999);
+        roomBase1.Add(map[vector22]);
+
+        Vector2 vector2 = roomBase1[0].pos;
+        map[vector2].left = false;
+        map[vector2].right = false;
+        map[vector2].roomType = RoomEnum.down;
+
+        List<RoomBase> rooms1 = new List<RoomBase>();
+        rooms1.Add(map[vector2]);
+        roomLists.Add(roomNums, rooms1);
+        roomNums++;
+    }
+}

@@ -1,0 +1,1062 @@
+using System.Collections.Generic;
+using Spine;
+using Spine.Unity;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Color = UnityEngine.Color;
+using Random = UnityEngine.Random;
+
+public class PropManager : MonoBehaviour
+{
+    private static PropManager _instance;
+
+    public static PropManager Instance
+    {
+        get { return _instance; }
+    }
+
+    public Dictionary<int, PropConfig> AllPropDic = new Dictionary<int, PropConfig>();
+    public Dictionary<int, PropConfig> AllPropDicData = new Dictionary<int, PropConfig>();
+
+    public List<PropConfig> AllGoodsDic = new List<PropConfig>();
+
+    public List<PropConfig> AllBoxDic = new List<PropConfig>();
+
+    public List<PropConfig> Allwork_drumDic = new List<PropConfig>();
+    public Dictionary<int, int> AllRandomwork_drumDic = new Dictionary<int, int>();
+
+    public List<PropConfig> PlayerNoPorpDic = new List<PropConfig>();
+
+    private List<Slot> bobylist = new List<Slot>();
+    private List<Slot> hatlist = new List<Slot>();
+    private List<Slot> hair_ornamentlist = new List<Slot>();
+    private List<Slot> glasseslist = new List<Slot>();
+    private List<Slot> dresslist = new List<Slot>();
+    private List<Slot> gloveslist = new List<Slot>();
+    private List<Slot> sockslist = new List<Slot>();
+    private List<Slot> shoelist = new List<Slot>();
+    private List<Slot> coatlist = new List<Slot>();
+    private List<Slot> winglist = new List<Slot>();
+    private List<Slot> faillist = new List<Slot>();
+
+    public void Awake()
+    {
+        // Keeps a single instance: a second copy in a newly loaded scene destroys itself, and the
+        // first one lives on through DontDestroyOnLoad.
+        if (_instance != null)
+        {
+            GameObject.Destroy(gameObject);
+            return;
+        }
+
+        _instance = GetComponent<PropManager>();
+        Object.DontDestroyOnLoad(_instance.gameObject);
+
+        // Sorts every config into its pool, working on clones so that url prefixes and flags such
+        // as isplay do not change the shared config. Every id also goes into AllPropDicData, and a
+        // duplicate id throws there.
+        foreach (var one in GameManager.Instance.config._PropsConfigs.Values)
+        {
+            var h = (PropConfig) one.Clone();
+
+            // Type 9 is pickups, 10 is boxes and 11 is cartridges; every other type counts as
+            // equipment. Id 10011 stays out of the random pickup pool, and id 1041 stays out of
+            // the equipment pools because it is the filler item given when a pool runs dry.
+            if (one.PropType == 9)
+            {
+                h.url = "goods/" + h.url;
+                if (h.id != 10011)
+                {
+                    AllGoodsDic.Add(h);
+                }
+                
+            }
+            else if (one.PropType == 10)
+            {
+                h.url = "box/" + h.url;
+
+                AllBoxDic.Add(h);
+            }
+            else if (one.PropType == 11)
+            {
+                h.url = "zhentong/" + h.url;
+                Allwork_drumDic.Add(h);
+            }
+            else if (one.id != 1041)
+            {
+                AllPropDic.Add(h.id, h);
+                PlayerNoPorpDic.Add(h);
+            }
+            
+            AllPropDicData.Add(h.id, h);
+        }
+
+        // Maps each cartridge to a shuffled partner. Entry i of the original list maps to entry i
+        // of the shuffled list, so the two lists must keep the same length and order, and every id
+        // gets exactly one partner. The mapping is fixed for as long as this manager lives.
+        var RandomwList = GameTool.GetRandomList(Allwork_drumDic);
+        for (int i = 0; i < RandomwList.Count; i++)
+        {
+            AllRandomwork_drumDic.Add(Allwork_drumDic[i].id, RandomwList[i].id);
+        }
+    }
+
+    public List<PropConfig> randomGoods(int num, bool ismoney = true)
+    {
+        var PropConfigs = new List<PropConfig>();
+        for (int i = 0; i < num; i++)
+        {
+            // The upper bound is exclusive, so this yields 0..Count, one value more than the
+            // pickup list holds. That extra value becomes a cartridge roll. With 9 pickups, each
+            // pick is a cartridge with odds of 1 in 10.
+            var id = Random.Range(0, AllGoodsDic.Count + 1);
+            if (id == AllGoodsDic.Count)
+            {
+                id = Random.Range(0, Allwork_drumDic.Count);
+                PropConfigs.Add(Allwork_drumDic[id]);
+            }
+            else
+            {
+                if (AllGoodsDic[id].id == 10011)
+                {
+                    // Excluded results are rerolled by stepping i back. The loop then never ends
+                    // if every candidate is excluded, for example when ismoney is false and the
+                    // pool holds only money ids.
+                    i--;
+                    continue;
+                }
+
+                // With ismoney false, ids 10008 to 10010 are rerolled; addGoods treats these as
+                // coin pickups.
+                if (!ismoney)
+                {
+                    if (AllGoodsDic[id].id == 10008 || AllGoodsDic[id].id == 10009 || AllGoodsDic[id].id == 10010)
+                    {
+                        i--;
+                        continue;
+                    }
+                }
+
+                PropConfigs.Add(AllGoodsDic[id]);
+            }
+        }
+
+        return PropConfigs;
+    }
+
+    public List<PropConfig> randomBoxs(int num)
+    {
+        var PropConfigs = new List<PropConfig>();
+        for (int i = 0; i < num; i++)
+        {
+            var id = Random.Range(0, AllBoxDic.Count);
+            PropConfigs.Add(AllBoxDic[id]);
+        }
+
+        return PropConfigs;
+    }
+
+    /// <summary>
+    /// Picks up to num distinct equipment items the player does not own yet, filtered by room type.
+    /// Slots past the filtered pool's size are filled with item 1041, so the result always holds
+    /// exactly num entries.
+    /// </summary>
+    public List<PropConfig> randomProps(int num, RoomEnum type)
+    {
+        var PropConfigs = new List<PropConfig>();
+
+        var PropConfigs2 = new List<PropConfig>();
+        for (int i = 0; i < PlayerNoPorpDic.Count; i++)
+        {
+            if (type == RoomEnum.shop)
+            {
+                if (PlayerNoPorpDic[i].PropType == 5 || PlayerNoPorpDic[i].PropType == 0)
+                {
+                    PropConfigs2.Add(PlayerNoPorpDic[i]);
+                }
+            }
+            else if (type == RoomEnum.up)
+            {
+                if (PlayerNoPorpDic[i].PropType == 7)
+                {
+                    PropConfigs2.Add(PlayerNoPorpDic[i]);
+                }
+            }
+            else if (type == RoomEnum.down)
+            {
+                if (PlayerNoPorpDic[i].PropType == 8)
+                {
+                    PropConfigs2.Add(PlayerNoPorpDic[i]);
+                }
+            }
+            else
+            {
+                // A normal room leaves out types 4, 5, 7 and 8; shop, up and down rooms draw only
+                // from their own types.
+                if (PlayerNoPorpDic[i].PropType != 4 && PlayerNoPorpDic[i].PropType != 8 &&
+                    PlayerNoPorpDic[i].PropType != 7 && PlayerNoPorpDic[i].PropType != 5)
+                {
+                    PropConfigs2.Add(PlayerNoPorpDic[i]);
+                }
+            }
+        }
+
+        PropConfigs2 = GameTool.GetRandomList(PropConfigs2);
+
+        for (int i = 0; i < num; i++)
+        {
+            if (PropConfigs2.Count > i)
+            {
+                PropConfigs.Add(PropConfigs2[i]);
+            }
+            else
+            {
+                PropConfigs.Add(AllPropDicData[1041]);
+            }
+        }
+
+        Debug.Log($"PropConfigs.Count{PropConfigs.Count}");
+        return PropConfigs;
+    }
+
+    public bool addGoods(PropConfig config)
+    {
+        return addGoods(config.id);
+    }
+
+    /// <summary>
+    /// Applies a pickup and returns whether it was taken. False means the stat was not changed (for
+    /// example a full bar), so the caller can leave the item in the world. Ids from 10201 to 10299
+    /// are cartridges and go to getOneProp.
+    /// </summary>
+    public bool addGoods(int id)
+    {
+        var isGoPick = false;
+        //卡带
+        if (id > 10200 && id < 10300)
+        {
+            return getOneProp(id);
+        }
+
+        switch (id)
+        {
+            case 10001:
+                isGoPick = BattleManagers.Instance.key(1);
+                if (isGoPick)
+                {
+                    MusicManager.Instance.playAudio("捡到磁卡");
+                }
+
+                //钥匙
+                break;
+            case 10002:
+                //炸弹
+                isGoPick = BattleManagers.Instance.boom(1);
+                if (isGoPick)
+                {
+                    MusicManager.Instance.playAudio("捡到炸弹");
+                }
+
+                break;
+            case 10003:
+                //红心
+                if (BattleManagers.Instance.hp(-5) != 0)
+                {
+                    isGoPick = true;
+                    MusicManager.Instance.playAudio("捡到心");
+                }
+
+                break;
+            case 10004:
+                //蓝心
+                if (BattleManagers.Instance.BlueHP(-5) != 0)
+                {
+                    isGoPick = true;
+                    MusicManager.Instance.playAudio("捡到心");
+                }
+
+                break;
+            case 10005:
+                //2个红心
+                if (BattleManagers.Instance.hp(-10) != 0)
+                {
+                    isGoPick = true;
+                    MusicManager.Instance.playAudio("捡到心");
+                }
+
+                break;
+            case 10006:
+
+                if (BattleManagers.Instance.BlueHP(-10) != 0)
+                {
+                    isGoPick = true;
+                    MusicManager.Instance.playAudio("捡到心");
+                }
+
+                break;
+            case 10007:
+                //蓝瓶
+                if (BattleManagers.Instance.mp(-10) != 0)
+                {
+                    isGoPick = true;
+                    MusicManager.Instance.playAudio("捡到能量");
+                }
+
+                break;
+            case 10008:
+                //金币
+                isGoPick = BattleManagers.Instance.Money(1);
+                if (isGoPick)
+                {
+                    MusicManager.Instance.playAudio("捡到金币");
+                }
+
+                break;
+            case 10009:
+                //金币5个
+                isGoPick = BattleManagers.Instance.Money(5);
+                if (isGoPick)
+                {
+                    MusicManager.Instance.playAudio("捡到金币");
+                }
+
+                break;
+            case 10010:
+                //金币
+                isGoPick = BattleManagers.Instance.Money(10);
+                if (isGoPick)
+                {
+                    MusicManager.Instance.playAudio("捡到金币");
+                }
+
+                break;
+            // Crystals are always taken; the flag is set to true before the check, so the sound
+            // always plays.
+            case 10011:
+                isGoPick = true;
+                GameManager.Instance.playerCrystal(1);
+                if (isGoPick)
+                {
+                    MusicManager.Instance.playAudio("捡到金币");
+                }
+
+                break;
+        }
+
+        return isGoPick;
+    }
+
+    /// <summary>
+    /// Spawns a dropped pickup with an upward push and a random sideways push. For half a second it
+    /// sits on the PlayerNOCollide layer so it is not picked up at once. After that it moves to
+    /// Traversable when it has a GoodsMenuView, or to Goods otherwise.
+    /// </summary>
+    public void createGoods(PropConfig goodsConfig, Vector3 pos)
+    {
+        var bullet = GameObject.Find("bullet").transform;
+        // Outside the "game" scene, spawned items go under the object named "bullet", which must
+        // exist there or Find returns null.
+        if (SceneManager.GetActiveScene().name == "game")
+        {
+            bullet = LevelManager.Instance.map.Grid.GetComponent<GridMenuView>().goodsNode;
+        }
+
+        var goodsObj = PoolBeManager.Instance.spawnObj(GameManager.Instance.PropObjURL, goodsConfig.url, bullet,
+            Vector3.one, Vector3.zero);
+        goodsObj.transform.position = pos;
+        var cackso = new Vector2(Random.Range(-1f, 1f), 1);
+        goodsObj.GetComponent<Rigidbody2D>().velocity = (cackso * 5);
+
+        goodsObj.gameObject.layer = LayerMask.NameToLayer("PlayerNOCollide");
+        if (goodsObj.gameObject.GetComponent<GoodsMenuView>() != null)
+        {
+            GameManager.Instance.openTimeCoroutine(0.5f, () =>
+            {
+                goodsObj.gameObject.layer = LayerMask.NameToLayer("Traversable");
+            });
+            return;
+        }
+
+        GameManager.Instance.openTimeCoroutine(0.5f, () =>
+        {
+            goodsObj.gameObject.layer = LayerMask.NameToLayer("Goods");
+        });
+    }
+
+    /// <summary>
+    /// Spawns with no push and no pickup delay, so the item can be touched from the first frame.
+    /// </summary>
+    public void createGoods2(PropConfig goodsConfig, Vector3 pos)
+    {
+        var bullet = GameObject.Find("bullet").transform;
+        if (SceneManager.GetActiveScene().name == "game")
+        {
+            bullet = LevelManager.Instance.map.Grid.GetComponent<GridMenuView>().goodsNode;
+        }
+
+        var goodsObj = PoolBeManager.Instance.spawnObj(GameManager.Instance.PropObjURL, goodsConfig.url, bullet,
+            Vector3.one, Vector3.zero);
+        goodsObj.transform.position = pos;
+    }
+
+    public void createBox(PropConfig goodsConfig, Vector3 pos)
+    {
+        var bullet = GameObject.Find("bullet").transform;
+        if (SceneManager.GetActiveScene().name == "game")
+        {
+            bullet = LevelManager.Instance.map.Grid.GetComponent<GridMenuView>().goodsNode;
+        }
+
+        var goodsObj = PoolBeManager.Instance.spawnObj(GameManager.Instance.PropObjURL, goodsConfig.url, bullet,
+            Vector3.one, Vector3.zero);
+        goodsObj.transform.position = pos;
+    }
+
+    /// <summary>
+    /// Same as createGoods but with a slower, steeper push: velocity (x, 2) * 2, with x from -1 to
+    /// 1, against (x, 1) * 5 for pickups.
+    /// </summary>
+    public void createProps(PropConfig goodsConfig, Vector3 pos)
+    {
+        var bullet = GameObject.Find("bullet").transform;
+        if (SceneManager.GetActiveScene().name == "game")
+        {
+            bullet = LevelManager.Instance.map.Grid.GetComponent<GridMenuView>().goodsNode;
+        }
+
+        var PropObj = PoolBeManager.Instance.spawnObj(GameManager.Instance.PropObjURL, goodsConfig.url, bullet,
+            Vector3.one, Vector3.zero);
+        PropObj.transform.position = pos;
+
+        var cackso = new Vector2(Random.Range(-1f, 1f), 2);
+        PropObj.GetComponent<Rigidbody2D>().velocity = (cackso * 2);
+
+        PropObj.gameObject.layer = LayerMask.NameToLayer("PlayerNOCollide");
+
+        GameManager.Instance.openTimeCoroutine(0.5f, () =>
+        {
+            PropObj.gameObject.layer = LayerMask.NameToLayer("Goods");
+        });
+    }
+
+    /// <summary>
+    /// Gives an equipment item. Fails while the player is ending or dead, when the item is already
+    /// owned, or when the id is unknown. Id 1041 passes these checks because it sits in
+    /// AllPropDicData only, so it can be granted any number of times and its skill runs each time.
+    /// </summary>
+    public bool addProp(int propID, bool ismusic = true)
+    {
+        if (BattleManagers.Instance.player.PlayerState == PlayerState.end ||
+            BattleManagers.Instance.player.PlayerState == PlayerState.die)
+        {
+            return false;
+        }
+
+        if (propID != 1041)
+        {
+            if (BattleManagers.Instance._playerAttribute.PropList.ContainsKey(propID))
+            {
+                Debug.Log($"已经有这个道具了{propID}");
+                //alreadyExists
+                return false;
+            }
+
+            if (!AllPropDic.ContainsKey(propID))
+            {
+                Debug.Log($"没找到这个道具{propID}");
+                //NotFound
+                return false;
+            }
+        }
+
+        if (AllPropDic.ContainsKey(propID))
+        {
+            if (!BattleManagers.Instance._playerAttribute.PropList.ContainsKey(propID))
+            {
+                BattleManagers.Instance._playerAttribute.PropList.Add(propID, AllPropDic[propID]);
+            }
+
+            // Removing the item from the unowned pool keeps randomProps from offering it again.
+            if (PlayerNoPorpDic.Contains(AllPropDic[propID]))
+            {
+                PlayerNoPorpDic.Remove(AllPropDic[propID]);
+            }
+        }
+
+        // AllPropDicData is indexed here, not AllPropDic, because 1041 exists only there.
+        spineAniDeploy(AllPropDicData[propID]);
+        BattleManagers.Instance.skill.makeSkill(propID);
+
+        if (ismusic)
+        {
+            BulletinMenuView.Instance.inifData(AllPropDicData[propID], 3);
+            // Closes the banner after 3 seconds, unless its view has been destroyed by then.
+            GameManager.Instance.openTimeCoroutine(3, () =>
+            {
+                if (BulletinMenuView.Instance != null)
+                {
+                    BulletinMenuView.Instance.inifDataEnd();
+                }
+            });
+
+            MusicManager.Instance.playAudio("捡到装备");
+        }
+
+        return true;
+    }
+
+    /// <summary>
+    /// Shows the character slots for the item's body part. PartType 0 means the item has nothing
+    /// visible to show.
+    /// </summary>
+    public void spineAniDeploy(PropConfig config)
+    {
+        if (config == null || config.PartType == 0)
+        {
+            Debug.Log("没有数据");
+            return;
+        }
+
+        switch (config.PartType)
+        {
+            case 1:
+                //身体
+                bobyDeploy(config.id);
+                break;
+            case 2:
+                //帽子
+                hatDeploy(config.id);
+                break;
+            case 3:
+                //头饰
+                hair_ornamentDeploy(config.id);
+                break;
+            case 4:
+                //眼镜
+                glassesDeploy(config.id);
+                break;
+            case 5:
+                //裙子
+                dressDeploy(config.id);
+                break;
+            case 6:
+                //手套
+                glovesDeploy(config.id);
+                break;
+            case 7:
+                //袜子
+                socksDeploy(config.id);
+                break;
+            case 8:
+                //鞋子
+                shoeDeploy(config.id);
+                break;
+            case 9:
+                //上衣
+                coatDeploy(config.id);
+                break;
+            case 10:
+                //翅膀
+                wingDeploy(config.id);
+                break;
+            case 11:
+                //尾巴
+                failDeploy(config.id);
+                break;
+        }
+    }
+
+    /// <summary>
+    /// Each deploy method hides the slots currently shown for its part by setting them clear, then
+    /// shows the slots named after the new id. A part therefore shows at most one item at a time,
+    /// and an id with no matching slots simply leaves the part empty.
+    /// </summary>
+    public void bobyDeploy(int id)
+    {
+        Debug.Log("改变身体部件");
+        for (int i = 0; i < bobylist.Count; i++)
+        {
+            bobylist[i].SetColor(Color.clear);
+        }
+
+        bobylist.Clear();
+        var str1 = BattleManagers.Instance.player._skeletonAnimation.Skeleton.FindSlot($"{id}_clothes");
+        var str2 = BattleManagers.Instance.player._skeletonAnimation.Skeleton.FindSlot($"{id}_collar");
+        var str3 = BattleManagers.Instance.player._skeletonAnimation.Skeleton.FindSlot($"{id}_sleeve_left");
+        var str4 = BattleManagers.Instance.player._skeletonAnimation.Skeleton.FindSlot($"{id}_sleeve_right");
+        if (str1 != null)
+        {
+            bobylist.Add(str1);
+        }
+
+        if (str2 != null)
+        {
+            bobylist.Add(str2);
+        }
+
+        if (str3 != null)
+        {
+            bobylist.Add(str3);
+        }
+
+        if (str4 != null)
+        {
+            bobylist.Add(str4);
+        }
+
+        for (int i = 0; i < bobylist.Count; i++)
+        {
+            if (bobylist[i] != null)
+            {
+                bobylist[i].SetColor(Color.white);
+            }
+        }
+    }
+
+    public void hatDeploy(int id)
+    {
+        Debug.Log("改变帽子部件");
+        for (int i = 0; i < hatlist.Count; i++)
+        {
+            hatlist[i].SetColor(Color.clear);
+        }
+
+        hatlist.Clear();
+        var str1 = BattleManagers.Instance.player._skeletonAnimation.Skeleton.FindSlot($"{id}_hat");
+        if (str1 != null)
+        {
+            hatlist.Add(str1);
+        }
+
+        for (int i = 0; i < hatlist.Count; i++)
+        {
+            if (hatlist[i] != null)
+            {
+                hatlist[i].SetColor(Color.white);
+            }
+        }
+    }
+
+    public void hair_ornamentDeploy(int id)
+    {
+        Debug.Log("改变头饰部件");
+        for (int i = 0; i < hair_ornamentlist.Count; i++)
+        {
+            hair_ornamentlist[i].SetColor(Color.clear);
+        }
+
+        hair_ornamentlist.Clear();
+        var str1 = BattleManagers.Instance.player._skeletonAnimation.Skeleton.FindSlot($"{id}_hair_ornament");
+        if (str1 != null)
+        {
+            hair_ornamentlist.Add(str1);
+        }
+
+        for (int i = 0; i < hair_ornamentlist.Count; i++)
+        {
+            if (hair_ornamentlist[i] != null)
+            {
+                hair_ornamentlist[i].SetColor(Color.white);
+            }
+        }
+    }
+
+    public void glassesDeploy(int id)
+    {
+        Debug.Log("改变眼镜部件");
+        for (int i = 0; i < glasseslist.Count; i++)
+        {
+            glasseslist[i].SetColor(Color.clear);
+        }
+
+        glasseslist.Clear();
+        var str1 = BattleManagers.Instance.player._skeletonAnimation.Skeleton.FindSlot($"{id}_glasses");
+        if (str1 != null)
+        {
+            glasseslist.Add(str1);
+        }
+
+        for (int i = 0; i < glasseslist.Count; i++)
+        {
+            if (glasseslist[i] != null)
+            {
+                glasseslist[i].SetColor(Color.white);
+            }
+        }
+    }
+
+    public void dressDeploy(int id)
+    {
+        Debug.Log("改变裙子部件");
+        for (int i = 0; i < dresslist.Count; i++)
+        {
+            dresslist[i].SetColor(Color.clear);
+        }
+
+        dresslist.Clear();
+        var str1 = BattleManagers.Instance.player._skeletonAnimation.Skeleton.FindSlot($"{id}_dress");
+        if (str1 != null)
+        {
+            dresslist.Add(str1);
+        }
+
+        for (int i = 0; i < dresslist.Count; i++)
+        {
+            if (dresslist[i] != null)
+            {
+                dresslist[i].SetColor(Color.white);
+            }
+        }
+    }
+
+    public void glovesDeploy(int id)
+    {
+        Debug.Log("改变手套部件");
+        for (int i = 0; i < gloveslist.Count; i++)
+        {
+            gloveslist[i].SetColor(Color.clear);
+        }
+
+        gloveslist.Clear();
+        var str1 = BattleManagers.Instance.player._skeletonAnimation.Skeleton.FindSlot($"{id}_gloves_left");
+        var str2 = BattleManagers.Instance.player._skeletonAnimation.Skeleton.FindSlot($"{id}_gloves_right");
+        var str3 = BattleManagers.Instance.player._skeletonAnimation.Skeleton.FindSlot($"{id}_hand_ornament");
+        if (str1 != null)
+        {
+            gloveslist.Add(str1);
+        }
+
+        if (str2 != null)
+        {
+            gloveslist.Add(str2);
+        }
+
+        if (str3 != null)
+        {
+            gloveslist.Add(str3);
+        }
+
+        for (int i = 0; i < gloveslist.Count; i++)
+        {
+            if (gloveslist[i] != null)
+            {
+                gloveslist[i].SetColor(Color.white);
+            }
+        }
+    }
+
+    public void socksDeploy(int id)
+    {
+        Debug.Log("改变袜子部件");
+        for (int i = 0; i < sockslist.Count; i++)
+        {
+            sockslist[i].SetColor(Color.clear);
+        }
+
+        sockslist.Clear();
+        var str1 = BattleManagers.Instance.player._skeletonAnimation.Skeleton.FindSlot($"{id}_socks");
+        if (str1 != null)
+        {
+            sockslist.Add(str1);
+        }
+
+        for (int i = 0; i < sockslist.Count; i++)
+        {
+            if (sockslist[i] != null)
+            {
+                sockslist[i].SetColor(Color.white);
+            }
+        }
+    }
+
+    public void shoeDeploy(int id)
+    {
+        Debug.Log("改变鞋子部件");
+        for (int i = 0; i < shoelist.Count; i++)
+        {
+            shoelist[i].SetColor(Color.clear);
+        }
+
+        shoelist.Clear();
+        var str1 = BattleManagers.Instance.player._skeletonAnimation.Skeleton.FindSlot($"{id}_shoe");
+        if (str1 != null)
+        {
+            shoelist.Add(str1);
+        }
+
+        for (int i = 0; i < shoelist.Count; i++)
+        {
+            if (shoelist[i] != null)
+            {
+                shoelist[i].SetColor(Color.white);
+            }
+        }
+    }
+
+    public void coatDeploy(int id)
+    {
+        Debug.Log("改变身体部件");
+        for (int i = 0; i < coatlist.Count; i++)
+        {
+            coatlist[i].SetColor(Color.clear);
+        }
+
+        coatlist.Clear();
+        var str1 = BattleManagers.Instance.player._skeletonAnimation.Skeleton.FindSlot($"{id}_coat");
+        // The slot name suffix "_coat_brak" must match the skeleton's slot name exactly as it is
+        // spelled here.
+        var str2 = BattleManagers.Instance.player._skeletonAnimation.Skeleton.FindSlot($"{id}_coat_brak");
+        var str3 = BattleManagers.Instance.player._skeletonAnimation.Skeleton.FindSlot($"{id}_coat_collar");
+        if (str1 != null)
+        {
+            coatlist.Add(str1);
+        }
+
+        if (str2 != null)
+        {
+            coatlist.Add(str2);
+        }
+
+        if (str3 != null)
+        {
+            coatlist.Add(str3);
+        }
+
+        for (int i = 0; i < coatlist.Count; i++)
+        {
+            if (coatlist[i] != null)
+            {
+                coatlist[i].SetColor(Color.white);
+            }
+        }
+    }
+
+    public void wingDeploy(int id)
+    {
+        Debug.Log("改变翅膀部件");
+        for (int i = 0; i < winglist.Count; i++)
+        {
+            winglist[i].SetColor(Color.clear);
+        }
+
+        winglist.Clear();
+        var str1 = BattleManagers.Instance.player._skeletonAnimation.Skeleton.FindSlot($"{id}_wing");
+        if (str1 != null)
+        {
+            winglist.Add(str1);
+        }
+
+        for (int i = 0; i < winglist.Count; i++)
+        {
+            if (winglist[i] != null)
+            {
+                winglist[i].SetColor(Color.white);
+            }
+        }
+    }
+
+    public void failDeploy(int id)
+    {
+        Debug.Log("改变尾巴部件");
+        for (int i = 0; i < faillist.Count; i++)
+        {
+            faillist[i].SetColor(Color.clear);
+        }
+
+        faillist.Clear();
+        var str1 = BattleManagers.Instance.player._skeletonAnimation.Skeleton.FindSlot($"{id}_fail");
+        if (str1 != null)
+        {
+            faillist.Add(str1);
+        }
+
+        for (int i = 0; i < faillist.Count; i++)
+        {
+            if (faillist[i] != null)
+            {
+                faillist[i].SetColor(Color.white);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Hides every equipped part and forgets the tracked slots. The owned-item data is left as it
+    /// is.
+    /// </summary>
+    public void clearProp()
+    {
+        for (int i = 0; i < faillist.Count; i++)
+        {
+            faillist[i].SetColor(Color.clear);
+        }
+
+        faillist.Clear();
+
+        for (int i = 0; i < winglist.Count; i++)
+        {
+            winglist[i].SetColor(Color.clear);
+        }
+
+        winglist.Clear();
+
+        for (int i = 0; i < coatlist.Count; i++)
+        {
+            coatlist[i].SetColor(Color.clear);
+        }
+
+        coatlist.Clear();
+
+        for (int i = 0; i < shoelist.Count; i++)
+        {
+            shoelist[i].SetColor(Color.clear);
+        }
+
+        shoelist.Clear();
+
+        for (int i = 0; i < sockslist.Count; i++)
+        {
+            sockslist[i].SetColor(Color.clear);
+        }
+
+        sockslist.Clear();
+
+        for (int i = 0; i < gloveslist.Count; i++)
+        {
+            gloveslist[i].SetColor(Color.clear);
+        }
+
+        gloveslist.Clear();
+
+        for (int i = 0; i < glasseslist.Count; i++)
+        {
+            glasseslist[i].SetColor(Color.clear);
+        }
+
+        glasseslist.Clear();
+
+        for (int i = 0; i < hair_ornamentlist.Count; i++)
+        {
+            hair_ornamentlist[i].SetColor(Color.clear);
+        }
+
+        hair_ornamentlist.Clear();
+
+        for (int i = 0; i < bobylist.Count; i++)
+        {
+            bobylist[i].SetColor(Color.clear);
+        }
+
+        bobylist.Clear();
+
+        for (int i = 0; i < dresslist.Count; i++)
+        {
+            dresslist[i].SetColor(Color.clear);
+        }
+
+        dresslist.Clear();
+
+        for (int i = 0; i < hatlist.Count; i++)
+        {
+            hatlist[i].SetColor(Color.clear);
+        }
+
+        hatlist.Clear();
+    }
+
+    public void playOneProp(int id, bool ismusic = true)
+    {
+        if (!AllPropDicData.ContainsKey(id) || AllPropDicData[id].PropType != 11)
+        {
+            //没这个道具 或者还没解锁
+            return;
+        }
+
+        if (!BattleManagers.Instance._playerAttribute.OneProplist.Contains(id))
+        {
+            //没这个道具
+            return;
+        }
+
+        // The cartridge picked up is not the one that fires: each id is mapped in Awake to another
+        // cartridge id, and rid is the one whose effect runs and is shown.
+        var rid = AllRandomwork_drumDic[id];
+        if (AllPropDicData[rid].PropType == 11)
+        {
+            if (BattleManagers.Instance.player.prop1040 || AllPropDicData[rid].isyes)
+            {
+                MusicManager.Instance.playAudio("开心");
+            }
+            else
+            {
+                MusicManager.Instance.playAudio("难过");
+            }
+        }
+
+        BulletinMenuView.Instance.inifData(GameManager.Instance.PropObjURL + "/" + AllPropDicData[id].url,
+            AllPropDicData[rid].name, AllPropDicData[rid].effect);
+        GameManager.Instance.openTimeCoroutine(3, () => { BulletinMenuView.Instance.inifDataEnd(); });
+
+        // The id is taken out of the held list before the effect runs, so a second call with the
+        // same id returns at the check above.
+        BattleManagers.Instance._playerAttribute.OneProplist.Remove(id);
+        // Marks the mapped cartridge as known, so getOneProp later shows its effect instead of
+        // "???".
+        AllPropDicData[rid].isplay = true;
+        BattleManagers.Instance.skill.makeOneProp(rid, AllPropDicData[rid].PropType);
+        BattleUIMenuView.Instance.updateOnePorp("???");
+    }
+
+    /// <summary>
+    /// Swaps in a new cartridge: any held one is dropped at the player's position, then the held
+    /// list is left holding only this id. Returns false for unknown ids and for items whose
+    /// PropType is not 11.
+    /// </summary>
+    public bool getOneProp(int id)
+    {
+        if (!AllPropDicData.ContainsKey(id) || AllPropDicData[id].PropType != 11)
+        {
+            //没这个道具 或者还没解锁
+            return false;
+        }
+
+        if (BattleManagers.Instance._playerAttribute.OneProplist.Count > 0)
+        {
+            // RemoveAt inside a forward loop shifts the next entry into slot i, which is then
+            // skipped, so with two or more held entries only every other one is dropped. The Clear
+            // below still empties the list.
+            for (int i = 0; i < BattleManagers.Instance._playerAttribute.OneProplist.Count; i++)
+            {
+                createGoods(AllPropDicData[BattleManagers.Instance._playerAttribute.OneProplist[i]],
+                    BattleManagers.Instance.player.position);
+
+                BattleManagers.Instance._playerAttribute.OneProplist.RemoveAt(i);
+            }
+        }
+
+        // The effect text is shown only once the cartridge this id maps to has been played; until
+        // then the slot shows "???".
+        var ori_id = AllRandomwork_drumDic[id];
+        BattleManagers.Instance._playerAttribute.OneProplist.Clear();
+        BattleManagers.Instance._playerAttribute.OneProplist.Add(id);
+        if (AllPropDicData[ori_id].isplay)
+        {
+            BattleUIMenuView.Instance.updateOnePorp(AllPropDicData[ori_id].effect);
+        }
+        else
+        {
+            BattleUIMenuView.Instance.updateOnePorp("???");
+        }
+
+        return true;
+    }
+
+    /// <summary>
+    /// Returns this object to the pool and clears the singleton, so the next Awake can take the
+    /// instance over and rebuild the pools and the cartridge mapping.
+    /// </summary>
+    public void clearData()
+    {
+        PoolBeManager.Instance.unSpawn(gameObject);
+        _instance = null;
+    }
+}

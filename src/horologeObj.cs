@@ -1,0 +1,23 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class horologeObj : MonoBehaviour
+{
+    [SerializeField]
+    private List<SpriteRenderer> imgList = new List<SpriteRenderer>();
+    [SerializeField]
+    private List<Sprite> timeSpr = new List<Sprite>();
+    /// <summary>
+    /// Refreshes six digit sprites each frame from local time; timeSpr needs the ten digits 0 to 9
+    /// in order.
+    /// </summary>
+    private void Update()
+    {
+        imgList[0].sprite= timeSpr[System.DateTime.Now.Hour/10];
+        imgList[1].sprite = timeSpr[System.DateTime.Now.Hour % 10];
+        imgList[2].sprite = timeSpr[System.DateTime.Now.Minute/10];
+        imgList[3].sprite = timeSpr[System.DateTime.Now.Minute%10];
+        imgList[4].sprite = timeSpr[System.DateTime.Now.Second / 10];
+        imgList[5].sprite = timeSpr[System.DateTime.Now.Second%10];
+    }
+}
