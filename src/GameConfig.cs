@@ -5,7 +5,6 @@ using System.Text;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
-using UnityEngine.Networking;
 
 /// <summary>
 /// Holds every table keyed by its "id" field; each one is filled once at startup.
@@ -259,7 +258,7 @@ public class GameConfig : MonoBehaviour
     /// </summary>
     public JObject getsceneDic(int skillID)
     {
-        return sceneDic[skillID].CloneToken() as JObject;
+        return sceneDic[skillID].DeepClone() as JObject;
     }
   #endregion
 }

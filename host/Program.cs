@@ -1,0 +1,122 @@
+// The start: builds the main scene, runs it, and takes a player's commands, one a line, from
+// standard input (README.md lists them). Each command prints what it changed on screen.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using StandIn;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+public static class Program
+{
+    public static int Main(string[] args)
+    {
+        var data = args.Length > 1 && args[0] == "--data" ? args[1] : Path.Combine(AppContext.BaseDirectory, "save");
+        Directory.CreateDirectory(data);
+        Boot(data);
+        Engine.Frames(2);
+        int commands = 0;
+        string line;
+        while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
+        {
+            if (line.Trim().Length == 0 || line.StartsWith("#")) continue;
+            commands++;
+            Console.WriteLine("> " + line);
+            var before = OnScreen();
+            try { Run(line.Trim().Split(' ')); }
+            catch (Exception e) { Console.WriteLine("  " + e.Message); }
+            Changes(before, OnScreen());
+        }
+        if (commands == 0)
+        {
+            Engine.Seconds(3);
+            foreach (var root in SceneManager.GetActiveScene().GetRootGameObjects()) Show(root.transform, 0);
+        }
+        if (Engine.QuitRequested) Console.WriteLine("The game asked to quit.");
+        return 0;
+    }
+
+    /// <summary>A fresh engine with its saves in dataPath, showing the title scene.</summary>
+    public static void Boot(string dataPath)
+    {
+        Engine.Reset(dataPath);
+        Engine.SceneBuilder = Scenes.Build;
+        SceneManager.sceneLoaded += (scene, mode) => Console.WriteLine("  scene " + scene.name + " loaded");
+        Engine.Start("main");
+    }
+
+    static void Run(string[] c)
+    {
+        switch (c[0])
+        {
+            case "frames": Engine.Frames(int.Parse(c[1])); break;
+            case "click": Click(Find(c[1])); break;
+            case "toggle": Find(c[1]).GetComponent<Toggle>().isOn = c[2] == "on"; break;
+            case "slider": Find(c[1]).GetComponent<Slider>().value = float.Parse(c[2], CultureInfo.InvariantCulture); break;
+            case "show": Show(Find(c[1]).transform, 0); break;
+            case "scene":
+                Console.WriteLine("  scene " + SceneManager.GetActiveScene().name + ": " +
+                    string.Join(", ", SceneManager.GetActiveScene().GetRootGameObjects().Select(o => o.name)));
+                break;
+            default: Console.WriteLine("  unknown command"); break;
+        }
+    }
+
+    public static void Click(GameObject target)
+    {
+        var button = target.GetComponent<Button>();
+        if (button.isActiveAndEnabled && button.interactable) button.onClick.Invoke();
+    }
+
+    /// <summary>An active object by its path, as GameObject.Find takes it.</summary>
+    public static GameObject Find(string path) => GameObject.Find(path) ?? throw new ArgumentException("no active object " + path);
+
+    static void Show(Transform t, int depth)
+    {
+        Console.WriteLine(new string(' ', 2 + depth * 2) + t.name + (t.gameObject.activeSelf ? "" : " (off)") + Describe(t.gameObject));
+        foreach (Transform child in t) Show(child, depth + 1);
+    }
+
+    static string Describe(GameObject go)
+    {
+        var parts = new List<string>();
+        if (go.GetComponent<Text>() is Text text) parts.Add("\"" + text.text + "\"");
+        if (go.GetComponent<Toggle>() is Toggle toggle) parts.Add(toggle.isOn ? "on" : "off");
+        if (go.GetComponent<Slider>() is Slider slider) parts.Add(slider.value.ToString(CultureInfo.InvariantCulture));
+        if (go.GetComponent<Image>() is Image image && image.sprite != null) parts.Add("[" + image.sprite.name + "]");
+        return parts.Count == 0 ? "" : " " + string.Join(" ", parts);
+    }
+
+    /// <summary>What is on screen: every active object by path, with what its UI shows.</summary>
+    static Dictionary<string, string> OnScreen()
+    {
+        var seen = new Dictionary<string, string>();
+        void Walk(Transform t, string path)
+        {
+            if (!t.gameObject.activeInHierarchy) return;
+            seen[path] = Describe(t.gameObject);
+            foreach (Transform child in t) Walk(child, path + "/" + child.name);
+        }
+        foreach (var root in SceneManager.GetActiveScene().GetRootGameObjects()) Walk(root.transform, root.name);
+        seen["scene"] = SceneManager.GetActiveScene().name;
+        return seen;
+    }
+
+    static void Changes(Dictionary<string, string> before, Dictionary<string, string> after)
+    {
+        static string Parent(string path) => path.Substring(0, Math.Max(0, path.LastIndexOf('/')));
+        foreach (var (path, what) in after)
+        {
+            if (!before.TryGetValue(path, out var was))
+            {
+                if (!path.Contains('/') || before.ContainsKey(Parent(path))) Console.WriteLine("  + " + path + what);
+            }
+            else if (was != what) Console.WriteLine("  " + path + ":" + was + " ->" + what);
+        }
+        foreach (var path in before.Keys.Where(p => !after.ContainsKey(p)))
+            if (!path.Contains('/') || after.ContainsKey(Parent(path))) Console.WriteLine("  - " + path);
+    }
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// How an on-screen stick reads its direction; every stick reads it freely.
+/// </summary>
+public enum KeypadEnum
+{
+    free
+}

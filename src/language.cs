@@ -1,0 +1,7 @@
+/// <summary>
+/// 语言
+/// </summary>
+public enum language
+{
+    chinese
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// 运行平台
+/// </summary>
+public enum operationPlatform
+{
+    isLocal
+}
