@@ -1,12 +1,9 @@
-using Definition.DataStruct;
-using Gameplay.UI;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using XCSJ.Scripts.ListPool;
 public class BattleManagers : MonoBehaviour
 {
     private static BattleManagers _instance;

@@ -126,7 +126,7 @@ public class PlayerManager : Role
 
 
         // The player persists across scene loads and carries over into the next room or layer.
-        DontDestroyOnLoad(_transform);
+        MonoBehaviour.DontDestroyOnLoad(_transform);
 
 
 
@@ -1417,7 +1417,7 @@ public class PlayerManager : Role
                     Debug.Log("得到了道具=" + index);
                     if (PropManager.Instance.getOneProp(index))
                     {
-                        Destroy(collision.gameObject);
+                        MonoBehaviour.Destroy(collision.gameObject);
                     }
                 }
             }
@@ -1428,7 +1428,7 @@ public class PlayerManager : Role
                 {
                     if (PropManager.Instance.addProp(collision.gameObject.GetComponent<PropObjMenuView>().propid, true))
                     {
-                        Destroy(collision.gameObject);
+                        MonoBehaviour.Destroy(collision.gameObject);
 
                     }
                 }
@@ -1440,7 +1440,7 @@ public class PlayerManager : Role
                     string dat = collision.gameObject.name.Substring(0, 4);
                     if (PropManager.Instance.addProp(int.Parse(dat), true))
                     {
-                        Destroy(collision.gameObject);
+                        MonoBehaviour.Destroy(collision.gameObject);
                     }
                 }
             }
@@ -1450,7 +1450,7 @@ public class PlayerManager : Role
                 Debug.Log("得到了钱=" + collision.gameObject.name);
                 if (PropManager.Instance.addGoods(10008))
                 {
-                    Destroy(collision.gameObject);
+                    MonoBehaviour.Destroy(collision.gameObject);
                 }
             }
 
@@ -1459,7 +1459,7 @@ public class PlayerManager : Role
                 Debug.Log("得到了钱=" + collision.gameObject.name);
                 if (PropManager.Instance.addGoods(10009))
                 {
-                    Destroy(collision.gameObject);
+                    MonoBehaviour.Destroy(collision.gameObject);
                 }
             }
             if (collision.gameObject.name == "money10")
@@ -1467,7 +1467,7 @@ public class PlayerManager : Role
                 Debug.Log("得到了钱=" + collision.gameObject.name);
                 if (PropManager.Instance.addGoods(10010))
                 {
-                    Destroy(collision.gameObject);
+                    MonoBehaviour.Destroy(collision.gameObject);
                 }
             }
 
@@ -1476,7 +1476,7 @@ public class PlayerManager : Role
                 Debug.Log("得到了炸弹=" + collision.gameObject.name);
                 if (PropManager.Instance.addGoods(10002))
                 {
-                    Destroy(collision.gameObject);
+                    MonoBehaviour.Destroy(collision.gameObject);
                 }
             }
 
@@ -1486,7 +1486,7 @@ public class PlayerManager : Role
                 Debug.Log("得到了钥匙=" + collision.gameObject.name);
                 if (PropManager.Instance.addGoods(10001))
                 {
-                    Destroy(collision.gameObject);
+                    MonoBehaviour.Destroy(collision.gameObject);
                 }
             }
             if (collision.gameObject.name == "red5")
@@ -1494,7 +1494,7 @@ public class PlayerManager : Role
                 Debug.Log("得到了5hp=" + collision.gameObject.name);
                 if (PropManager.Instance.addGoods(10003))
                 {
-                    Destroy(collision.gameObject);
+                    MonoBehaviour.Destroy(collision.gameObject);
                 }
             }
 
@@ -1503,7 +1503,7 @@ public class PlayerManager : Role
                 Debug.Log("得到了10hp=" + collision.gameObject.name);
                 if (PropManager.Instance.addGoods(10005))
                 {
-                    Destroy(collision.gameObject);
+                    MonoBehaviour.Destroy(collision.gameObject);
                 }
             }
 
@@ -1514,7 +1514,7 @@ public class PlayerManager : Role
                 Debug.Log("得到了5蓝血=" + collision.gameObject.name);
                 if (PropManager.Instance.addGoods(10004))
                 {
-                    Destroy(collision.gameObject);
+                    MonoBehaviour.Destroy(collision.gameObject);
                 }
 
             }
@@ -1523,7 +1523,7 @@ public class PlayerManager : Role
                 Debug.Log("得到了10蓝血=" + collision.gameObject.name);
                 if (PropManager.Instance.addGoods(10006))
                 {
-                    Destroy(collision.gameObject);
+                    MonoBehaviour.Destroy(collision.gameObject);
                 }
 
             }
@@ -1533,7 +1533,7 @@ public class PlayerManager : Role
                 Debug.Log("得到了1电池=" + collision.gameObject.name);
                 if (PropManager.Instance.addGoods(10007))
                 {
-                    Destroy(collision.gameObject);
+                    MonoBehaviour.Destroy(collision.gameObject);
                 }
 
             }
@@ -1542,7 +1542,7 @@ public class PlayerManager : Role
                 Debug.Log("得到了1电池=" + collision.gameObject.name);
                 if (PropManager.Instance.addGoods(10007))
                 {
-                    Destroy(collision.gameObject);
+                    MonoBehaviour.Destroy(collision.gameObject);
                 }
 
             }

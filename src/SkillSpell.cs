@@ -781,6 +781,6 @@ public class SkillSpell
     {
         int id = _bulletCfg["roleid"].Value<int>();
         // Spawns the unit with the role id from config at the target position, not at the caster.
-        BattleManagers.Instance.addRole(pos, id);
+        BattleManagers.Instance.addRole(pos, id, null);
     }
 }

@@ -55,6 +55,7 @@ namespace StandIn
                 case Object o: return map.TryGetValue(o, out var copy) ? copy : o;
                 case string _: return v;
                 case UnityEventBase e: return e.Copy(map);
+                case IDictionary _: return v;
                 case Array a:
                     var array = Array.CreateInstance(a.GetType().GetElementType(), a.Length);
                     for (int i = 0; i < a.Length; i++) array.SetValue(CloneValue(a.GetValue(i), map), i);

@@ -12,6 +12,8 @@ namespace UnityEngine
 
     public static class Resources
     {
+        public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation { isDone = true };
+
         public static T Load<T>(string path) where T : Object
         {
             if (typeof(T) == typeof(GameObject) || typeof(Component).IsAssignableFrom(typeof(T)))

@@ -35,7 +35,7 @@ namespace UnityEngine
         public static void Log(object message) => sink(message?.ToString() ?? "Null");
         public static void LogError(object message) => sink("Error: " + message);
         public static void LogException(Exception e) => sink("Exception: " + e);
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
+        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
     }
 
@@ -64,6 +64,8 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) => held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
         public static bool GetKeyUp(KeyCode key) => up.Contains(key);
+        /// <summary>The host has no mouse; a touch comes as a pointer event on a control.</summary>
+        public static bool GetMouseButton(int button) => false;
 
         internal static void Set(KeyCode key, bool press)
         {
@@ -90,6 +92,8 @@ namespace UnityEngine
         public static implicit operator LayerMask(int value) => new LayerMask { value = value };
     }
 
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class RequireComponent : Attribute { public RequireComponent(Type type, Type type2 = null) { } }
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
 }

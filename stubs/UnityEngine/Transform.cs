@@ -61,8 +61,15 @@ namespace UnityEngine
         }
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
-        public Vector3 right => rotation * Vector3.right;
+        public Vector3 right { get => rotation * Vector3.right; set => rotation = Quaternion.FromToRotation(Vector3.right, value); }
         public Vector3 up => rotation * Vector3.up;
+
+        public void RotateAround(Vector3 point, Vector3 axis, float angle)
+        {
+            var q = Quaternion.AngleAxis(angle, axis);
+            position = point + q * (position - point);
+            rotation = q * rotation;
+        }
 
         public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
         public Vector3 InverseTransformPoint(Vector3 p)
@@ -71,6 +78,8 @@ namespace UnityEngine
             var q = Quaternion.Inverse(rotation) * (p - position);
             return new Vector3(Div(q.x, s.x), Div(q.y, s.y), Div(q.z, s.z));
         }
+
+        public bool IsChildOf(Transform parent) => this == parent || parentT != null && parentT.IsChildOf(parent);
 
         /// <summary>A path of child names, "a/b"; inactive children are found too.</summary>
         public Transform Find(string path)

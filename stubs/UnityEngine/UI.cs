@@ -19,6 +19,7 @@ namespace UnityEngine.UI
     public class Image : Graphic
     {
         public Sprite sprite;
+        public void SetNativeSize() { }
     }
 
     public class Selectable : Behaviour

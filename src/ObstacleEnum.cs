@@ -1,0 +1,8 @@
+/// <summary>
+/// 障碍物类型
+/// </summary>
+public enum ObstacleEnum
+{
+    stone,
+    Interaction
+}

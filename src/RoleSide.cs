@@ -1,0 +1,10 @@
+/// <summary>
+/// 阵营
+/// </summary>
+public enum RoleSide
+{
+    player,
+    enemy,
+    pet,
+    monster
+}
