@@ -50,6 +50,8 @@ namespace UnityEngine
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         public Component AddComponent(Type type)
         {
+            foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
+                foreach (var t in r.types.Where(t => GetComponent(t) == null)) AddComponent(t);
             var c = (Component)Activator.CreateInstance(type, true);
             c.go = this;
             components.Add(c);
