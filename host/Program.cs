@@ -7,6 +7,7 @@ using System.IO;
 using System.Linq;
 using StandIn;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
@@ -43,6 +44,7 @@ public static class Program
     public static void Boot(string dataPath)
     {
         Engine.Reset(dataPath);
+        touches.Clear();
         Engine.SceneBuilder = Scenes.Build;
         SceneManager.sceneLoaded += (scene, mode) => Console.WriteLine("  scene " + scene.name + " loaded");
         Engine.Start("main");
@@ -56,6 +58,10 @@ public static class Program
             case "click": Click(Find(c[1])); break;
             case "toggle": Find(c[1]).GetComponent<Toggle>().isOn = c[2] == "on"; break;
             case "slider": Find(c[1]).GetComponent<Slider>().value = float.Parse(c[2], CultureInfo.InvariantCulture); break;
+            case "press": Press(Find(c[1]), Find(c[1]).transform.position); break;
+            case "release": Release(Find(c[1])); break;
+            case "stick": Stick(Find(c[1]), float.Parse(c[2], CultureInfo.InvariantCulture), float.Parse(c[3], CultureInfo.InvariantCulture)); break;
+            case "key": Engine.SetKey(Enum.Parse<KeyCode>(c[1]), c[2] == "down"); break;
             case "show": Show(Find(c[1]).transform, 0); break;
             case "scene":
                 Console.WriteLine("  scene " + SceneManager.GetActiveScene().name + ": " +
@@ -71,12 +77,35 @@ public static class Program
         if (button.isActiveAndEnabled && button.interactable) button.onClick.Invoke();
     }
 
+    static readonly Dictionary<GameObject, PointerEventData> touches = new Dictionary<GameObject, PointerEventData>();
+
+    /// <summary>A finger down on a control at a world point of the screen, held until Release.</summary>
+    public static void Press(GameObject control, Vector2 world)
+    {
+        var camera = Camera.main.transform.position;
+        float half = Camera.main.orthographicSize, aspect = (float)UnityEngine.Screen.width / UnityEngine.Screen.height;
+        var screen = new Vector2(((world.x - camera.x) / (2 * half * aspect) + 0.5f) * UnityEngine.Screen.width,
+                                 ((world.y - camera.y) / (2 * half) + 0.5f) * UnityEngine.Screen.height);
+        if (touches.TryGetValue(control, out var touch) && touch != null) touch.position = screen;
+        else touches[control] = Engine.PointerDown(control, screen);
+    }
+
+    public static void Release(GameObject control)
+    {
+        if (touches.Remove(control, out var touch)) Engine.PointerUp(control, touch);
+    }
+
+    /// <summary>Holds a stick pushed by (x, y), in stick lengths, from its centre.</summary>
+    public static void Stick(GameObject stick, float x, float y) =>
+        Press(stick, stick.GetComponent<SpeedKeypad>().Keypad.transform.position + new Vector3(x, y));
+
     /// <summary>An active object by its path, as GameObject.Find takes it.</summary>
     public static GameObject Find(string path) => GameObject.Find(path) ?? throw new ArgumentException("no active object " + path);
 
     static void Show(Transform t, int depth)
     {
-        Console.WriteLine(new string(' ', 2 + depth * 2) + t.name + (t.gameObject.activeSelf ? "" : " (off)") + Describe(t.gameObject));
+        var at = t.GetComponent<Rigidbody2D>() != null ? " at " + (Vector2)t.position : "";
+        Console.WriteLine(new string(' ', 2 + depth * 2) + t.name + (t.gameObject.activeSelf ? "" : " (off)") + at + Describe(t.gameObject));
         foreach (Transform child in t) Show(child, depth + 1);
     }
 
@@ -87,6 +116,7 @@ public static class Program
         if (go.GetComponent<Toggle>() is Toggle toggle) parts.Add(toggle.isOn ? "on" : "off");
         if (go.GetComponent<Slider>() is Slider slider) parts.Add(slider.value.ToString(CultureInfo.InvariantCulture));
         if (go.GetComponent<Image>() is Image image && image.sprite != null) parts.Add("[" + image.sprite.name + "]");
+        if (go.GetComponent<SpriteRenderer>() is SpriteRenderer sprite && sprite.sprite != null) parts.Add("[" + sprite.sprite.name + "]");
         return parts.Count == 0 ? "" : " " + string.Join(" ", parts);
     }
 

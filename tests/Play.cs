@@ -26,5 +26,28 @@ static class Play
 
     public static void Click(string path) => Program.Click(Program.Find(path));
 
+    /// <summary>Boots, clicks start and waits in the home hub.</summary>
+    public static void Home(string saveFolder = null)
+    {
+        Boot(saveFolder);
+        Click("UICanvas/GameStart/gameStart");
+        Engine.Seconds(1.5f);
+    }
+
+    public static PlayerManager Player => BattleManagers.Instance.player;
+    public static Vector3 PlayerAt => Player._transform.position;
+
+    public static void Press(string control) => Program.Press(Program.Find(control), Program.Find(control).transform.position);
+    public static void Release(string control) => Program.Release(Program.Find(control));
+    /// <summary>Presses and lifts a control within one frame.</summary>
+    public static void Tap(string control)
+    {
+        Press(control);
+        Release(control);
+    }
+    public static void Stick(string stick, float x, float y) => Program.Stick(Program.Find(stick), x, y);
+
+    public static string Text(string path) => Program.Find(path).GetComponent<UnityEngine.UI.Text>().text;
+
     public static JObject Save => PlayerSaveManager.Instance.GameData;
 }
