@@ -55,7 +55,7 @@ namespace UnityEngine
 
     public static class GUI
     {
-        /// <summary>The last text drawn by each label this frame, for whoever looks at the screen.</summary>
+        /// <summary>The texts the labels drew this frame, for whoever looks at the screen.</summary>
         internal static readonly List<string> labels = new List<string>();
         public static void Label(Rect position, string text, GUIStyle style) => labels.Add(text);
     }
