@@ -16,6 +16,7 @@ public static class Scenes
         {
             case "main": MainScene(); break;
             case "home": Home(); break;
+            case "game": Game(); break;
         }
     }
 
@@ -70,6 +71,17 @@ public static class Scenes
         var pattern = Block("GamePattern", null, new Vector3(-4, 1), new Vector2(1, 2), "OperableFurniture");
         pattern.GetComponent<BoxCollider2D>().isTrigger = true;
         Set(pattern.AddComponent<GamePatternMenuView>(), ("num", Obj("num", pattern).AddComponent<SpriteRenderer>()));
+    }
+
+    static void Game()
+    {
+        Managers();
+        var canvas = BattleCanvas();
+        Obj("smallMap", canvas);
+        Obj("hpnode", canvas);
+        Obj("map");
+        Obj("ExplosionForce").AddComponent<ExplosionForce>();
+        Obj("LevelManager").AddComponent<LevelManager>();
     }
 
     /// <summary>What the home and game scenes share: the managers that live on, the cameras and the roots of roles and bullets.</summary>

@@ -183,7 +183,7 @@ public class DoorMenuView : MonoBehaviour
         // The collider is off by default and re-enabled only for a still-locked style, so open
         // rooms can be walked into.
         GetComponent<BoxCollider2D>().enabled = false;
-        if (Room.RoomStart == RoomStart.open || Room.RoomStart == RoomStart.closed) // 如果房间的状态为已经开了
+        if (Room.RoomStart == RoomStart.closed) // 房门还锁着
         {
             switch (Room.roomType)
             {

@@ -54,11 +54,14 @@ public class HomeTests
         Play.Release(Hud + "Keypad1");
         Assert.Equal(0, Play.PlayerAt.y, 3);
 
+        Play.Stick(Hud + "Keypad1", -1, 0);
+        Engine.Frames(2);
         float x = Play.PlayerAt.x;
         Play.Tap(Hud + "sprintBut");
+        Play.Release(Hud + "Keypad1");
         Engine.Seconds(0.25f);
         Assert.Equal(PlayerState.sprint, Play.Player.PlayerState);
-        Assert.InRange(Play.PlayerAt.x - x, 4, 6);
+        Assert.InRange(x - Play.PlayerAt.x, 4, 6);
         Engine.Seconds(0.5f);
         Assert.Equal(PlayerState.normal, Play.Player.PlayerState);
         float stopped = Play.PlayerAt.x;

@@ -1,0 +1,166 @@
+using System.Linq;
+using StandIn;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+public class DungeonTests
+{
+    const string Hud = "UICanvas/BattleUI/";
+    const string SmallMap = "UICanvas/smallMap/SmallMap/";
+    static MapManager Map => LevelManager.Instance.map;
+    static readonly Vector2 Start = new Vector2(50, 50);
+
+    /// <summary>From the home hub, walks into StartGame and waits on floor 1.</summary>
+    public static void Enter(string saveFolder = null)
+    {
+        Play.Home(saveFolder);
+        Play.Stick(Hud + "Keypad1", 1, 0);
+        Engine.Seconds(2.5f);
+        Play.Release(Hud + "Keypad1");
+        Engine.Seconds(1);
+    }
+
+    /// <summary>Holds the stick toward a side for a while.</summary>
+    public static void Walk(float x, float seconds)
+    {
+        Play.Stick(Hud + "Keypad1", x, 0);
+        Engine.Seconds(seconds);
+        Play.Release(Hud + "Keypad1");
+    }
+
+    /// <summary>Goes to a room as a portal does, and waits out the fade.</summary>
+    public static void GoTo(Vector2 room)
+    {
+        LevelManager.Instance.transferAssignRoom(room);
+        Engine.Seconds(1);
+    }
+
+    /// <summary>A room's cell on the minimap, placed by its offset from the start room.</summary>
+    static Transform MapCell(Vector2 room) =>
+        Program.Find(SmallMap + "con").transform.Cast<Transform>()
+            .Single(t => t.localPosition == new Vector3((room - Start).x * 150, (room - Start).y * 100));
+
+    static string MapSprite(Vector2 room) => MapCell(room).Find("bg").GetComponent<Image>().sprite.name;
+
+    [Fact]
+    public void FloorOneIsBuiltFromMapDataAndTheSeed()
+    {
+        Enter();
+        var rooms = Map.roomList.Values.Select(r => (r[0].pos, r[0].roomType, r[0].RoomObj.transform.position)).ToList();
+
+        Assert.Equal("game", SceneManager.GetActiveScene().name);
+        Assert.Equal(RoomEnum.start, Map.GridData[0].roomType);
+        Assert.True(Map.Grid.activeSelf);
+        Assert.Single(Map.roomList.Values, r => r[0].RoomObj.activeSelf);
+        var mapData = GameManager.Instance.config.getsceneDic(1)["maplist"];
+        Assert.All(Map.roomList.Values, r => Assert.Contains(mapData, t => (string)t["url"] == r[0].url && (int)t["roomType"] == (int)r[0].roomType));
+        foreach (var type in new[] { RoomEnum.end, RoomEnum.box, RoomEnum.shop, RoomEnum.goods, RoomEnum.hide })
+            Assert.Contains(Map.roomList.Values, r => r[0].roomType == type);
+        Assert.Equal((Vector2)Map.Grid.GetComponent<GridMenuView>().start.transform.position - new Vector2(0, 1.5f), (Vector2)Play.PlayerAt);
+        Assert.Equal("two_blue", MapSprite(Start));
+
+        Enter();
+        Assert.Equal(rooms, Map.roomList.Values.Select(r => (r[0].pos, r[0].roomType, r[0].RoomObj.transform.position)).ToList());
+    }
+
+    [Fact]
+    public void ASideDoorLeadsIntoTheNeighbouringRoom()
+    {
+        Enter();
+        var start = Map.Grid;
+        var next = Map.GridData[1].left_room;
+
+        Walk(-1, 3);
+
+        Assert.Equal(next, Map.nowRoomPos);
+        Assert.False(start.activeSelf);
+        Assert.True(Map.Grid.activeSelf);
+        Assert.InRange(Play.PlayerAt.x - Map.Grid.transform.position.x, 1, 23);
+        Assert.Equal("one_blue", MapSprite(next));
+        Assert.Equal("two", MapSprite(Start));
+    }
+
+    /// <summary>Stands before the door of the current room that leads to a room, facing it.</summary>
+    static DoorMenuView FaceDoorTo(Vector2 room)
+    {
+        var door = Map.Grid.GetComponentsInChildren<DoorMenuView>().Single(d => d.Room.pos == room);
+        float side = door.transform.position.x > Map.Grid.transform.position.x + 12 ? 1 : -1;
+        BattleManagers.Instance.playerPos(door.transform.position + new Vector3(-2 * side, 1.5f));
+        Engine.Seconds(0.5f);
+        Walk(side, 0.5f);
+        Engine.Frame();
+        return door;
+    }
+
+    [Fact]
+    public void ASpecialRoomsDoorOpensOnlyForItsPrice()
+    {
+        Enter();
+        var battle = BattleManagers.Instance;
+        foreach (var (type, unpaid, pay) in new (RoomEnum, System.Action, System.Action)[]
+        {
+            (RoomEnum.box, () => { }, () => battle.key(1)),
+            (RoomEnum.black, () => { }, () => battle.Money(1)),
+            (RoomEnum.shop, () => battle.mp(100), () => battle.mp(-10)),
+            (RoomEnum.goods, null, () => { }),
+        })
+        {
+            var special = Map.roomList.Values.Single(r => r[0].roomType == type)[0];
+            GoTo(special.left ? special.left_room : special.right_room);
+            var door = FaceDoorTo(special.pos);
+            Assert.Equal(RoomStart.closed, special.RoomStart);
+            Assert.True(door.GetComponent<BoxCollider2D>().enabled);
+
+            if (unpaid != null)
+            {
+                unpaid();
+                Play.Tap(Hud + "KeyEBut");
+                Assert.Equal(RoomStart.closed, special.RoomStart);
+                Assert.True(door.GetComponent<BoxCollider2D>().enabled);
+                Assert.NotNull(GameObject.Find("1/information"));
+            }
+
+            pay();
+            Engine.Frame();
+            Play.Tap(Hud + "KeyEBut");
+            Assert.Equal(RoomStart.open, special.RoomStart);
+            Assert.False(door.GetComponent<BoxCollider2D>().enabled);
+        }
+        Assert.Equal((0, 0, 0, 55), (battle._playerAttribute.key, battle._playerAttribute.money, Play.Player._attribute.Config.mp, Play.Player._attribute.Config.hp));
+    }
+
+    [Fact]
+    public void TheBigMapOpensWithTabOrItsButtonAndAPortalTakesThePlayerToAVisitedRoom()
+    {
+        Enter();
+        Engine.SetKey(KeyCode.Tab, true);
+        Engine.Frame();
+        Assert.True(Program.Find(SmallMap + "big").activeSelf);
+        Assert.Equal(0, GameManager._IsPauseSize);
+        Engine.SetKey(KeyCode.Tab, false);
+        Engine.Frame();
+        Assert.Null(GameObject.Find(SmallMap + "big"));
+        Play.Click(SmallMap + "min");
+        Assert.NotNull(GameObject.Find(SmallMap + "big"));
+        Play.Click(SmallMap + "min");
+        Assert.Null(GameObject.Find(SmallMap + "big"));
+        Assert.Equal(1, GameManager._IsPauseSize);
+
+        var far = Map.roomList.Values.First(r => r.Count == 2 && r[0].roomType == RoomEnum.normal)[0].pos;
+        GoTo(far);
+        GoTo(Start);
+        Walk(-1, 1);
+        Assert.True(Program.Find(Map.Grid.name + "/portal/light").activeSelf);
+        Play.Tap(Hud + "KeyEBut");
+        Assert.True(SmallMapMenuView.Instance.isPortal);
+        Assert.NotNull(GameObject.Find(SmallMap + "big"));
+
+        Program.Click(MapCell(far).Find("bg").gameObject);
+        Engine.Seconds(1);
+        Assert.Equal(far, Map.nowRoomPos);
+        Assert.Equal(Map.Grid.GetComponent<GridMenuView>().portalDoor.transform.position.x, Play.PlayerAt.x, 0.2);
+        Assert.Equal(Map.Grid.GetComponent<GridMenuView>().portalDoor.transform.position.y, Play.PlayerAt.y, 0.01);
+    }
+}
