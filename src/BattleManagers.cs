@@ -582,7 +582,7 @@ public class BattleManagers : MonoBehaviour
         // gathered for it.
         enemyPOS.Clear();
         enemyID.Clear();
-        var items = LevelManager.Instance.map.Grid.GetComponent<GridMenuView>().enemyNodeList[enemyRounds].transform.GetComponentsInChildren<TagManager>();
+        var items = LevelManager.Instance.map.Grid.GetComponent<GridMenuView>().enemyNodeList[enemyRounds].transform.GetComponentsInChildren<TagManager>(true);
         foreach (var item in items)
         {
             item.inifEnemy();

@@ -293,10 +293,10 @@ public class NormalBullet : SkillBullet
             foreach (var t in BattleManagers.Instance._roles.Values)
             {
                 RoleSide detectionRole;
-                // Player and pet shots hunt monsters, and monster shots hunt players.
-                if (_roleAttribute.roleSide!=RoleSide.monster)
+                // Player and pet shots hunt enemies, and enemy shots hunt players.
+                if (_roleAttribute.roleSide!=RoleSide.enemy)
                 {
-                    detectionRole = RoleSide.monster;
+                    detectionRole = RoleSide.enemy;
                 }
                 else
                 {
@@ -474,7 +474,7 @@ public class NormalBullet : SkillBullet
         }
 
         //子弹碰撞主角
-        if (_roleSide == RoleSide.monster)
+        if (_roleSide == RoleSide.enemy)
         {
             if (col.gameObject.layer == LayerMask.NameToLayer("Player"))
             {

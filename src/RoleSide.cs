@@ -5,6 +5,5 @@ public enum RoleSide
 {
     player,
     enemy,
-    pet,
-    monster
+    pet
 }

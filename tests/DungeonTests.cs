@@ -163,4 +163,63 @@ public class DungeonTests
         Assert.Equal(Map.Grid.GetComponent<GridMenuView>().portalDoor.transform.position.x, Play.PlayerAt.x, 0.2);
         Assert.Equal(Map.Grid.GetComponent<GridMenuView>().portalDoor.transform.position.y, Play.PlayerAt.y, 0.01);
     }
+
+    /// <summary>Goes to the floor's end room and wins its fight.</summary>
+    static void WinTheEndRoom()
+    {
+        GoTo(Map.roomList.Values.Single(r => r[0].roomType == RoomEnum.end)[0].pos);
+        Walk(1, 0.8f);
+        Engine.Seconds(0.7f);
+        foreach (var enemy in BattleManagers.Instance._roles.Values.Where(r => r._attribute.roleSide == RoleSide.enemy && r.PlayerState != PlayerState.end).ToList())
+            enemy.Wound(1000, 1, Play.PlayerAt);
+        Engine.Frame();
+    }
+
+    /// <summary>Stands on an object of the current room and presses the interact button.</summary>
+    static void UseAt(string path)
+    {
+        BattleManagers.Instance.playerPos(Program.Find(Map.Grid.name + "/" + path).transform.position + new Vector3(0, 1.5f));
+        Engine.Seconds(0.5f);
+        Play.Tap(Hud + "KeyEBut");
+        Engine.Seconds(1);
+    }
+
+    [Fact]
+    public void AfterTheEndRoomsFightItsPortalLeadsToTheUpRoomAndBack()
+    {
+        Play.Home();
+        UnityEngine.Random.InitState(4);
+        Walk(1, 2.5f);
+        Engine.Seconds(1);
+        Assert.Equal(RoomEnum.up, Map.roomList[new Vector2(999, 999)][0].roomType);
+
+        WinTheEndRoom();
+        var end = Map.nowRoomPos;
+        Assert.Null(GameObject.Find(Map.Grid.name + "/portalDown"));
+        UseAt("portalUp");
+        Assert.Equal(new Vector2(999, 999), Map.nowRoomPos);
+        UseAt("portalBack");
+        Assert.Equal(end, Map.nowRoomPos);
+    }
+
+    [Fact]
+    public void TheEndLeadsToFloorsTwoAndThreeAndThenToTheThanksScreen()
+    {
+        Enter();
+        foreach (var floor in new[] { 2, 3 })
+        {
+            WinTheEndRoom();
+            var oldStart = Map.Grid;
+            UseAt("end");
+            Assert.Equal(floor, Map.mapid);
+            Assert.Equal(RoomEnum.start, Map.GridData[0].roomType);
+            Assert.NotSame(oldStart, Map.Grid);
+            Assert.Equal((Vector2)Map.Grid.GetComponent<GridMenuView>().start.transform.position - new Vector2(0, 1.5f), (Vector2)Play.PlayerAt);
+        }
+        WinTheEndRoom();
+        UseAt("end");
+        Play.Click(Hud + "Thanks/ButDown");
+        Engine.Frame();
+        Assert.Equal("main", SceneManager.GetActiveScene().name);
+    }
 }

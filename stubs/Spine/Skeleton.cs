@@ -64,8 +64,13 @@ namespace Spine
             set => ScaleX = value ? -Math.Abs(ScaleX) : Math.Abs(ScaleX);
         }
 
-        internal Skeleton(SkeletonData data) { Data = data; }
+        internal Skeleton(SkeletonData data, Dictionary<string, Vector2> setup)
+        {
+            Data = data;
+            foreach (var (name, at) in setup) FindBone(name).SetLocalPosition(at);
+        }
 
+        /// <summary>Bones the prefab places start there; any other name answers a blank bone at the root.</summary>
         public Bone FindBone(string boneName) =>
             bones.TryGetValue(boneName, out var bone) ? bone : bones[boneName] = new Bone(boneName, this);
 

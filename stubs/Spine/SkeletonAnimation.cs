@@ -23,10 +23,12 @@ namespace Spine.Unity
         [SerializeField] internal List<string> animations = new List<string>();
         [SerializeField] internal Dictionary<string, List<string>> events = new Dictionary<string, List<string>>();
         [SerializeField] internal float length = 0.5f;
+        /// <summary>The setup position of the bones the game reads, e.g. where a gun's muzzle is.</summary>
+        [SerializeField] internal Dictionary<string, Vector2> bones = new Dictionary<string, Vector2>();
         Skeleton _skeleton;
         SkeletonDataAsset dataAsset;
 
-        public Skeleton skeleton => _skeleton ??= new Skeleton(new SkeletonData(animations, events, length));
+        public Skeleton skeleton => _skeleton ??= new Skeleton(new SkeletonData(animations, events, length), bones);
         public Skeleton Skeleton => skeleton;
         public SkeletonDataAsset SkeletonDataAsset => dataAsset ??= new SkeletonDataAsset(skeleton.Data);
     }

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Animator. SetTrigger or Play starts the state of that name; when a
 // state has animation events (the prefab's "events": {"state": ["message", ...]}), they are sent to
-// the object's scripts, in order, once the clip's nominal length has passed in scaled time.
+// the object's scripts, in order, once the clip's nominal length has passed in scaled time; a
+// message "name:3" carries the int 3, as an event's parameter.
 using System.Collections.Generic;
 using StandIn;
 
@@ -36,7 +37,12 @@ namespace UnityEngine
             if (played < length) return;
             sent = true;
             if (events.TryGetValue(current, out var messages))
-                foreach (var m in messages) Engine.SendMessage(gameObject, m);
+                foreach (var m in messages)
+                {
+                    var parts = m.Split(':');
+                    if (parts.Length == 1) Engine.SendMessage(gameObject, m);
+                    else Engine.SendMessage(gameObject, parts[0], int.Parse(parts[1]));
+                }
         }
     }
 }
