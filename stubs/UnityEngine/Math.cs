@@ -181,14 +181,13 @@ namespace UnityEngine
 
     public static class Mathf
     {
-        public const float PI = MathF.PI, Deg2Rad = MathF.PI / 180f, Rad2Deg = 180f / MathF.PI;
+        public const float Deg2Rad = MathF.PI / 180f, Rad2Deg = 180f / MathF.PI;
         public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
         public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
         public static float Abs(float v) => Math.Abs(v);
         public static int Abs(int v) => Math.Abs(v);
         public static int RoundToInt(float v) => (int)Math.Round(v, MidpointRounding.ToEven);
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp(t, 0, 1);
-        public static float Atan2(float y, float x) => MathF.Atan2(y, x);
         public static float Atan(float f) => MathF.Atan(f);
     }
 

@@ -16,7 +16,6 @@ namespace UnityEngine
         internal bool destroyed;
 
         public virtual string name { get => _name; set => _name = value; }
-        public int GetInstanceID() => id;
         internal Object CopyAsset()
         {
             var copy = (Object)MemberwiseClone();

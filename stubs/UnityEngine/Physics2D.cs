@@ -14,8 +14,6 @@ namespace UnityEngine
     {
         public Vector2 min, max;
         public Bounds(Vector2 min, Vector2 max) { this.min = min; this.max = max; }
-        public Vector2 center => (min + max) / 2;
-        public Vector2 size => max - min;
         internal bool Overlaps(Bounds o, float skin) =>
             min.x < o.max.x + skin && o.min.x < max.x + skin && min.y < o.max.y + skin && o.min.y < max.y + skin;
         internal Vector2 Closest(Vector2 p) => new Vector2(Mathf.Clamp(p.x, min.x, max.x), Mathf.Clamp(p.y, min.y, max.y));
@@ -82,9 +80,8 @@ namespace UnityEngine
         public RigidbodyType2D bodyType;
         public float gravityScale = 1;
         public Vector2 velocity;
-        public float mass = 1;
-        /// <summary>A force over one fixed step, as ForceMode2D.Force.</summary>
-        public void AddForce(Vector2 force) => velocity += force * Time.fixedDeltaTime / mass;
+        /// <summary>A force over one fixed step on a body of mass 1, as ForceMode2D.Force.</summary>
+        public void AddForce(Vector2 force) => velocity += force * Time.fixedDeltaTime;
 
         internal void Step(float dt)
         {
@@ -107,7 +104,6 @@ namespace UnityEngine
     public class Collision2D
     {
         public Collider2D collider { get; internal set; }
-        public Collider2D otherCollider { get; internal set; }
         public GameObject gameObject => collider.gameObject;
         public Transform transform => collider.transform;
     }
@@ -208,7 +204,7 @@ namespace UnityEngine
             foreach (var (self, other) in new[] { (pair.a, pair.b), (pair.b, pair.a) })
             {
                 if (self.destroyed || !self.gameObject.activeInHierarchy) continue;
-                object arg = trigger ? (object)other : new Collision2D { collider = other, otherCollider = self };
+                object arg = trigger ? (object)other : new Collision2D { collider = other };
                 Engine.SendMessage(self.gameObject, message, arg);
                 var body = self.attachedRigidbody;
                 if (body != null && body.gameObject != self.gameObject) Engine.SendMessage(body.gameObject, message, arg);
