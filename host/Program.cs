@@ -17,7 +17,7 @@ public static class Program
     {
         var data = args.Length > 1 && args[0] == "--data" ? args[1] : Path.Combine(AppContext.BaseDirectory, "save");
         Directory.CreateDirectory(data);
-        Boot(data);
+        Boot(data, args.Contains("--endless") ? GamePattern.endless : default);
         Engine.Frames(2);
         int commands = 0;
         string line;
@@ -40,10 +40,11 @@ public static class Program
         return 0;
     }
 
-    /// <summary>A fresh engine with its saves in dataPath, showing the title scene.</summary>
-    public static void Boot(string dataPath)
+    /// <summary>A fresh engine with its saves in dataPath, showing the title scene; pattern is the GameManager object's mode.</summary>
+    public static void Boot(string dataPath, GamePattern pattern = default)
     {
         Engine.Reset(dataPath);
+        Scenes.Pattern = pattern;
         touches.Clear();
         Engine.SceneBuilder = Scenes.Build;
         SceneManager.sceneLoaded += (scene, mode) => Console.WriteLine("  scene " + scene.name + " loaded");

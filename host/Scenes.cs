@@ -10,6 +10,9 @@ using UnityEngine.UI;
 
 public static class Scenes
 {
+    /// <summary>The mode set on the GameManager object, as the editor would (the host's --endless).</summary>
+    public static GamePattern Pattern;
+
     public static void Build(string scene)
     {
         switch (scene)
@@ -27,7 +30,7 @@ public static class Scenes
             // The pool sits on the GameManager object too, so it lives on into every scene.
             var manager = Obj("GameManager");
             manager.AddComponent<FileCtrl>();
-            manager.AddComponent<GameManager>();
+            manager.AddComponent<GameManager>().gamePattern = Pattern;
             manager.AddComponent<PoolBeManager>();
         }
         if (GameObject.Find("MusicManager") == null)

@@ -470,7 +470,8 @@ public class BattleManagers : MonoBehaviour
 
     public void roleDie(int id)
     {
-        // The room stays in combat while any enemy is not yet in the end state.
+        // The room stays in combat while any enemy is not yet in the end state, and the endless
+        // arena, whose waves come from the clock, stays in combat until its time is up.
         bool ispass = false;
         foreach (var item in _roles.Values)
         {
@@ -479,7 +480,7 @@ public class BattleManagers : MonoBehaviour
                 ispass = true;
             }
         }
-        if (ispass)
+        if (ispass || GameManager.Instance.gamePattern == GamePattern.endless)
         {
             return;
         }
@@ -543,6 +544,7 @@ public class BattleManagers : MonoBehaviour
             difficulty = 0;
             BattleUIMenuView.Instance.time.gameObject.SetActive(true);
             updateEnemyes(0);
+            isAtk = true;
             return;
         }
         else

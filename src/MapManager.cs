@@ -50,14 +50,15 @@ public class MapManager
         int seed = UnityEngine.Random.Range(0, 999);
         UnityEngine.Random.InitState(seed);
 
-        // Endless mode stops after templates are loaded and the seed is set. roomList stays empty,
-        // and nextRoom then returns null.
+        // Endless mode builds its one arena cell instead of a floor.
         if (GameManager.Instance.gamePattern == GamePattern.endless)
         {
-            return;
+            dungeon.FinishDungeonEndless();
         }
-
-        dungeon.FinishDungeon(100,100,8,seed);
+        else
+        {
+            dungeon.FinishDungeon(100,100,8,seed);
+        }
 
         DistributionRoom();
 
