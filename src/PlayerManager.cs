@@ -1108,7 +1108,7 @@ public class PlayerManager : Role
         // When blue hp absorbed the whole hit, hp is 0 here and the real hp total is not touched.
         if (hp != 0)
         {
-            _attribute.Config.hp = BattleManagers.Instance.hp(hp);
+            BattleManagers.Instance.hp(hp);
 
         }
         GameManager.Log("受伤" + hp);
@@ -1540,7 +1540,7 @@ public class PlayerManager : Role
             if (collision.gameObject.name == "crystal")
             {
                 Debug.Log("得到了1电池=" + collision.gameObject.name);
-                if (PropManager.Instance.addGoods(10007))
+                if (PropManager.Instance.addGoods(10011))
                 {
                     MonoBehaviour.Destroy(collision.gameObject);
                 }

@@ -359,10 +359,10 @@ public class SkillSpell
                 ((Role)roles[i]).Wound(realDam, 1, pos);
             }
 
-            // Role id 0 is treated as the player here. The knockback roll succeeds when
+            // Role id 1 is the player. The knockback roll succeeds when
             // Range(0,100) is at or below luck, so luck 0 still hits about 1 in 100 and luck 99 or
             // more always hits.
-            if (_roleid == 0&&BattleManagers.Instance.player.prop1016) //运气道具
+            if (_roleid == 1&&BattleManagers.Instance.player.prop1016) //运气道具
             {
                 for (int i = 0; i < roles.Count; i++)
                 {

@@ -1,0 +1,165 @@
+using System.Linq;
+using StandIn;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class ItemTests
+{
+    const string Hud = "UICanvas/BattleUI/";
+    static BattleManagers Battle => BattleManagers.Instance;
+    static PlayerManager Player => Play.Player;
+    static EnemyConfig Stats => Player._attribute.Config;
+    static BulletinMenuView Banner => BulletinMenuView.Instance;
+
+    /// <summary>Where the game puts items: a room's Obj node in the dungeon, "bullet" elsewhere.</summary>
+    static Transform Items => SceneManager.GetActiveScene().name == "game" ? LevelManager.Instance.map.Grid.GetComponent<GridMenuView>().goodsNode : Program.Find("bullet").transform;
+    static GameObject Drop(int id, Vector3 at)
+    {
+        PropManager.Instance.createGoods2(PropManager.Instance.AllPropDicData[id], at);
+        return Items.Cast<Transform>().Last().gameObject;
+    }
+
+    /// <summary>Lays an item (PropData id) on the player, as a drop lands there, and lets a few steps pass.</summary>
+    static GameObject Touch(int id)
+    {
+        var item = Drop(id, Play.PlayerAt + new Vector3(0, 0.9f));
+        Engine.Seconds(0.1f);
+        return item;
+    }
+
+    [Fact]
+    public void EquipmentIsTakenAppliedAndNamedInABannerForThreeSeconds()
+    {
+        Play.Home();
+        var gloves = Touch(1008);
+        Assert.True(gloves == null);
+        Assert.Contains(1008, Battle._playerAttribute.PropList.Keys);
+        Assert.Equal("70/70", Play.Text(Hud + "hp"));
+        Assert.Equal(30, Stats.atk);
+        Assert.Equal("力量手套", Play.Text(Hud + "BulletinDataObj/name"));
+        Assert.Equal("生命上限和攻击力提升", Play.Text(Hud + "BulletinDataObj/data"));
+        Engine.Seconds(3);
+        Assert.False(Banner.gameObject.activeSelf);
+
+        Touch(1004);
+        int before = Battle._Bullet.Count;
+        Play.Stick(Hud + "Keypad2", 1, 0);
+        Engine.Frames(2);
+        Play.Release(Hud + "Keypad2");
+        Assert.Equal(3, Battle._Bullet.Values.Skip(before).Count(b => b._roleSide == RoleSide.player));
+        Assert.Equal("三连弹", Play.Text(Hud + "BulletinDataObj/name"));
+    }
+
+    [Fact]
+    public void PickupsCountOnTheHudAndAHeartAtFullHealthIsLeftLying()
+    {
+        Play.Home();
+        Touch(10008); Touch(10009); Touch(10010);
+        Assert.Equal("16", Play.Text(Hud + "money"));
+        Touch(10001);
+        Assert.Equal("1", Play.Text(Hud + "key"));
+        int bombs = Battle._playerAttribute.boom;
+        Touch(10002);
+        Assert.Equal((bombs + 1).ToString(), Play.Text(Hud + "boom"));
+
+        var heart = Touch(10003);
+        Assert.True(heart != null);
+        Assert.Equal("60/60", Play.Text(Hud + "hp"));
+        Stats.hp = 40;
+        Assert.True(Touch(10005) == null);
+        Assert.Equal("50/60", Play.Text(Hud + "hp"));
+        Touch(10004); Touch(10006);
+        Assert.Equal("15", Play.Text(Hud + "bluehp"));
+
+        Play.Tap(Hud + "Skill2Keypad");
+        Assert.Equal("90/100", Play.Text(Hud + "mp"));
+        Touch(10007);
+        Assert.Equal("100/100", Play.Text(Hud + "mp"));
+
+        int crystal = (int)Play.Save["crystal"];
+        Assert.True(Touch(10011) == null);
+        Assert.Equal(crystal + 1, (int)Play.Save["crystal"]);
+    }
+
+    [Fact]
+    public void AOneUseItemShowsOnTheHudIsSwappedAndUsedWithItsButton()
+    {
+        Play.Home();
+        Touch(10202);
+        Assert.Equal("???", Play.Text(Hud + "oneProp"));
+        Touch(10202);
+        Assert.Equal(new[] { 10202 }, Battle._playerAttribute.OneProplist);
+        Assert.Single(Items.Cast<Transform>(), t => t.name == "10202");
+
+        Play.Tap(Hud + "OnePropBut");
+        Assert.Empty(Battle._playerAttribute.OneProplist);
+        Assert.Equal("70/70", Play.Text(Hud + "hp"));
+        Assert.Equal("红色卡带", Play.Text(Hud + "BulletinDataObj/name"));
+        Assert.Equal("???", Play.Text(Hud + "oneProp"));
+
+        Touch(10202);
+        Assert.Equal("生命上限提升", Play.Text(Hud + "oneProp"));
+    }
+
+    [Fact]
+    public void PetsFollowShootEnemiesInRangeAndCarryGoodsToThePlayer()
+    {
+        DungeonTests.Enter();
+        Touch(1025);
+        var gunner = Battle._PatList.Values.Single();
+        Assert.Equal(1003, gunner._attribute.Config.id);
+        DungeonTests.Walk(1, 1);
+        Engine.Seconds(2);
+        Assert.InRange(Vector2.Distance(gunner._transform.position, Play.PlayerAt), 0.5f, 2.5f);
+
+        Battle.addRole(Play.PlayerAt + new Vector3(4, 0), 10001, null);
+        Engine.Seconds(2);
+        var turret = Battle._roles.Values.Single(r => r._attribute.roleSide == RoleSide.enemy);
+        Assert.True(turret._attribute.Config.hp < turret._attribute.Config.hpmax);
+        turret.Wound(1000, 1, Play.PlayerAt);
+
+        Touch(1010);
+        var carrier = Battle._PatList.Values.Single(p => p._attribute.Config.id == 1002);
+        var key = Drop(10001, Play.PlayerAt + new Vector3(-5, 0.5f)).transform;
+        Engine.Seconds(4);
+        Assert.Equal(carrier._transform, key.parent);
+        DungeonTests.Walk(-1, 0.4f);
+        Engine.Seconds(0.5f);
+        Assert.Equal("1", Play.Text(Hud + "key"));
+    }
+
+    [Fact]
+    public void ARevivingItemKeepsThePlayerAliveAfterALethalHit()
+    {
+        Play.Home();
+        Touch(1035);
+        Stats.hp = 5;
+        // The revive takes a roll of 0 in Random.Range(0, 2): seed the next roll to be one.
+        int seed = 0;
+        do Random.InitState(++seed); while (Random.Range(0, 2) != 0);
+        Random.InitState(seed);
+        Player.Wound(10, 1, Play.PlayerAt + Vector3.right);
+        Assert.Equal(PlayerState.normal, Player.PlayerState);
+        Assert.Equal(5, Stats.hp);
+        Assert.Equal("5/60", Play.Text(Hud + "hp"));
+    }
+
+    [Fact]
+    public void KnockbackShotsPushTheEnemyTheyHit()
+    {
+        DungeonTests.Enter();
+        Touch(1016);
+        Stats.luck = 100; // the knockback roll always wins
+        Battle.addRole(Play.PlayerAt + new Vector3(5, 0), 10002, null);
+        Engine.Seconds(0.6f);
+        var walker = Battle._roles.Values.Single(r => r._attribute.roleSide == RoleSide.enemy);
+        float x = walker.position.x;
+        Play.Stick(Hud + "Keypad2", 1, 0);
+        Engine.Frames(2);
+        Play.Release(Hud + "Keypad2");
+        Engine.Seconds(0.5f);
+        Assert.True(walker._attribute.Config.hp < walker._attribute.Config.hpmax);
+        Assert.True(walker.position.x > x);
+    }
+}
