@@ -127,10 +127,8 @@ public class enemy_90003 : EnemyMenuView
         starttime = 10;
         List<Vector2> v1 = new List<Vector2>();
         v1.Add(inifPos);
-        // These assignments also overwrite inifPos, so each call shifts the base spot by the net
-        // change; the offsets sum to zero, which leaves it where it started.
-        v1.Add(inifPos = inifPos + new Vector2(5, 0));
-        v1.Add(inifPos = inifPos + new Vector2(-5, 0));
+        v1.Add(inifPos + new Vector2(5, 0));
+        v1.Add(inifPos + new Vector2(-5, 0));
         // Removes the current spot so the boss moves somewhere new; an exact Vector2 match is
         // needed.
         v1.Remove(_transform.position);
