@@ -164,15 +164,22 @@ public class DungeonTests
         Assert.Equal(Map.Grid.GetComponent<GridMenuView>().portalDoor.transform.position.y, Play.PlayerAt.y, 0.01);
     }
 
+    static System.Collections.Generic.List<Role> Alive() =>
+        BattleManagers.Instance._roles.Values.Where(r => r._attribute.roleSide == RoleSide.enemy && r.PlayerState != PlayerState.end).ToList();
+
     /// <summary>Goes to the floor's end room and wins its fight.</summary>
     static void WinTheEndRoom()
     {
         GoTo(Map.roomList.Values.Single(r => r[0].roomType == RoomEnum.end)[0].pos);
-        Walk(1, 0.8f);
+        Walk(1, 1.6f);
         Engine.Seconds(0.7f);
-        foreach (var enemy in BattleManagers.Instance._roles.Values.Where(r => r._attribute.roleSide == RoleSide.enemy && r.PlayerState != PlayerState.end).ToList())
-            enemy.Wound(1000, 1, Play.PlayerAt);
-        Engine.Frame();
+        // Bosses may call in helpers or rise again from a first lethal blow, so the blows go on until none is left.
+        for (var left = Alive(); left.Count > 0; left = Alive())
+        {
+            foreach (var enemy in left) enemy.Wound(10000, 1, Play.PlayerAt);
+            Engine.Seconds(0.1f);
+        }
+        Engine.Seconds(3);
     }
 
     /// <summary>Stands on an object of the current room and presses the interact button.</summary>

@@ -65,12 +65,12 @@ public class EnemyTests
 
         // Walkers patrol while they do not see the player: one turns at the ends of a ledge, one at the wall.
         Battle.playerPos(InRoom(21, 2.5f));
-        var onStep = Spawn(10002, 6, 8.5f);
+        var onStep = Spawn(10002, 11, 8.5f);
         var onUpperFloor = Spawn(10002, 17, 12.5f);
         Engine.Seconds(0.6f);
         var paths = Track(3, onStep, onUpperFloor);
-        Assert.InRange(paths[0].Min(p => p.x), 3.9f, 4.5f);
-        Assert.InRange(paths[0].Max(p => p.x), 7.5f, 8.1f);
+        Assert.InRange(paths[0].Min(p => p.x), 8.9f, 9.5f);
+        Assert.InRange(paths[0].Max(p => p.x), 12.5f, 13.1f);
         Assert.True(Turns(paths[0]) >= 2);
         Assert.All(paths[0], p => Assert.Equal(8.5f, p.y));
         Assert.True(Turns(paths[1]) >= 1 && paths[1].Max(p => p.x) < 22.6f);
@@ -122,22 +122,23 @@ public class EnemyTests
 
     static RectTransform Bar => Program.Find("UICanvas/hpnode/BossHPUI/hpImg").GetComponent<RectTransform>();
 
-    /// <summary>Goes to the first run whose third floor has 90003's room, and into that room.</summary>
+    /// <summary>Runs while the player is kept alive through the boss's attacks.</summary>
+    static void Survive(float seconds)
+    {
+        for (float t = 0; t < seconds; t += 1 / 60f)
+        {
+            Player._attribute.Config.hp = 60;
+            Engine.Frame();
+        }
+    }
+
+    /// <summary>Goes to the third floor's end room, 90003's.</summary>
     static void GoToTheThirdFloorsBossRoom()
     {
-        for (int seed = 0; ; seed++)
-        {
-            Play.Home();
-            Random.InitState(seed);
-            DungeonTests.Walk(1, 2.5f);
-            Engine.Seconds(1);
-            LevelManager.Instance.nextLayer();
-            LevelManager.Instance.nextLayer();
-            var room = Map.roomList.Values.FirstOrDefault(r => r[0].url == "boss3");
-            if (room == null) continue;
-            DungeonTests.GoTo(room[0].pos);
-            return;
-        }
+        DungeonTests.Enter();
+        LevelManager.Instance.nextLayer();
+        LevelManager.Instance.nextLayer();
+        DungeonTests.GoTo(Map.roomList.Values.Single(r => r[0].roomType == RoomEnum.end)[0].pos);
     }
 
     [Fact]
@@ -180,6 +181,7 @@ public class EnemyTests
         Assert.All(cycles, c => Assert.InRange(c.Item1, 1.9f, 2.6f));
         Assert.NotEqual(cycles[0], cycles[1]);
         Assert.NotEqual(cycles[1], cycles[2]);
+        Battle.playerPos(InRoom(12, 2.5f));
         Play.Stick(Hud + "Keypad2", 1, 0);
         Engine.Seconds(0.5f);
         Play.Release(Hud + "Keypad2");
@@ -194,7 +196,7 @@ public class EnemyTests
         var knight = Battle._roles.Values.Single(r => r._attribute.Config.id == 90003);
         Assert.True(Battle.isAtk);
         var spots = new List<float>();
-        for (int i = 0; i < 3; i++, Engine.Seconds(10)) spots.Add(RoomPos(knight).x);
+        for (int i = 0; i < 3; i++, Survive(10)) spots.Add(RoomPos(knight).x);
         Assert.All(spots, x => Assert.Contains(x, new[] { 13f, 18f, 23f }));
         Assert.NotEqual(spots[0], spots[1]);
         Assert.NotEqual(spots[1], spots[2]);
@@ -205,14 +207,12 @@ public class EnemyTests
         knight.Wound(400, 1, Play.PlayerAt);
         Assert.Equal((400, 500f), (knight._attribute.Config.hp, Bar.sizeDelta.x));
         Assert.Equal(LayerMask.NameToLayer("PlayerNOCollide"), knight._transform.gameObject.layer);
-        Engine.Seconds(10);
+        Survive(10);
         Assert.Equal(4, traps.Count(t => t.gameObject.activeSelf));
         Assert.Equal(LayerMask.NameToLayer("Enemy"), knight._transform.gameObject.layer);
         Assert.Empty(Engine.Errors);
 
         // The second lethal blow ends it and the fight: the bar hides and the crystal drops.
-        // (The crystal's PropData row and pickup come with the items.)
-        if (!PropManager.Instance.AllPropDicData.ContainsKey(10011)) return;
         knight.Wound(400, 1, Play.PlayerAt);
         Assert.Equal(PlayerState.end, knight.PlayerState);
         Assert.Null(GameObject.Find("UICanvas/hpnode/BossHPUI"));
