@@ -387,7 +387,7 @@ public class NormalBullet : SkillBullet
                     return;
                 }
                 //障碍物攻击
-                if (hit.collider.GetComponent<ObstacleMenuView>()!=null&&hit.collider.GetComponent<ObstacleMenuView>().obstacleEnum==ObstacleEnum.Interaction)
+                if (hit.collider.GetComponent<ObstacleMenuView>()!=null&&hit.collider.GetComponent<ObstacleMenuView>().obstacleEnum==ObstacleEnum.stone)
                 {
                     hit.collider.GetComponent<ObstacleMenuView>().bulletAtk(_transform.position);
                 }

@@ -80,8 +80,11 @@ namespace UnityEngine
         public RigidbodyType2D bodyType;
         public float gravityScale = 1;
         public Vector2 velocity;
-        /// <summary>A force over one fixed step on a body of mass 1, as ForceMode2D.Force.</summary>
-        public void AddForce(Vector2 force) => velocity += force * Time.fixedDeltaTime;
+        /// <summary>A force over one fixed step on a body of mass 1, as ForceMode2D.Force; a kinematic or static body ignores it.</summary>
+        public void AddForce(Vector2 force)
+        {
+            if (bodyType == RigidbodyType2D.Dynamic) velocity += force * Time.fixedDeltaTime;
+        }
 
         internal void Step(float dt)
         {
