@@ -65,14 +65,14 @@ public class EnemyTests
 
         // Walkers patrol while they do not see the player: one turns at the ends of a ledge, one at the wall.
         Battle.playerPos(InRoom(21, 2.5f));
-        var onStep = Spawn(10002, 11, 8.5f);
+        var onStep = Spawn(10002, 11, 7.5f);
         var onUpperFloor = Spawn(10002, 17, 12.5f);
         Engine.Seconds(0.6f);
         var paths = Track(3, onStep, onUpperFloor);
         Assert.InRange(paths[0].Min(p => p.x), 8.9f, 9.5f);
         Assert.InRange(paths[0].Max(p => p.x), 12.5f, 13.1f);
         Assert.True(Turns(paths[0]) >= 2);
-        Assert.All(paths[0], p => Assert.Equal(8.5f, p.y));
+        Assert.All(paths[0], p => Assert.Equal(7.5f, p.y));
         Assert.True(Turns(paths[1]) >= 1 && paths[1].Max(p => p.x) < 22.6f);
         Assert.Equal(PlayerState.idle, onStep.PlayerState);
         Battle.ResetRoom();
