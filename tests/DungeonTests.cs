@@ -12,31 +12,6 @@ public class DungeonTests
     static MapManager Map => LevelManager.Instance.map;
     static readonly Vector2 Start = new Vector2(50, 50);
 
-    /// <summary>From the home hub, walks into StartGame and waits on floor 1.</summary>
-    public static void Enter(string saveFolder = null)
-    {
-        Play.Home(saveFolder);
-        Play.Stick(Hud + "Keypad1", 1, 0);
-        Engine.Seconds(2.5f);
-        Play.Release(Hud + "Keypad1");
-        Engine.Seconds(1);
-    }
-
-    /// <summary>Holds the stick toward a side for a while.</summary>
-    public static void Walk(float x, float seconds)
-    {
-        Play.Stick(Hud + "Keypad1", x, 0);
-        Engine.Seconds(seconds);
-        Play.Release(Hud + "Keypad1");
-    }
-
-    /// <summary>Goes to a room as a portal does, and waits out the fade.</summary>
-    public static void GoTo(Vector2 room)
-    {
-        LevelManager.Instance.transferAssignRoom(room);
-        Engine.Seconds(1);
-    }
-
     /// <summary>A room's cell on the minimap, placed by its offset from the start room.</summary>
     static Transform MapCell(Vector2 room) =>
         Program.Find(SmallMap + "con").transform.Cast<Transform>()
@@ -47,7 +22,7 @@ public class DungeonTests
     [Fact]
     public void FloorOneIsBuiltFromMapDataAndTheSeed()
     {
-        Enter();
+        Play.Enter();
         var rooms = Map.roomList.Values.Select(r => (r[0].pos, r[0].roomType, r[0].RoomObj.transform.position)).ToList();
 
         Assert.Equal("game", SceneManager.GetActiveScene().name);
@@ -61,18 +36,18 @@ public class DungeonTests
         Assert.Equal((Vector2)Map.Grid.GetComponent<GridMenuView>().start.transform.position - new Vector2(0, 1.5f), (Vector2)Play.PlayerAt);
         Assert.Equal("two_blue", MapSprite(Start));
 
-        Enter();
+        Play.Enter();
         Assert.Equal(rooms, Map.roomList.Values.Select(r => (r[0].pos, r[0].roomType, r[0].RoomObj.transform.position)).ToList());
     }
 
     [Fact]
     public void ASideDoorLeadsIntoTheNeighbouringRoom()
     {
-        Enter();
+        Play.Enter();
         var start = Map.Grid;
         var next = Map.GridData[1].left_room;
 
-        Walk(-1, 3);
+        Play.Walk(-1, 3);
 
         Assert.Equal(next, Map.nowRoomPos);
         Assert.False(start.activeSelf);
@@ -89,7 +64,7 @@ public class DungeonTests
         float side = door.transform.position.x > Map.Grid.transform.position.x + 12 ? 1 : -1;
         BattleManagers.Instance.playerPos(door.transform.position + new Vector3(-2 * side, 1.5f));
         Engine.Seconds(0.5f);
-        Walk(side, 0.5f);
+        Play.Walk(side, 0.5f);
         Engine.Frame();
         return door;
     }
@@ -97,7 +72,7 @@ public class DungeonTests
     [Fact]
     public void ASpecialRoomsDoorOpensOnlyForItsPrice()
     {
-        Enter();
+        Play.Enter();
         var battle = BattleManagers.Instance;
         foreach (var (type, unpaid, pay) in new (RoomEnum, System.Action, System.Action)[]
         {
@@ -108,7 +83,7 @@ public class DungeonTests
         })
         {
             var special = Map.roomList.Values.Single(r => r[0].roomType == type)[0];
-            GoTo(special.left ? special.left_room : special.right_room);
+            Play.GoTo(special.left ? special.left_room : special.right_room);
             var door = FaceDoorTo(special.pos);
             Assert.Equal(RoomStart.closed, special.RoomStart);
             Assert.True(door.GetComponent<BoxCollider2D>().enabled);
@@ -134,7 +109,7 @@ public class DungeonTests
     [Fact]
     public void TheBigMapOpensWithTabOrItsButtonAndAPortalTakesThePlayerToAVisitedRoom()
     {
-        Enter();
+        Play.Enter();
         Engine.SetKey(KeyCode.Tab, true);
         Engine.Frame();
         Assert.True(Program.Find(SmallMap + "big").activeSelf);
@@ -149,9 +124,9 @@ public class DungeonTests
         Assert.Equal(1, GameManager._IsPauseSize);
 
         var far = Map.roomList.Values.First(r => r.Count == 2 && r[0].roomType == RoomEnum.normal)[0].pos;
-        GoTo(far);
-        GoTo(Start);
-        Walk(-1, 1);
+        Play.GoTo(far);
+        Play.GoTo(Start);
+        Play.Walk(-1, 1);
         Assert.True(Program.Find(Map.Grid.name + "/portal/light").activeSelf);
         Play.Tap(Hud + "KeyEBut");
         Assert.True(SmallMapMenuView.Instance.isPortal);
@@ -170,8 +145,8 @@ public class DungeonTests
     /// <summary>Goes to the floor's end room and wins its fight.</summary>
     static void WinTheEndRoom()
     {
-        GoTo(Map.roomList.Values.Single(r => r[0].roomType == RoomEnum.end)[0].pos);
-        Walk(1, 1.6f);
+        Play.GoTo(Map.roomList.Values.Single(r => r[0].roomType == RoomEnum.end)[0].pos);
+        Play.Walk(1, 1.6f);
         Engine.Seconds(0.7f);
         // Bosses may call in helpers or rise again from a first lethal blow, so the blows go on until none is left.
         for (var left = Alive(); left.Count > 0; left = Alive())
@@ -196,7 +171,7 @@ public class DungeonTests
     {
         Play.Home();
         UnityEngine.Random.InitState(4);
-        Walk(1, 2.5f);
+        Play.Walk(1, 2.5f);
         Engine.Seconds(1);
         Assert.Equal(RoomEnum.up, Map.roomList[new Vector2(999, 999)][0].roomType);
 
@@ -212,7 +187,7 @@ public class DungeonTests
     [Fact]
     public void TheEndLeadsToFloorsTwoAndThreeAndThenToTheThanksScreen()
     {
-        Enter();
+        Play.Enter();
         foreach (var floor in new[] { 2, 3 })
         {
             WinTheEndRoom();

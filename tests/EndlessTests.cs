@@ -26,14 +26,14 @@ public class EndlessTests
         Engine.Frames(3);
         Play.Click("UICanvas/GameStart/gameStart");
         Engine.Seconds(1.5f);
-        DungeonTests.Walk(1, 2.5f);
+        Play.Walk(1, 2.5f);
         Engine.Seconds(1);
         Assert.Equal(RoomEnum.arena, Map.GridData[0].roomType);
         Assert.Single(Map.roomList);
         Assert.Equal((Vector2)Map.Grid.GetComponent<GridMenuView>().start.transform.position - new Vector2(0, 1.5f), (Vector2)Play.PlayerAt);
         Assert.Null(GameObject.Find(Hud + "time"));
 
-        DungeonTests.Walk(1, 0.6f);
+        Play.Walk(1, 0.6f);
         Assert.True(Battle.isAtk);
         Assert.Equal("00:00", Play.Text(Hud + "time"));
         Assert.Empty(Enemies);

@@ -56,7 +56,7 @@ public class EnemyTests
     [Fact]
     public void EachEnemyMovesAsItsKindDoesAndHurtsThePlayer()
     {
-        DungeonTests.Enter();
+        Play.Enter();
         var turret = Spawn(10001, 18, 1);
         Engine.Seconds(0.7f);
         var shot = Battle._Bullet.Values.Single(b => b._roleSide == RoleSide.enemy);
@@ -135,16 +135,16 @@ public class EnemyTests
     /// <summary>Goes to the third floor's end room, 90003's.</summary>
     static void GoToTheThirdFloorsBossRoom()
     {
-        DungeonTests.Enter();
+        Play.Enter();
         LevelManager.Instance.nextLayer();
         LevelManager.Instance.nextLayer();
-        DungeonTests.GoTo(Map.roomList.Values.Single(r => r[0].roomType == RoomEnum.end)[0].pos);
+        Play.GoTo(Map.roomList.Values.Single(r => r[0].roomType == RoomEnum.end)[0].pos);
     }
 
     [Fact]
     public void BossesShowTheirHPBarAndPlayTheirSkills()
     {
-        DungeonTests.Enter();
+        Play.Enter();
 
         // 90001 bounces around, calls in kamikazes, and sends out a shock wave each time it loses a tenth of its HP.
         var golem = Spawn(90001, 12, 6);
@@ -192,7 +192,7 @@ public class EnemyTests
 
         // 90003's room: the fight brings the boss in; it moves to another spot every 10 s.
         GoToTheThirdFloorsBossRoom();
-        DungeonTests.Walk(1, 1.5f);
+        Play.Walk(1, 1.5f);
         var knight = Battle._roles.Values.Single(r => r._attribute.Config.id == 90003);
         Assert.True(Battle.isAtk);
         var spots = new List<float>();

@@ -16,9 +16,9 @@ public class FightTests
     /// <summary>Goes into a one-cell normal room and walks into its fight; its first wave is walker 10002 and turret 10001.</summary>
     static void StartFight()
     {
-        DungeonTests.Enter();
-        DungeonTests.GoTo(Map.roomList.Values.First(r => r.Count == 1 && r[0].roomType == RoomEnum.normal)[0].pos);
-        DungeonTests.Walk(1, 0.6f);
+        Play.Enter();
+        Play.GoTo(Map.roomList.Values.First(r => r.Count == 1 && r[0].roomType == RoomEnum.normal)[0].pos);
+        Play.Walk(1, 0.6f);
         Engine.Seconds(0.7f);
     }
 
@@ -114,7 +114,7 @@ public class FightTests
         Assert.Equal(10, walker._attribute.Config.hp);
 
         var hide = Map.roomList.Values.Single(r => r[0].roomType == RoomEnum.hide)[0];
-        DungeonTests.GoTo(hide.left ? hide.left_room : hide.right_room);
+        Play.GoTo(hide.left ? hide.left_room : hide.right_room);
         var door = Map.Grid.GetComponentsInChildren<DoorMenuView>().Single(d => d.Room.pos == hide.pos);
         BattleManagers.Instance.playerPos(door.transform.position + new Vector3(door.transform.position.x > Map.Grid.transform.position.x + 12 ? -1.5f : 1.5f, 1.5f));
         Battle.boom(1);
@@ -127,7 +127,7 @@ public class FightTests
     [Fact]
     public void HitsTakeBlueHeartsFirstAndTheHurtPeriodProtectsUntilDeath()
     {
-        DungeonTests.Enter();
+        Play.Enter();
         var player = Play.Player;
         Battle.BlueHP(-10);
         player.Wound(10, 1, Play.PlayerAt + Vector3.right);
@@ -160,7 +160,7 @@ public class FightTests
     [Fact]
     public void BuffsFromSkillElementsBurnPoisonSlowAndTrapAnEnemy()
     {
-        DungeonTests.Enter();
+        Play.Enter();
         var at = Map.Grid.GetComponent<GridMenuView>().start.transform.position + new Vector3(6, -1.5f);
         Battle.addRole(at, 10001, null);
         Engine.Seconds(1);

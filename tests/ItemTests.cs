@@ -105,11 +105,11 @@ public class ItemTests
     [Fact]
     public void PetsFollowShootEnemiesInRangeAndCarryGoodsToThePlayer()
     {
-        DungeonTests.Enter();
+        Play.Enter();
         Touch(1025);
         var gunner = Battle._PatList.Values.Single();
         Assert.Equal(1003, gunner._attribute.Config.id);
-        DungeonTests.Walk(1, 1);
+        Play.Walk(1, 1);
         Engine.Seconds(2);
         Assert.InRange(Vector2.Distance(gunner._transform.position, Play.PlayerAt), 0.5f, 2.5f);
 
@@ -124,7 +124,7 @@ public class ItemTests
         var key = Drop(10001, Play.PlayerAt + new Vector3(-5, 0.5f)).transform;
         Engine.Seconds(4);
         Assert.Equal(carrier._transform, key.parent);
-        DungeonTests.Walk(-1, 0.4f);
+        Play.Walk(-1, 0.4f);
         Engine.Seconds(0.5f);
         Assert.Equal("1", Play.Text(Hud + "key"));
     }
@@ -148,7 +148,7 @@ public class ItemTests
     [Fact]
     public void KnockbackShotsPushTheEnemyTheyHit()
     {
-        DungeonTests.Enter();
+        Play.Enter();
         Touch(1016);
         Stats.luck = 100; // the knockback roll always wins
         Battle.addRole(Play.PlayerAt + new Vector3(5, 0), 10002, null);

@@ -47,6 +47,31 @@ static class Play
     }
     public static void Stick(string stick, float x, float y) => Program.Stick(Program.Find(stick), x, y);
 
+    /// <summary>From the home hub, walks into StartGame and waits on floor 1.</summary>
+    public static void Enter(string saveFolder = null)
+    {
+        Home(saveFolder);
+        Stick("UICanvas/BattleUI/Keypad1", 1, 0);
+        Engine.Seconds(2.5f);
+        Release("UICanvas/BattleUI/Keypad1");
+        Engine.Seconds(1);
+    }
+
+    /// <summary>Holds the stick toward a side for a while.</summary>
+    public static void Walk(float x, float seconds)
+    {
+        Stick("UICanvas/BattleUI/Keypad1", x, 0);
+        Engine.Seconds(seconds);
+        Release("UICanvas/BattleUI/Keypad1");
+    }
+
+    /// <summary>Goes to a room as a portal does, and waits out the fade.</summary>
+    public static void GoTo(Vector2 room)
+    {
+        LevelManager.Instance.transferAssignRoom(room);
+        Engine.Seconds(1);
+    }
+
     public static string Text(string path) => Program.Find(path).GetComponent<UnityEngine.UI.Text>().text;
 
     public static JObject Save => PlayerSaveManager.Instance.GameData;

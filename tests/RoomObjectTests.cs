@@ -17,8 +17,8 @@ public class RoomObjectTests
     /// <summary>Enters floor 1 and goes to its room of a type.</summary>
     static void Into(RoomEnum type)
     {
-        DungeonTests.Enter();
-        DungeonTests.GoTo(Map.roomList.Values.First(r => r[0].roomType == type)[0].pos);
+        Play.Enter();
+        Play.GoTo(Map.roomList.Values.First(r => r[0].roomType == type)[0].pos);
     }
 
     /// <summary>Stands on the room's floor at x (playerPos puts the feet 1.5 below the point).</summary>
@@ -121,9 +121,9 @@ public class RoomObjectTests
         {
             Play.Home();
             Random.InitState(seed);
-            DungeonTests.Walk(1, 2.5f);
+            Play.Walk(1, 2.5f);
             Engine.Seconds(1);
-            DungeonTests.GoTo(new Vector2(999, 999));
+            Play.GoTo(new Vector2(999, 999));
             Assert.Equal(type, Map.GridData[0].roomType);
             var pedestal = new[] { Obj("shop1"), Obj("shop2") }.First(p => On(p).id != 1026);
             var item = On(pedestal);
@@ -259,7 +259,7 @@ public class RoomObjectTests
     [Fact]
     public void TheHomingBombItemSteersTheBombToTheNearestEnemy()
     {
-        DungeonTests.Enter();
+        Play.Enter();
         PropManager.Instance.addProp(1043, false);
         var at = Play.PlayerAt;
         Battle.addRole(at + new Vector3(3, 0), 10001, null);
