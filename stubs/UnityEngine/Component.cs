@@ -46,7 +46,6 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
-        public void StopCoroutine(Coroutine routine) => Engine.StopCoroutines(c => c == routine);
         /// <summary>Stops the coroutines started by that method name; the game starts none by name.</summary>
         public void StopCoroutine(string methodName) { }
         public void StopAllCoroutines() => Engine.StopCoroutines(c => c.owner == this);

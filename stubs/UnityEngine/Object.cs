@@ -36,14 +36,7 @@ namespace UnityEngine
         public override bool Equals(object other) => ReferenceEquals(this, other);
         public override int GetHashCode() => id;
 
-        public static T Instantiate<T>(T original) where T : Object => (T)Engine.Clone(original, null);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Engine.Clone(original, parent);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            var copy = (T)Engine.Clone(original, null);
-            if (Engine.TransformOf(copy) is Transform t) { t.position = position; t.rotation = rotation; }
-            return copy;
-        }
+        public static T Instantiate<T>(T original) where T : Object => (T)Engine.Clone(original);
 
         public static void Destroy(Object obj) => Engine.Destroy(obj, 0f);
         public static void Destroy(Object obj, float t) => Engine.Destroy(obj, t);
