@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using StandIn;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -15,9 +16,10 @@ public static class Program
 {
     public static int Main(string[] args)
     {
-        var data = args.Length > 1 && args[0] == "--data" ? args[1] : Path.Combine(AppContext.BaseDirectory, "save");
+        string Option(string name) => args.SkipWhile(a => a != name).Skip(1).FirstOrDefault();
+        var data = Option("--data") ?? Path.Combine(AppContext.BaseDirectory, "save");
         Directory.CreateDirectory(data);
-        Boot(data, args.Contains("--endless") ? GamePattern.endless : default);
+        Boot(data, args.Contains("--endless") ? GamePattern.endless : default, Option("--seed") is string seed ? int.Parse(seed) : null);
         Engine.Frames(2);
         int commands = 0;
         string line;
@@ -27,7 +29,7 @@ public static class Program
             commands++;
             Console.WriteLine("> " + line);
             var before = OnScreen();
-            try { Run(line.Trim().Split(' ')); }
+            try { Run(line.Trim()); }
             catch (Exception e) { Console.WriteLine("  " + e.Message); }
             Changes(before, OnScreen());
         }
@@ -40,10 +42,11 @@ public static class Program
         return 0;
     }
 
-    /// <summary>A fresh engine with its saves in dataPath, showing the title scene; pattern is the GameManager object's mode.</summary>
-    public static void Boot(string dataPath, GamePattern pattern = default)
+    /// <summary>A fresh engine with its saves in dataPath, showing the title scene; pattern is the GameManager object's mode,
+    /// seed the first random state (by default one that differs per launch).</summary>
+    public static void Boot(string dataPath, GamePattern pattern = default, int? seed = null)
     {
-        Engine.Reset(dataPath);
+        Engine.Reset(dataPath, seed);
         Scenes.Pattern = pattern;
         touches.Clear();
         Engine.SceneBuilder = Scenes.Build;
@@ -51,19 +54,26 @@ public static class Program
         Engine.Start("main");
     }
 
-    static void Run(string[] c)
+    /// <summary>A command line: the command, then a path, which may hold spaces, then any trailing values.</summary>
+    public static void Run(string line)
     {
+        var c = line.Split(' ', 2);
+        var rest = c.Length > 1 ? c[1] : "";
+        // The path before the last n words, and those words.
+        string PathBefore(int n) => string.Join(" ", rest.Split(' ').SkipLast(n));
+        string Value(int i) => rest.Split(' ')[^i];
+        float Number(int i) => float.Parse(Value(i), CultureInfo.InvariantCulture);
         switch (c[0])
         {
-            case "frames": Engine.Frames(int.Parse(c[1])); break;
-            case "click": Click(Find(c[1])); break;
-            case "toggle": Find(c[1]).GetComponent<Toggle>().isOn = c[2] == "on"; break;
-            case "slider": Find(c[1]).GetComponent<Slider>().value = float.Parse(c[2], CultureInfo.InvariantCulture); break;
-            case "press": Press(Find(c[1]), Find(c[1]).transform.position); break;
-            case "release": Release(Find(c[1])); break;
-            case "stick": Stick(Find(c[1]), float.Parse(c[2], CultureInfo.InvariantCulture), float.Parse(c[3], CultureInfo.InvariantCulture)); break;
-            case "key": Engine.SetKey(Enum.Parse<KeyCode>(c[1]), c[2] == "down"); break;
-            case "show": Show(Find(c[1]).transform, 0); break;
+            case "frames": Engine.Frames(int.Parse(rest)); break;
+            case "click": Click(Find(rest)); break;
+            case "toggle": Find(PathBefore(1)).GetComponent<Toggle>().isOn = Value(1) == "on"; break;
+            case "slider": Find(PathBefore(1)).GetComponent<Slider>().value = Number(1); break;
+            case "press": Press(Find(rest), Find(rest).transform.position); break;
+            case "release": Release(Find(rest)); break;
+            case "stick": Stick(Find(PathBefore(2)), Number(2), Number(1)); break;
+            case "key": Engine.SetKey(Enum.Parse<KeyCode>(PathBefore(1)), Value(1) == "down"); break;
+            case "show": Show(Find(rest).transform, 0); break;
             case "scene":
                 Console.WriteLine("  scene " + SceneManager.GetActiveScene().name + ": " +
                     string.Join(", ", SceneManager.GetActiveScene().GetRootGameObjects().Select(o => o.name)));
@@ -100,8 +110,29 @@ public static class Program
     public static void Stick(GameObject stick, float x, float y) =>
         Press(stick, stick.GetComponent<SpeedKeypad>().Keypad.transform.position + new Vector3(x, y));
 
-    /// <summary>An active object by its path, as GameObject.Find takes it.</summary>
-    public static GameObject Find(string path) => GameObject.Find(path) ?? throw new ArgumentException("no active object " + path);
+    /// <summary>An active object by its path from a root of the scene, or else as GameObject.Find takes it;
+    /// a part "name[n]" is the n-th (from 1) active object of that name under the part before it.</summary>
+    public static GameObject Find(string path)
+    {
+        Transform t = null;
+        var under = Roots();
+        foreach (var part in path.Split('/'))
+        {
+            var m = Regex.Match(part, @"^(.*)\[(\d+)\]$");
+            var name = m.Success ? m.Groups[1].Value : part;
+            t = under.Where(c => c.gameObject.activeInHierarchy && c.name == name).ElementAtOrDefault(m.Success ? int.Parse(m.Groups[2].Value) - 1 : 0);
+            if (t == null) break;
+            under = t.Cast<Transform>();
+        }
+        return t?.gameObject ?? GameObject.Find(path) ?? throw new ArgumentException("no active object " + path);
+    }
+
+    static IEnumerable<Transform> Roots() => SceneManager.GetActiveScene().GetRootGameObjects().Select(o => o.transform);
+
+    /// <summary>Active objects with the part of a path that Find takes for each: "name", or "name[n]" for the n-th of a name.</summary>
+    static IEnumerable<(Transform t, string part)> Named(IEnumerable<Transform> siblings) =>
+        siblings.Where(t => t.gameObject.activeInHierarchy).GroupBy(t => t.name)
+            .SelectMany(g => g.Select((t, i) => (t, i == 0 ? t.name : t.name + "[" + (i + 1) + "]")));
 
     static void Show(Transform t, int depth)
     {
@@ -127,11 +158,10 @@ public static class Program
         var seen = new Dictionary<string, string>();
         void Walk(Transform t, string path)
         {
-            if (!t.gameObject.activeInHierarchy) return;
             seen[path] = Describe(t.gameObject);
-            foreach (Transform child in t) Walk(child, path + "/" + child.name);
+            foreach (var (child, part) in Named(t.Cast<Transform>())) Walk(child, path + "/" + part);
         }
-        foreach (var root in SceneManager.GetActiveScene().GetRootGameObjects()) Walk(root.transform, root.name);
+        foreach (var (root, part) in Named(Roots())) Walk(root, part);
         seen["scene"] = SceneManager.GetActiveScene().name;
         return seen;
     }

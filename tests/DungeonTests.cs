@@ -19,11 +19,13 @@ public class DungeonTests
 
     static string MapSprite(Vector2 room) => MapCell(room).Find("bg").GetComponent<Image>().sprite.name;
 
+    static string Floor() => string.Join(" ", Map.roomList.Values.Select(r => (r[0].pos, r[0].roomType, r[0].RoomObj.transform.position)));
+
     [Fact]
     public void FloorOneIsBuiltFromMapDataAndTheSeed()
     {
         Play.Enter();
-        var rooms = Map.roomList.Values.Select(r => (r[0].pos, r[0].roomType, r[0].RoomObj.transform.position)).ToList();
+        var rooms = Floor();
 
         Assert.Equal("game", SceneManager.GetActiveScene().name);
         Assert.Equal(RoomEnum.start, Map.GridData[0].roomType);
@@ -37,7 +39,12 @@ public class DungeonTests
         Assert.Equal("two_blue", MapSprite(Start));
 
         Play.Enter();
-        Assert.Equal(rooms, Map.roomList.Values.Select(r => (r[0].pos, r[0].roomType, r[0].RoomObj.transform.position)).ToList());
+        Assert.Equal(rooms, Floor());
+        Play.Enter(seed: 1);
+        Assert.NotEqual(rooms, Floor());
+        // Launches without a seed start from their own random state, as in Unity.
+        var launches = Enumerable.Range(0, 3).Select(_ => { Play.Enter(seed: null); return Floor(); }).ToList();
+        Assert.True(launches.Distinct().Count() > 1);
     }
 
     [Fact]
@@ -132,11 +139,31 @@ public class DungeonTests
         Assert.True(SmallMapMenuView.Instance.isPortal);
         Assert.NotNull(GameObject.Find(SmallMap + "big"));
 
-        Program.Click(MapCell(far).Find("bg").gameObject);
+        // Cells are named by room type; the host picks the n-th active one of a name.
+        var normals = Program.Find(SmallMap + "con").transform.Cast<Transform>().Where(t => t.gameObject.activeSelf && t.name == "normal").ToList();
+        Assert.InRange(normals.IndexOf(MapCell(far)), 1, 99);
+        Program.Run("click " + SmallMap + "con/normal[" + (normals.IndexOf(MapCell(far)) + 1) + "]/bg");
         Engine.Seconds(1);
         Assert.Equal(far, Map.nowRoomPos);
         Assert.Equal(Map.Grid.GetComponent<GridMenuView>().portalDoor.transform.position.x, Play.PlayerAt.x, 0.2);
         Assert.Equal(Map.Grid.GetComponent<GridMenuView>().portalDoor.transform.position.y, Play.PlayerAt.y, 0.01);
+    }
+
+    [Fact]
+    public void TheHostNamesObjectsWhoseNamesHoldSpaces()
+    {
+        Play.Enter();
+        var output = new System.IO.StringWriter();
+        var console = System.Console.Out;
+        System.Console.SetOut(output);
+        try
+        {
+            Program.Run("show " + Map.Grid.name + "/portal");
+            Program.Run("show Main Camera");
+        }
+        finally { System.Console.SetOut(console); }
+        Assert.Equal(new[] { "portal", "light", "lizi", "Main Camera" },
+            output.ToString().Split('\n').Select(l => l.Trim().Split(" (off)")[0]).Where(l => l.Length > 0).ToArray());
     }
 
     static System.Collections.Generic.List<Role> Alive() =>

@@ -22,7 +22,7 @@ public class EndlessTests
     [Fact]
     public void AnEndlessRunFightsTheTimedWavesOfAreanDataInTheArena()
     {
-        Program.Boot(Play.NewSaveFolder(), GamePattern.endless);
+        Program.Boot(Play.NewSaveFolder(), GamePattern.endless, 0);
         Engine.Frames(3);
         Play.Click("UICanvas/GameStart/gameStart");
         Engine.Seconds(1.5f);

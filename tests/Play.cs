@@ -17,19 +17,19 @@ static class Play
         return dir;
     }
 
-    /// <summary>Boots the title scene and runs until the tables are loaded.</summary>
-    public static void Boot(string saveFolder = null)
+    /// <summary>Boots the title scene and runs until the tables are loaded; random draws start from seed (null: as a launch does).</summary>
+    public static void Boot(string saveFolder = null, int? seed = 0)
     {
-        Program.Boot(saveFolder ?? NewSaveFolder());
+        Program.Boot(saveFolder ?? NewSaveFolder(), seed: seed);
         Engine.Frames(3);
     }
 
     public static void Click(string path) => Program.Click(Program.Find(path));
 
     /// <summary>Boots, clicks start and waits in the home hub.</summary>
-    public static void Home(string saveFolder = null)
+    public static void Home(string saveFolder = null, int? seed = 0)
     {
-        Boot(saveFolder);
+        Boot(saveFolder, seed);
         Click("UICanvas/GameStart/gameStart");
         Engine.Seconds(1.5f);
     }
@@ -48,9 +48,9 @@ static class Play
     public static void Stick(string stick, float x, float y) => Program.Stick(Program.Find(stick), x, y);
 
     /// <summary>From the home hub, walks into StartGame and waits on floor 1.</summary>
-    public static void Enter(string saveFolder = null)
+    public static void Enter(string saveFolder = null, int? seed = 0)
     {
-        Home(saveFolder);
+        Home(saveFolder, seed);
         Stick("UICanvas/BattleUI/Keypad1", 1, 0);
         Engine.Seconds(2.5f);
         Release("UICanvas/BattleUI/Keypad1");
