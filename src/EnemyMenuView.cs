@@ -75,6 +75,11 @@ public abstract class EnemyMenuView : Role
         // Set after InitializeData, so a subclass that reads hp or hpmax during InitializeData
         // sees the unscaled values.
         _attribute.Config.hp = _attribute.Config.hpmax;
+        // A reused boss bar still shows the last boss's end; it starts from this boss's hp.
+        if (_attribute.Config.roletype == 2)
+        {
+            BattleManagers.Instance.bossUI.GetComponent<BossHPUI>().updatehp(_attribute.Config.hp, _attribute.Config.hpmax);
+        }
     }
 
 

@@ -118,8 +118,8 @@ public class PlayerDataUIMenuView : UIBase
     }
     public void GameSet()
     {
-        // Opens settings first, then closes this panel.
-        GameSetingUIMenuView.Instance.gameObject.SetActive(true);
+        // Closes this panel (which un-pauses) first, so the settings window's pause holds.
         UIManager.Instance.quitUI("playerdata");
+        GameSetingUIMenuView.Instance.gameObject.SetActive(true);
     }
 }

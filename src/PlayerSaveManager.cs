@@ -2,7 +2,8 @@ using Newtonsoft.Json.Linq;
 
 /// <summary>
 /// The player's save: one JSON object, kept encrypted in the data file through FileCtrl.
-/// A missing file gives a new save that holds every key the game reads.
+/// A missing file gives a new save that holds every key the game reads; the save also keeps the
+/// GameManager's difficulty.
 /// </summary>
 public class PlayerSaveManager
 {
@@ -40,14 +41,19 @@ public class PlayerSaveManager
                 ["full_screen"] = false,
                 ["ispost"] = false
             };
-            return;
         }
-        GameData = JObject.Parse(Encryption.OnBtnDecrypt(text));
+        else
+        {
+            GameData = JObject.Parse(Encryption.OnBtnDecrypt(text));
+        }
+        // The difficulty chosen in the hub; a new save starts at 1.
+        GameManager.Instance.difficultynum = (int?)GameData["difficulty"] ?? 1;
     }
 
     //存档
     public void saveJSON(FileType type)
     {
+        GameData["difficulty"] = GameManager.Instance.difficultynum;
         FileCtrl.instance.WriteFileTxt(Encryption.OnBtnEncryption(GameData.ToString()), type);
     }
 }

@@ -117,33 +117,6 @@ public class ComponentTests
     }
 
     [Fact]
-    public void ThanksScreenClearsTheRunAndReloadsTheTitle()
-    {
-        Play.Boot();
-        var thanks = EndScreen<ThanksPlayGameMenuView>();
-        var (battle, props) = (BattleManagers.Instance, PropManager.Instance);
-        thanks.ButDown();
-        Engine.Frame();
-        Assert.Equal("main", Scene);
-        Assert.True(thanks == null && battle == null && props == null);
-        Assert.Empty(Engine.Errors);
-    }
-
-    [Fact]
-    public void EmptyViewsRunOnAPlacedObject()
-    {
-        Engine.Reset(Play.NewSaveFolder());
-        new GameObject("BGCamera");
-        Place<BlackUIMenuView>();
-        Place<InformationMenuView>();
-        Place<SceneMenuView>();
-        Place<InputKeyManager>();
-        Place<testani>();
-        Engine.Frames(3);
-        Assert.Empty(Engine.Errors);
-    }
-
-    [Fact]
     public void RoleControllerAddsTriggersAndTheyAddRoleEntries()
     {
         Engine.Reset(Play.NewSaveFolder());

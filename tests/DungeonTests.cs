@@ -37,6 +37,7 @@ public class DungeonTests
             Assert.Contains(Map.roomList.Values, r => r[0].roomType == type);
         Assert.Equal((Vector2)Map.Grid.GetComponent<GridMenuView>().start.transform.position - new Vector2(0, 1.5f), (Vector2)Play.PlayerAt);
         Assert.Equal("two_blue", MapSprite(Start));
+        Assert.All(Map.roomList.Values.Where(r => r.Count == 2 && r[0].pos != Start), r => Assert.Equal("two", MapSprite(r[0].pos)));
 
         Play.Enter();
         Assert.Equal(rooms, Floor());
@@ -102,6 +103,8 @@ public class DungeonTests
                 Assert.Equal(RoomStart.closed, special.RoomStart);
                 Assert.True(door.GetComponent<BoxCollider2D>().enabled);
                 Assert.NotNull(GameObject.Find("1/information"));
+                Engine.Seconds(0.6f);
+                Assert.Null(GameObject.Find("1/information"));
             }
 
             pay();

@@ -167,6 +167,7 @@ public class EnemyTests
         Player._attribute.Config.hp = 60;
         Battle.playerPos(InRoom(12, 2.5f));
         var mage = Spawn(90002, 18, 1);
+        Assert.Equal(500, Bar.sizeDelta.x);
         var fired = new List<(float time, int skill)>();
         int last = Battle._Bullet.Keys.DefaultIfEmpty().Max();
         for (float t = 0; t < 18; t += 1 / 60f)

@@ -44,6 +44,14 @@ public class FightTests
         Assert.Equal(RoomStart.safe_room, Map.GridData[0].RoomStart);
         Assert.All(grid.doorList, d => Assert.False(d.GetComponent<BoxCollider2D>().enabled));
         Assert.True(grid.goodsList[0].activeSelf);
+
+        // The reward (coins and a key in this room) lies on the floor; walking over it counts on the HUD.
+        Engine.Seconds(1);
+        Battle.playerPos(grid.goodsList[0].transform.position + new Vector3(-3, 1.5f));
+        Play.Walk(1, 0.8f);
+        Engine.Seconds(0.2f);
+        Assert.Equal(("5", "1"), (Play.Text(Hud + "money"), Play.Text(Hud + "key")));
+        Assert.Empty(grid.goodsList[0].transform.Cast<Transform>());
     }
 
     [Fact]

@@ -87,6 +87,24 @@ public class HomeTests
     }
 
     [Fact]
+    public void TheDifficultyIsKeptInTheSaveForTheNextLaunch()
+    {
+        var folder = Play.NewSaveFolder();
+        Play.Home(folder);
+        Assert.Equal(1, GameManager.Instance.difficultynum);
+        Play.Stick(Hud + "Keypad1", -1, 0);
+        Engine.Seconds(0.7f);
+        Play.Release(Hud + "Keypad1");
+        Engine.Frame();
+        Play.Tap(Hud + "KeyEBut");
+        Play.Tap(Hud + "KeyEBut");
+
+        Play.Home(folder);
+        Assert.Equal(3, GameManager.Instance.difficultynum);
+        Assert.Equal("3", Program.Find("GamePattern/num").GetComponent<SpriteRenderer>().sprite.name);
+    }
+
+    [Fact]
     public void ThePauseScreenShowsStatsAndItemsAndLeadsToSettingsOrTheTitle()
     {
         Play.Home();
@@ -115,7 +133,9 @@ public class HomeTests
         Play.Click(Hud + "playerDataBut");
         Play.Click("UICanvas/PlayerDataUI/GameSet");
         Assert.NotNull(GameObject.Find("UICanvas/UInode/GameSetingUI"));
+        Assert.Equal(0, GameManager._IsPauseSize);
         Play.Click("UICanvas/UInode/GameSetingUI/quit");
+        Assert.Equal(1, GameManager._IsPauseSize);
 
         Play.Click(Hud + "playerDataBut");
         Engine.Frame();

@@ -83,23 +83,32 @@ public class ItemTests
     }
 
     [Fact]
-    public void AOneUseItemShowsOnTheHudIsSwappedAndUsedWithItsButton()
+    public void OneUseItemsSwapOnTheHudAndEachUsedHasItsEffectAndIsKnownAfter()
     {
         Play.Home();
-        Touch(10202);
+        // Each cartridge fires the one it is paired with at start; pick the ones that fire a red (max hp +1) and a dark orange (atk -1).
+        var pairs = PropManager.Instance.AllRandomwork_drumDic;
+        int red = pairs.Single(p => p.Value == 10202).Key, orange = pairs.Single(p => p.Value == 10213).Key;
+        Touch(red);
         Assert.Equal("???", Play.Text(Hud + "oneProp"));
-        Touch(10202);
-        Assert.Equal(new[] { 10202 }, Battle._playerAttribute.OneProplist);
-        Assert.Single(Items.Cast<Transform>(), t => t.name == "10202");
+        Touch(orange);
+        Assert.Equal(new[] { orange }, Battle._playerAttribute.OneProplist);
+        Assert.Single(Items.Cast<Transform>(), t => t.name == red.ToString());
 
         Play.Tap(Hud + "OnePropBut");
         Assert.Empty(Battle._playerAttribute.OneProplist);
-        Assert.Equal("70/70", Play.Text(Hud + "hp"));
-        Assert.Equal("红色卡带", Play.Text(Hud + "BulletinDataObj/name"));
+        Assert.Equal(10, Stats.atk);
+        Assert.Equal("暗橙卡带", Play.Text(Hud + "BulletinDataObj/name"));
         Assert.Equal("???", Play.Text(Hud + "oneProp"));
 
-        Touch(10202);
+        Touch(red);
+        Play.Tap(Hud + "OnePropBut");
+        Assert.Equal("70/70", Play.Text(Hud + "hp"));
+        Assert.Equal("红色卡带", Play.Text(Hud + "BulletinDataObj/name"));
+        Touch(red);
         Assert.Equal("生命上限提升", Play.Text(Hud + "oneProp"));
+        Touch(orange);
+        Assert.Equal("攻击力降低", Play.Text(Hud + "oneProp"));
     }
 
     [Fact]

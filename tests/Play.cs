@@ -17,8 +17,9 @@ static class Play
         return dir;
     }
 
-    /// <summary>Boots the title scene and runs until the tables are loaded; random draws start from seed (null: as a launch does).</summary>
-    public static void Boot(string saveFolder = null, int? seed = 0)
+    /// <summary>Boots the title scene and runs until the tables are loaded; random draws start from seed (null: as a launch
+    /// does). Seed 5 builds a first floor that holds every special room the tests go into.</summary>
+    public static void Boot(string saveFolder = null, int? seed = 5)
     {
         Program.Boot(saveFolder ?? NewSaveFolder(), seed: seed);
         Engine.Frames(3);
@@ -27,7 +28,7 @@ static class Play
     public static void Click(string path) => Program.Click(Program.Find(path));
 
     /// <summary>Boots, clicks start and waits in the home hub.</summary>
-    public static void Home(string saveFolder = null, int? seed = 0)
+    public static void Home(string saveFolder = null, int? seed = 5)
     {
         Boot(saveFolder, seed);
         Click("UICanvas/GameStart/gameStart");
@@ -48,7 +49,7 @@ static class Play
     public static void Stick(string stick, float x, float y) => Program.Stick(Program.Find(stick), x, y);
 
     /// <summary>From the home hub, walks into StartGame and waits on floor 1.</summary>
-    public static void Enter(string saveFolder = null, int? seed = 0)
+    public static void Enter(string saveFolder = null, int? seed = 5)
     {
         Home(saveFolder, seed);
         Stick("UICanvas/BattleUI/Keypad1", 1, 0);
