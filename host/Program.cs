@@ -59,9 +59,10 @@ public static class Program
     {
         var c = line.Split(' ', 2);
         var rest = c.Length > 1 ? c[1] : "";
+        var words = rest.Split(' ');
         // The path before the last n words, and those words.
-        string PathBefore(int n) => string.Join(" ", rest.Split(' ').SkipLast(n));
-        string Value(int i) => rest.Split(' ')[^i];
+        string PathBefore(int n) => string.Join(" ", words.SkipLast(n));
+        string Value(int i) => words[^i];
         float Number(int i) => float.Parse(Value(i), CultureInfo.InvariantCulture);
         switch (c[0])
         {

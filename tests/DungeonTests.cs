@@ -144,8 +144,9 @@ public class DungeonTests
 
         // Cells are named by room type; the host picks the n-th active one of a name.
         var normals = Program.Find(SmallMap + "con").transform.Cast<Transform>().Where(t => t.gameObject.activeSelf && t.name == "normal").ToList();
-        Assert.InRange(normals.IndexOf(MapCell(far)), 1, 99);
-        Program.Run("click " + SmallMap + "con/normal[" + (normals.IndexOf(MapCell(far)) + 1) + "]/bg");
+        int nth = normals.IndexOf(MapCell(far)) + 1;
+        Assert.InRange(nth, 2, 100);
+        Program.Run("click " + SmallMap + "con/normal[" + nth + "]/bg");
         Engine.Seconds(1);
         Assert.Equal(far, Map.nowRoomPos);
         Assert.Equal(Map.Grid.GetComponent<GridMenuView>().portalDoor.transform.position.x, Play.PlayerAt.x, 0.2);

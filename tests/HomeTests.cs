@@ -69,15 +69,21 @@ public class HomeTests
         Assert.Equal(stopped, Play.PlayerAt.x);
     }
 
+    /// <summary>From the hub's start, walks left onto the difficulty object.</summary>
+    static void WalkToTheDifficulty()
+    {
+        Play.Stick(Hud + "Keypad1", -1, 0);
+        Engine.Seconds(0.7f);
+        Play.Release(Hud + "Keypad1");
+        Engine.Frame();
+    }
+
     [Fact]
     public void TheInteractButtonStepsTheDifficultyAroundItsSixSettings()
     {
         Play.Home();
         Assert.Null(GameObject.Find(Hud + "KeyEBut"));
-        Play.Stick(Hud + "Keypad1", -1, 0);
-        Engine.Seconds(0.7f);
-        Play.Release(Hud + "Keypad1");
-        Engine.Frame();
+        WalkToTheDifficulty();
 
         for (int i = 2; i <= 6; i++) Play.Tap(Hud + "KeyEBut");
         Assert.Equal(0, GameManager.Instance.difficultynum);
@@ -92,10 +98,7 @@ public class HomeTests
         var folder = Play.NewSaveFolder();
         Play.Home(folder);
         Assert.Equal(1, GameManager.Instance.difficultynum);
-        Play.Stick(Hud + "Keypad1", -1, 0);
-        Engine.Seconds(0.7f);
-        Play.Release(Hud + "Keypad1");
-        Engine.Frame();
+        WalkToTheDifficulty();
         Play.Tap(Hud + "KeyEBut");
         Play.Tap(Hud + "KeyEBut");
 
