@@ -40,12 +40,12 @@ public static class  Encryption
         // be one of these.
         byte[] keyArray = Encoding.UTF8.GetBytes(_keyValue);
         //使用RijndaelManaged实现AES加密算法
-        RijndaelManaged desEncrypt = new RijndaelManaged();
+        using RijndaelManaged desEncrypt = new RijndaelManaged();
         desEncrypt.Key = keyArray;
         // Mode and padding must be the same in ConductDecrypt, or saved text cannot be read back.
         desEncrypt.Mode = CipherMode.ECB;//加密模式
         desEncrypt.Padding = PaddingMode.PKCS7;//填充模式
-        ICryptoTransform cTransForm = desEncrypt.CreateEncryptor();
+        using ICryptoTransform cTransForm = desEncrypt.CreateEncryptor();
         byte[] toEncryptArray = Encoding.UTF8.GetBytes(_input);
         // PKCS7 pads to whole 16-byte blocks, e.g. 5 bytes become 16 and encode to 24 Base64
         // chars, while 16 bytes become 32 and encode to 44.
@@ -78,11 +78,11 @@ public static class  Encryption
     static string ConductDecrypt(string _valueDense, string _keyValue)
     {
         byte[] keyArray = Encoding.UTF8.GetBytes(_keyValue);
-        RijndaelManaged desEncrypt = new RijndaelManaged();
+        using RijndaelManaged desEncrypt = new RijndaelManaged();
         desEncrypt.Key = keyArray;
         desEncrypt.Mode = CipherMode.ECB;//加密模式
         desEncrypt.Padding = PaddingMode.PKCS7;//填充模式
-        ICryptoTransform cTransForm = desEncrypt.CreateDecryptor();
+        using ICryptoTransform cTransForm = desEncrypt.CreateDecryptor();
         // Input that is not Base64 throws FormatException; a wrong key or damaged data throws
         // CryptographicException on the padding check.
         byte[] toEncryptArray = System.Convert.FromBase64String(_valueDense);

@@ -121,7 +121,7 @@ public class GameManager : MonoBehaviour
             _instance.gameObject.name = "GameManager";
             DontDestroyOnLoad(_instance.gameObject);
         }
-        else
+        else if (_instance != this)
         {
             Destroy(gameObject);
             return;
@@ -221,7 +221,7 @@ public class GameManager : MonoBehaviour
         }));
     }
 
-    IEnumerator openTimeCoroutines(float time, Action action)
+    public IEnumerator openTimeCoroutines(float time, Action action)
     {
         yield return new WaitForSeconds(time);
         action.Invoke();

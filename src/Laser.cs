@@ -82,7 +82,7 @@ public class Laser : SkillBullet
 
         if (_bulletCfg[_spellNum - 1]["prop1002"] != null && _bulletCfg[_spellNum - 1]["prop1002"].Value<bool>())
         {
-            m = m | LayerMask.NameToLayer("Enemy");
+            m = m | (1 << LayerMask.NameToLayer("Enemy"));
         }
         // _targetPos is passed as a direction with a range of 99. On a miss, data keeps only the
         // origin, no line is built, and no end effect spawns.
@@ -115,8 +115,8 @@ public class Laser : SkillBullet
                 // the collider gives a vector from the surface to that point, which is used as the
                 // normal. For a hit on a flat wall facing +x, the offset is (1, 0), and the
                 // reflection flips the x of the direction.
-                Vector3 hitSideCollider=collider.ClosestPoint(hitpoint + (_rolePos - _targetPos).normalized);
-                Vector3 side= hitpoint + (_rolePos - _targetPos).normalized-hitSideCollider;
+                Vector3 hitSideCollider=collider.ClosestPoint(hitpoint - _targetPos.normalized);
+                Vector3 side= hitpoint - _targetPos.normalized-hitSideCollider;
 
                 Vector3 normal = Vector3.zero;
 

@@ -114,16 +114,9 @@ public class MachineMenuView : MonoBehaviour
                                 gameObject.layer = LayerMask.NameToLayer("PlayerNOCollide");
                                 GetComponent<AnimatorEnd>().aniAction = () =>
                                 {
-                                    isyes = false;
-                                isanimator = true;
-                                GetComponent<Animator>().SetTrigger("isboom");
-                                gameObject.layer = LayerMask.NameToLayer("PlayerNOCollide");
-                                GetComponent<AnimatorEnd>().aniAction = () =>
-                                {
                                         gameObject.SetActive(false);
                                         BattleManagers.Instance.PlaySkill(10015, transform.position + new Vector3(0, 1), Vector2.zero,
                                   null, RoleSide.player);
-                                };
                                 };
                             };
                         }
@@ -300,7 +293,7 @@ public class MachineMenuView : MonoBehaviour
                              transform.position);
                 }
             }
-            return;
+            isyes = false;
         }
         if (machineEnum == MachineEnum.hp && isyes == true)
         {

@@ -156,7 +156,7 @@ public class MapManager
             roomDataTypesk[0].RoomObj.transform.position = new Vector2(9999, 9999);
             for (int k = 0; k < roomDataTypesk.Count; k++)
             {
-                roomListlist.Add(roomDataTypesk[0]);
+                roomListlist.Add(roomDataTypesk[k]);
             }
 
             return;

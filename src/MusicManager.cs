@@ -42,7 +42,7 @@ public class MusicManager :MonoBehaviour
         }
         else
         {
-            Destroy(this);
+            Destroy(gameObject);
         }
     }
 
@@ -75,6 +75,7 @@ public class MusicManager :MonoBehaviour
     public void StopAllMusic()
     {
         Debug.Log("停止播放所有的音频");
+        BgmNname = "";
         BGmusicList.Stop();
         for (int i = 0; i < SoundList.Count; i++)
         {
@@ -89,9 +90,10 @@ public class MusicManager :MonoBehaviour
     string BgmNname = "";
     public AudioSource playBgLoop(string musicname)
     {
-        // Stopping does not clear BgmNname.
+        // Stopping clears BgmNname, so the same track can be asked for again.
         if (musicname == "")
         {
+            BgmNname = "";
             BGmusicList.Stop();
             return BGmusicList;
         }
@@ -108,11 +110,11 @@ public class MusicManager :MonoBehaviour
             AudioClipDic.Add(musicname, ac);
         }
         // The clip is assigned and played after a 0.1 second delay, not immediately.
-        GameManager.Instance.openTimeCoroutine(0.1f, () => {
+        StartCoroutine(GameManager.Instance.openTimeCoroutines(0.1f, () => {
             BGmusicList.clip = AudioClipDic[musicname];
             BGmusicList.loop = true;
             BGmusicList.Play();
-        });
+        }));
         Debug.Log("播放BGM" + musicname);
         return BGmusicList;
     }
@@ -136,6 +138,7 @@ public class MusicManager :MonoBehaviour
         {
             return null;
         }
+        musicNameList.Add(musicname);
         if (!AudioClipDic.ContainsKey(musicname))
         {
             AudioClipDic.Add(musicname, PoolBeManager.Instance.loadMusic(musicUrl + "sound/" + musicname));

@@ -347,8 +347,8 @@ public class NormalBullet : SkillBullet
         // Wall checks run only for the stop and next end types.
         if (bulletEndType==BulletEndEnum.stop||bulletEndType==BulletEndEnum.next)
         {
-            // Radius 0.3 against Traversable and Furniture. Every overlapping collider casts a new
-            // SkillSpell toward its closest point.
+            // Radius 0.3 against Traversable and Furniture. The first overlapping collider casts a
+            // new SkillSpell toward its closest point and ends the bullet.
             var hits = Physics2D.OverlapCircleAll(_transform.position, 0.3f, layerMask2);
 
             //检测是否碰壁
@@ -368,6 +368,7 @@ public class NormalBullet : SkillBullet
                     skillSpell.action(_transform.position, hits[i].ClosestPoint(_transform.position));
                     bulletEndEffects(_transform.position);
                     bulletEnd(_transform);
+                    return;
                 }
             }
             
@@ -411,6 +412,7 @@ public class NormalBullet : SkillBullet
                 skillSpell.action(_transform.position, _targetPos);
                 bulletEndEffects(_transform.position);
                 bulletEnd(_transform);
+                return;
             }
         }
         if (bulletEndType==BulletEndEnum.stop||bulletEndType==BulletEndEnum.next)

@@ -178,7 +178,7 @@ public class PatMenuView
         if (_patState == PatStateEnum.move && _attribute.Config.id == 1004)
         {
             time1004dt += dt;
-            // The dash lasts at most 5 s; hitting any listed layer within 0.5 units fires 10022 at
+            // Each dash lasts at most 5 s; hitting any listed layer within 0.5 units fires 10022 at
             // zero offset and hides the pet until the cooldown completes.
             if (time1004dt < 5)
             {
@@ -187,6 +187,7 @@ public class PatMenuView
                 if ((bool)Physics2D.OverlapCircle(_transform.position, 0.5f, layerMask))
                 {
                     playSkill(10022, Vector2.zero);
+                    time1004dt = 0;
                     _patState = PatStateEnum.normal;
                     ((Component)_transform).gameObject.SetActive(false);
                 }
@@ -195,8 +196,6 @@ public class PatMenuView
             {
                 // On timeout no skill fires, but the cooldown is still started.
                 _skillShooters[10022].updateCD();
-                // time1004dt is only reset here, so after a hit the next dash keeps the time
-                // already used.
                 time1004dt = 0;
                 _patState = PatStateEnum.normal;
             }

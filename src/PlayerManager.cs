@@ -457,8 +457,7 @@ public class PlayerManager : Role
         else
         {
             poss[0] = start;
-            // The miss end point is dir * 99 from the world origin, not from start.
-            poss[1] = dir * 99;
+            poss[1] = start + dir * 99;
             Atkline.SetPositions(poss);
         }
 
@@ -766,7 +765,7 @@ public class PlayerManager : Role
             {
                 _Controller.move(new Vector3(0, 0, 0), dt, true);
             }
-
+            return;
         }
 
         if (PlayerState == PlayerState.sprint)

@@ -87,6 +87,7 @@ public class PoolBeManager : MonoBehaviour
     public Transform spawnObj(string url, string name, Vector3 scale)
     {
         Transform obj = spawnObj(url, name);
+        if (obj == null) return null;
         obj.localScale = scale;
         return obj;
     }
@@ -95,6 +96,7 @@ public class PoolBeManager : MonoBehaviour
     public Transform spawnObj(string url, string name, Vector3 scale, Vector3 pos)
     {
         Transform obj = spawnObj(url, name);
+        if (obj == null) return null;
         obj.localScale = scale;
         obj.position = pos;
         return obj;
@@ -105,6 +107,7 @@ public class PoolBeManager : MonoBehaviour
     {
         //生成一个物体加载到物体群组
         Transform obj = spawnObj(url, name);
+        if (obj == null) return null;
         if (Parent != null)
         {
             obj.SetParent(Parent);

@@ -994,7 +994,7 @@ public class PropManager : MonoBehaviour
 
         BulletinMenuView.Instance.inifData(GameManager.Instance.PropObjURL + "/" + AllPropDicData[id].url,
             AllPropDicData[rid].name, AllPropDicData[rid].effect);
-        GameManager.Instance.openTimeCoroutine(3, () => { BulletinMenuView.Instance.inifDataEnd(); });
+        GameManager.Instance.openTimeCoroutine(3, () => { if (BulletinMenuView.Instance != null) BulletinMenuView.Instance.inifDataEnd(); });
 
         // The id is taken out of the held list before the effect runs, so a second call with the
         // same id returns at the check above.

@@ -163,11 +163,12 @@ public abstract class Role
     }
     /// <summary>
     /// Time is added before the callbacks run, so an expiry check inside actionTime sees this
-    /// frame's total. Callbacks remove their own entry from roleBuffDic while this loop is running.
+    /// frame's total. Callbacks remove their own entry from roleBuffDic while this loop is running,
+    /// so it runs from the last entry down and none is skipped.
     /// </summary>
     public void UpdateBuff(float dt)
     {
-        for (int i = 0; i < roleBuffDic.Count; i++)
+        for (int i = roleBuffDic.Count - 1; i >= 0; i--)
         {
             roleBuffDic[i].time += dt;
             if (roleBuffDic[i].action != null)
@@ -520,7 +521,7 @@ public abstract class Role
     public void speedUP(float t, float s)
     {
         Debug.Log("加速");
-        if (roleBuffList.Contains(RoleBuff.Charm))
+        if (roleBuffList.Contains(RoleBuff.speedup))
             return;
         RoleBuffAction roleBuffAction = new RoleBuffAction();
         roleBuffAction.buff = RoleBuff.speedup;

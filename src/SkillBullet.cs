@@ -68,12 +68,12 @@ public abstract class SkillBullet
             // _spellNum counts from 1, so spell number 1 uses entry 0 of bulletCfg.
             if (_bulletCfg[_spellNum - 1]["speed"]!=null)
             {
-                speed = _bulletCfg[_spellNum - 1]["speed"].Value<int>();
+                speed = _bulletCfg[_spellNum - 1]["speed"].Value<float>();
             }
 
             if (_bulletCfg[_spellNum - 1]["range"]!=null)
             {
-                range = _bulletCfg[_spellNum - 1]["range"].Value<int>();
+                range = _bulletCfg[_spellNum - 1]["range"].Value<float>();
             }
         }
 

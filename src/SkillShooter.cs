@@ -136,7 +136,7 @@ public class SkillShooter
         // until startSkill resets skillnode.
         if (skillNodes.Count <= skillnode)
         {
-            Debug.LogError("有剩余的动画节点" + skillnode + 1);
+            Debug.LogError("有剩余的动画节点" + (skillnode + 1));
             return;
         }
         //方便实时修改状态
@@ -268,9 +268,10 @@ public class SkillShooter
         //如果技能被重启，就清空
         if (skillEndAction!=null)
         {
-            skillEndAction.Invoke();
-            // The callback is cleared before any rerun, so it fires once per start.
+            // The callback is cleared before it runs, so it fires once per start and may set a new one.
+            Action endAction = skillEndAction;
             skillEndAction = null;
+            endAction.Invoke();
         }
         
     }

@@ -144,9 +144,7 @@ public class SkillSpell
     // 检测范围Tag 检测目标
     public void examineTag(JObject jObject, Vector3 _pos, Vector3 _TagPos)
     {
-        // "range" is read as an int and widened, so a fractional range in config is truncated,
-        // e.g. 2.7 gives 2.
-        float range = jObject["range"].Value<int>();
+        float range = jObject["range"].Value<float>();
         int isActivate = jObject["skill_t"].Value<int>();
         int bullet_tag = jObject["bullet_tag"].Value<int>();
         int affectSide = jObject["affect_side"].Value<int>();
@@ -737,8 +735,7 @@ public class SkillSpell
     public void clearBullet(JObject _bulletCfg, Vector3 _pos)
     {
         float range = _bulletCfg["range"].Value<float>();
-        // Both layer values are computed but never used. Any bullet of either side that has not
-        // ended and lies within 3 units is ended, and the config range is ignored.
+        // Only the other side's bullets (by layer) that have not ended and lie within range are ended.
         LayerMask layer = (LayerMask)LayerMask.NameToLayer("EnemyBullet");
         if (_roleSide == RoleSide.enemy)
         {
@@ -750,7 +747,7 @@ public class SkillSpell
         List<SkillBullet> bulletList = new List<SkillBullet>();
         foreach (SkillBullet item in BattleManagers.Instance._Bullet.Values)
         {
-            if (!item._end && item._transform != null && Vector2.Distance(item._transform.position, _pos) < 3f)
+            if (!item._end && item._transform != null && item._transform.gameObject.layer == layer && Vector2.Distance(item._transform.position, _pos) < range)
             {
                 bulletList.Add(item);
             }

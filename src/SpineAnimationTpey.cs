@@ -198,9 +198,7 @@ public class SpineAnimationTpey
             Debug.Log("Image/spineToolImage/" + spriteUrl[i]);
 
             var newimg = UnityEngine.Object.Instantiate(Resources.Load<Sprite>("Image/10001/" + spriteUrl[i]));
-            // Every key is looked up in visorSlot[0]; the later entries of visorSlot are never
-            // read.
-            int slotIndex = skeleton.FindSlotIndex(visorSlot[0]);
+            int slotIndex = skeleton.FindSlotIndex(visorSlot[i]);
             var sourceAttachment = visorSkin.GetAttachment(slotIndex, visorKey[i]);//这里得到图片
             var kmat = g.GetComponent<MeshRenderer>().material;
          

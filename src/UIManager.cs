@@ -57,6 +57,7 @@ public class UIManager : MonoBehaviour
         {
             foreach (string key in UIList.Keys)
             {
+               if (UIList[key] != null)
                UIList[key].SetActive(false);
             }
             UIList[url].SetActive(true);

@@ -54,9 +54,7 @@ public class enemy_90002 : EnemyMenuView
                 dtime = 0;
                 for (int i = 0; i < 15; i++)
                 {
-                    // The angles rotate the enemy's world position, so the ring's orientation
-                    // depends on where the enemy stands.
-                    var v = Quaternion.AngleAxis(24 * i + x, new Vector3(0, 0, 1)) * _transform.position;
+                    var v = Quaternion.AngleAxis(24 * i + x, new Vector3(0, 0, 1)) * Vector3.right;
                     v = v.normalized;
                     playSkill(skillid, v);
                 }
@@ -71,7 +69,7 @@ public class enemy_90002 : EnemyMenuView
                 x += 18;
                 for (int i = 0; i < 4; i++)
                 {
-                    var v = Quaternion.AngleAxis(90 * i + x, new Vector3(0, 0, 1)) * _transform.position;
+                    var v = Quaternion.AngleAxis(90 * i + x, new Vector3(0, 0, 1)) * Vector3.right;
                     playSkill(10014, v.normalized);
                 }
             }

@@ -13,11 +13,12 @@ public class horologeObj : MonoBehaviour
     /// </summary>
     private void Update()
     {
-        imgList[0].sprite= timeSpr[System.DateTime.Now.Hour/10];
-        imgList[1].sprite = timeSpr[System.DateTime.Now.Hour % 10];
-        imgList[2].sprite = timeSpr[System.DateTime.Now.Minute/10];
-        imgList[3].sprite = timeSpr[System.DateTime.Now.Minute%10];
-        imgList[4].sprite = timeSpr[System.DateTime.Now.Second / 10];
-        imgList[5].sprite = timeSpr[System.DateTime.Now.Second%10];
+        System.DateTime now = System.DateTime.Now;
+        imgList[0].sprite= timeSpr[now.Hour/10];
+        imgList[1].sprite = timeSpr[now.Hour % 10];
+        imgList[2].sprite = timeSpr[now.Minute/10];
+        imgList[3].sprite = timeSpr[now.Minute%10];
+        imgList[4].sprite = timeSpr[now.Second / 10];
+        imgList[5].sprite = timeSpr[now.Second%10];
     }
 }

@@ -14,8 +14,7 @@ public class testSkill : MonoBehaviour
         // Starts 0.5 to the right and casts left, so it finds hits within half a unit either side.
         if (Physics2D.Raycast(origin + new Vector3(0.5f, 0), Vector2.left, 1, layer))
         {
-            // The line is drawn to the right, away from the ray's direction.
-            Debug.DrawLine(origin + new Vector3(0.5f, 0), origin + new Vector3(0.5f, 0) + Vector3.right, Color.green, 5);
+            Debug.DrawLine(origin + new Vector3(0.5f, 0), origin + new Vector3(0.5f, 0) + Vector3.left, Color.green, 5);
             Debug.Log("左");
         }
         if (Physics2D.Raycast(origin + new Vector3(0, 0.5f), Vector2.down, 1, layer))
