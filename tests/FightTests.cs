@@ -152,10 +152,16 @@ public class FightTests
 
         Engine.Seconds(1.1f);
         player._attribute.Config.hp = 5;
+        Play.Stick(Hud + "Keypad1", 1, 0);
+        Engine.Frames(2);
         player.Wound(10, 1, Play.PlayerAt + Vector3.right);
         Assert.Equal(PlayerState.die, player.PlayerState);
         Assert.Equal(0.2f, Time.timeScale);
-        Engine.Seconds(5);
+        float x = Play.PlayerAt.x;
+        Engine.Seconds(1);
+        Assert.Equal(x, Play.PlayerAt.x);
+        Play.Release(Hud + "Keypad1");
+        Engine.Seconds(4);
         Assert.Equal(PlayerState.end, player.PlayerState);
         Assert.NotNull(GameObject.Find(Map.Grid.name + "/Obj/1000"));
         Engine.Seconds(6);

@@ -145,6 +145,12 @@ public class HomeTests
         Play.Click("UICanvas/PlayerDataUI/quitMainScene");
         Engine.Frame();
         Assert.Equal("main", SceneManager.GetActiveScene().name);
+
+        Engine.Frame();
+        Play.Click("UICanvas/GameStart/gameStart");
+        Engine.Seconds(1.5f);
+        Assert.Equal("home", SceneManager.GetActiveScene().name);
+        Assert.True(Program.Find("MusicManager/bgm").GetComponent<AudioSource>().isPlaying);
     }
 
     [Fact]

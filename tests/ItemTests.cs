@@ -49,6 +49,30 @@ public class ItemTests
         Play.Release(Hud + "Keypad2");
         Assert.Equal(3, Battle._Bullet.Values.Skip(before).Count(b => b._roleSide == RoleSide.player));
         Assert.Equal("三连弹", Play.Text(Hud + "BulletinDataObj/name"));
+
+        Battle.addRole(Play.PlayerAt + new Vector3(-5, 0), 10001, null); // a turret on the left, its first shot due in 0.5 s
+        Engine.Seconds(0.5f);
+        Touch(1017); // a parry, its end 0.3 s on (then each 3 s), ends the enemies' shots near the player, not the player's own
+        Engine.Seconds(0.15f); // so the shot is near as it ends
+        before = Battle._Bullet.Count;
+        Play.Stick(Hud + "Keypad2", 1, 0);
+        Engine.Frames(2);
+        Play.Release(Hud + "Keypad2");
+        Engine.Seconds(0.5f);
+        Assert.Equal(3, Battle._Bullet.Values.Skip(before).Count(b => b._roleSide == RoleSide.player && !b._end));
+        Assert.Equal("70/70", Play.Text(Hud + "hp"));
+
+        Touch(1039);
+        var dasher = Battle._PatList.Values.Single(p => p._attribute.Config.id == 1004);
+        for (int i = 0; i < 2; i++) // from the left wall each dash crosses the hall in 3 s and ends on the far wall, the pet hidden for its 3 s cooldown
+        {
+            Play.Walk(-1, 4);
+            Play.Stick(Hud + "Keypad2", 1, 0);
+            Engine.Seconds(0.1f);
+            Play.Release(Hud + "Keypad2");
+            Engine.Seconds(3.5f);
+            Assert.False(dasher._transform.gameObject.activeSelf);
+        }
     }
 
     [Fact]

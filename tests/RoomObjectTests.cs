@@ -212,6 +212,15 @@ public class RoomObjectTests
         Bomb(hp.position.x - 1, () => Random.Range(0, 3) > 0);
         Assert.False(hp.gameObject.activeSelf);
         Assert.True(Loot > 0);
+
+        Into(RoomEnum.black); // a working bank that is bombed takes 5 of the saved money once and goes
+        bank = Obj("bank");
+        Play.Save["money"] = 10;
+        Bomb(bank.position.x - 1);
+        Assert.False(bank.gameObject.activeSelf);
+        Assert.Equal(5, (int)Play.Save["money"]);
+        Bomb(bank.position.x - 1);
+        Assert.Equal(5, (int)Play.Save["money"]);
     }
 
     [Fact]
