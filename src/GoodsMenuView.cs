@@ -193,7 +193,7 @@ public class GoodsMenuView : MonoBehaviour
             }
 
             // Shuffled so the first d entries form a random pick.
-            rind = GameTool.GetRandomList(rind);                                       
+            rind = GameTool.GetRandomList(list);                                       
             ///箱子里随机刷新若干道具
              d = UnityEngine.Random.Range(_mixGoodsNum, _goodsNum + 1);
             for (int i = 0; i < d; i++)

@@ -57,8 +57,8 @@ public class UIManager : MonoBehaviour
         {
             foreach (string key in UIList.Keys)
             {
-               if (UIList[key] != null)
-               UIList[key].SetActive(false);
+                if (UIList[key] != null)
+                    UIList[key].SetActive(false);
             }
             UIList[url].SetActive(true);
             UIList[url].GetComponent<UIBase>().inifData();
