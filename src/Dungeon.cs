@@ -135,7 +135,7 @@ class Dungeon
         {
             Vector2 vector = rooms[i].pos + new Vector2(1, 0);
             Vector2 vector2 = rooms[i].pos + new Vector2(-1, 0);
-            if (map.ContainsKey(vector) && (int)map[vector].roomType == 0)
+            if (map.ContainsKey(vector) && map[vector].roomType == RoomEnum.none)
             {
                 list.Add(map[vector]);
             }
@@ -144,7 +144,7 @@ class Dungeon
                 num--;
             }
 
-            if (map.ContainsKey(vector2) && (int)map[vector2].roomType == 0)
+            if (map.ContainsKey(vector2) && map[vector2].roomType == RoomEnum.none)
             {
                 list.Add(map[vector2]);
             }
@@ -193,13 +193,13 @@ class Dungeon
         Vector2 vector = rooms.pos + new Vector2(1, 0);
         Vector2 vector2 = rooms.pos + new Vector2(-1, 0);
 
-        if (map.ContainsKey(vector) && (int)map[vector].roomType == 0)
+        if (map.ContainsKey(vector) && map[vector].roomType == RoomEnum.none)
         {
             room = map[vector];
         }
 
         // When both sides are open the left one wins, since it is checked last.
-        if (map.ContainsKey(vector2) && (int)map[vector2].roomType == 0)
+        if (map.ContainsKey(vector2) && map[vector2].roomType == RoomEnum.none)
         {
             room = map[vector2];
         }
@@ -236,12 +236,12 @@ class Dungeon
             List<RoomBase> list = new List<RoomBase>();
             vector = room.pos + new Vector2(0, 1);
             vector2 = room.pos + new Vector2(0, -1);
-            if (map.ContainsKey(vector) && (int)map[vector].roomType == 0)
+            if (map.ContainsKey(vector) && map[vector].roomType == RoomEnum.none)
             {
                 list.Add(map[vector]);
             }
 
-            if (map.ContainsKey(vector2) && (int)map[vector2].roomType == 0)
+            if (map.ContainsKey(vector2) && map[vector2].roomType == RoomEnum.none)
             {
                 list.Add(map[vector2]);
             }
@@ -403,7 +403,7 @@ class Dungeon
                             item.left = false;
                         }
                     }
-                    else if ((int)map[item.pos + new Vector2(-1, 0)].roomType == 0)
+                    else if (map[item.pos + new Vector2(-1, 0)].roomType == RoomEnum.none)
                     {
                         item.left = false;
                     }
@@ -423,7 +423,7 @@ class Dungeon
                             item.right = false;
                         }
                     }
-                    else if ((int)map[item.pos + new Vector2(1, 0)].roomType == 0)
+                    else if (map[item.pos + new Vector2(1, 0)].roomType == RoomEnum.none)
                     {
                         item.right = false;
                     }
@@ -468,13 +468,13 @@ class Dungeon
         for (int i = 0; i < roomBase.Count; i++)
         {
             Vector2 vector = roomBase[i].pos + new Vector2(1, 0);
-            if (map.ContainsKey(vector) && (int)map[vector].roomType == 0)
+            if (map.ContainsKey(vector) && map[vector].roomType == RoomEnum.none)
             {
                 list.Add(map[vector]);
             }
 
             vector = roomBase[i].pos + new Vector2(-1, 0);
-            if (map.ContainsKey(vector) && (int)map[vector].roomType == 0)
+            if (map.ContainsKey(vector) && map[vector].roomType == RoomEnum.none)
             {
                 list.Add(map[vector]);
             }
@@ -526,13 +526,13 @@ class Dungeon
         for (int i = 0; i < roomBase.Count; i++)
         {
             Vector2 vector = roomBase[i].pos + new Vector2(1, 0);
-            if (map.ContainsKey(vector) && (int)map[vector].roomType == 0)
+            if (map.ContainsKey(vector) && map[vector].roomType == RoomEnum.none)
             {
                 list.Add(map[vector]);
             }
 
             vector = roomBase[i].pos + new Vector2(-1, 0);
-            if (map.ContainsKey(vector) && (int)map[vector].roomType == 0)
+            if (map.ContainsKey(vector) && map[vector].roomType == RoomEnum.none)
             {
                 list.Add(map[vector]);
             }
@@ -583,13 +583,13 @@ class Dungeon
         for (int i = 0; i < roomBase.Count; i++)
         {
             Vector2 vector = roomBase[i].pos + new Vector2(1, 0);
-            if (map.ContainsKey(vector) && (int)map[vector].roomType == 0)
+            if (map.ContainsKey(vector) && map[vector].roomType == RoomEnum.none)
             {
                 list.Add(map[vector]);
             }
 
             vector = roomBase[i].pos + new Vector2(-1, 0);
-            if (map.ContainsKey(vector) && (int)map[vector].roomType == 0)
+            if (map.ContainsKey(vector) && map[vector].roomType == RoomEnum.none)
             {
                 list.Add(map[vector]);
             }
@@ -640,13 +640,13 @@ class Dungeon
         for (int i = 0; i < roomBase.Count; i++)
         {
             Vector2 vector = roomBase[i].pos + new Vector2(1, 0);
-            if (map.ContainsKey(vector) && (int)map[vector].roomType == 0)
+            if (map.ContainsKey(vector) && map[vector].roomType == RoomEnum.none)
             {
                 list.Add(map[vector]);
             }
 
             vector = roomBase[i].pos + new Vector2(-1, 0);
-            if (map.ContainsKey(vector) && (int)map[vector].roomType == 0)
+            if (map.ContainsKey(vector) && map[vector].roomType == RoomEnum.none)
             {
                 list.Add(map[vector]);
             }
@@ -699,13 +699,13 @@ class Dungeon
         for (int i = 0; i < roomBase.Count; i++)
         {
             Vector2 vector = roomBase[i].pos + new Vector2(1, 0);
-            if (map.ContainsKey(vector) && (int)map[vector].roomType == 0)
+            if (map.ContainsKey(vector) && map[vector].roomType == RoomEnum.none)
             {
                 list.Add(map[vector]);
             }
 
             vector = roomBase[i].pos + new Vector2(-1, 0);
-            if (map.ContainsKey(vector) && (int)map[vector].roomType == 0)
+            if (map.ContainsKey(vector) && map[vector].roomType == RoomEnum.none)
             {
                 list.Add(map[vector]);
             }
@@ -755,13 +755,13 @@ class Dungeon
         for (int i = 0; i < roomBase.Count; i++)
         {
             Vector2 vector = roomBase[i].pos + new Vector2(1, 0);
-            if (map.ContainsKey(vector) && (int)map[vector].roomType == 0)
+            if (map.ContainsKey(vector) && map[vector].roomType == RoomEnum.none)
             {
                 list.Add(map[vector]);
             }
 
             vector = roomBase[i].pos + new Vector2(-1, 0);
-            if (map.ContainsKey(vector) && (int)map[vector].roomType == 0)
+            if (map.ContainsKey(vector) && map[vector].roomType == RoomEnum.none)
             {
                 list.Add(map[vector]);
             }
@@ -812,13 +812,13 @@ class Dungeon
         for (int i = 0; i < roomBase.Count; i++)
         {
             Vector2 vector = roomBase[i].pos + new Vector2(1, 0);
-            if (map.ContainsKey(vector) && (int)map[vector].roomType == 0)
+            if (map.ContainsKey(vector) && map[vector].roomType == RoomEnum.none)
             {
                 list.Add(map[vector]);
             }
 
             vector = roomBase[i].pos + new Vector2(-1, 0);
-            if (map.ContainsKey(vector) && (int)map[vector].roomType == 0)
+            if (map.ContainsKey(vector) && map[vector].roomType == RoomEnum.none)
             {
                 list.Add(map[vector]);
             }
@@ -869,13 +869,13 @@ class Dungeon
         for (int i = 0; i < roomBase.Count; i++)
         {
             Vector2 vector = roomBase[i].pos + new Vector2(1, 0);
-            if (map.ContainsKey(vector) && (int)map[vector].roomType == 0)
+            if (map.ContainsKey(vector) && map[vector].roomType == RoomEnum.none)
             {
                 list.Add(map[vector]);
             }
 
             vector = roomBase[i].pos + new Vector2(-1, 0);
-            if (map.ContainsKey(vector) && (int)map[vector].roomType == 0)
+            if (map.ContainsKey(vector) && map[vector].roomType == RoomEnum.none)
             {
                 list.Add(map[vector]);
             }
@@ -926,13 +926,13 @@ class Dungeon
         for (int i = 0; i < roomBase.Count; i++)
         {
             Vector2 vector = roomBase[i].pos + new Vector2(1, 0);
-            if (map.ContainsKey(vector) && (int)map[vector].roomType == 0)
+            if (map.ContainsKey(vector) && map[vector].roomType == RoomEnum.none)
             {
                 list.Add(map[vector]);
             }
 
             vector = roomBase[i].pos + new Vector2(-1, 0);
-            if (map.ContainsKey(vector) && (int)map[vector].roomType == 0)
+            if (map.ContainsKey(vector) && map[vector].roomType == RoomEnum.none)
             {
                 list.Add(map[vector]);
             }
