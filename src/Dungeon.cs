@@ -72,10 +72,10 @@ class Dungeon
             {
                 // With roomNums 10 this looks at groups 8, 7 and 6; needs roomNums of at least 4
                 // or the lookup throws.
-                int num = roomNums - (2 + i);
-                if (roomLists[num][0].roomType == RoomEnum.normal)
+                int groupIndex = roomNums - (2 + i);
+                if (roomLists[groupIndex][0].roomType == RoomEnum.normal)
                 {
-                    forwardRoom.Add(roomLists[num]);
+                    forwardRoom.Add(roomLists[groupIndex]);
                 }
             }
         }
@@ -127,30 +127,30 @@ class Dungeon
         // Reseeding from seed and storing the next draw makes the whole layout repeat for the same
         // starting seed.
         ran = new System.Random(seed);
-        int num = ran.Next(3, 5);
+        int roomsToAdd = ran.Next(3, 5);
         seed = ran.Next();
 
         List<RoomBase> list = new List<RoomBase>();
         for (int i = 0; i < rooms.Count; i++)
         {
-            Vector2 vector = rooms[i].pos + new Vector2(1, 0);
-            Vector2 vector2 = rooms[i].pos + new Vector2(-1, 0);
-            if (map.ContainsKey(vector) && map[vector].roomType == RoomEnum.none)
+            Vector2 rightPos = rooms[i].pos + new Vector2(1, 0);
+            Vector2 leftPos = rooms[i].pos + new Vector2(-1, 0);
+            if (map.ContainsKey(rightPos) && map[rightPos].roomType == RoomEnum.none)
             {
-                list.Add(map[vector]);
+                list.Add(map[rightPos]);
             }
             else
             {
-                num--;
+                roomsToAdd--;
             }
 
-            if (map.ContainsKey(vector2) && map[vector2].roomType == RoomEnum.none)
+            if (map.ContainsKey(leftPos) && map[leftPos].roomType == RoomEnum.none)
             {
-                list.Add(map[vector2]);
+                list.Add(map[leftPos]);
             }
             else
             {
-                num--;
+                roomsToAdd--;
             }
         }
 
@@ -158,7 +158,7 @@ class Dungeon
         list = GameTool.GetRandomList<RoomBase>(list);
         for (int i = 0; i < list.Count; i++)
         {
-            if (i < num)
+            if (i < roomsToAdd)
             {
                 // Stops as soon as the room budget is reached, even mid-list.
                 if (roomNums == roomNumMax)
@@ -166,15 +166,15 @@ class Dungeon
                     return;
                 }
 
-                List<RoomBase> rooms1 = new List<RoomBase>();
-                Vector2 vector = list[i].pos;
-                map[vector].roomType = RoomEnum.normal;
-                map[vector].right = true;
-                map[vector].left = true;
-                rooms1.Add(map[vector]);
-                roomLists.Add(roomNums, rooms1);
+                List<RoomBase> newGroup = new List<RoomBase>();
+                Vector2 pos = list[i].pos;
+                map[pos].roomType = RoomEnum.normal;
+                map[pos].right = true;
+                map[pos].left = true;
+                newGroup.Add(map[pos]);
+                roomLists.Add(roomNums, newGroup);
                 roomNums++;
-                forwardRoom.Add(rooms1);
+                forwardRoom.Add(newGroup);
             }
         }
     }
@@ -183,25 +183,25 @@ class Dungeon
     /// Grows one cell sideways. Roll 0 adds nothing, 1 adds a single room, 2 or 3 add a two-cell
     /// corner going up or down.
     /// </summary>
-    void CreateNextRoom(RoomBase rooms)
+    void CreateNextRoom(RoomBase fromRoom)
     {
         ran = new System.Random(seed);
-        int num = ran.Next(0, 4);
+        int roll = ran.Next(0, 4);
         seed = ran.Next();
 
         RoomBase room = null;
-        Vector2 vector = rooms.pos + new Vector2(1, 0);
-        Vector2 vector2 = rooms.pos + new Vector2(-1, 0);
+        Vector2 rightPos = fromRoom.pos + new Vector2(1, 0);
+        Vector2 leftPos = fromRoom.pos + new Vector2(-1, 0);
 
-        if (map.ContainsKey(vector) && map[vector].roomType == RoomEnum.none)
+        if (map.ContainsKey(rightPos) && map[rightPos].roomType == RoomEnum.none)
         {
-            room = map[vector];
+            room = map[rightPos];
         }
 
         // When both sides are open the left one wins, since it is checked last.
-        if (map.ContainsKey(vector2) && map[vector2].roomType == RoomEnum.none)
+        if (map.ContainsKey(leftPos) && map[leftPos].roomType == RoomEnum.none)
         {
-            room = map[vector2];
+            room = map[leftPos];
         }
 
         if (room == null)
@@ -214,36 +214,36 @@ class Dungeon
             return;
         }
 
-        if (num == 0)//不创建房间
+        if (roll == 0)//不创建房间
         {
             return;
         }
-        else if (num == 1)//创建死路
+        else if (roll == 1)//创建死路
         {
-            List<RoomBase> rooms1 = new List<RoomBase>();
-            Vector2 vector7 = room.pos;
-            map[vector7].roomType = RoomEnum.normal;
-            map[vector7].right = true;
-            map[vector7].left = true;
-            rooms1.Add(map[vector7]);
-            roomLists.Add(roomNums, rooms1);
+            List<RoomBase> newGroup = new List<RoomBase>();
+            Vector2 pos = room.pos;
+            map[pos].roomType = RoomEnum.normal;
+            map[pos].right = true;
+            map[pos].left = true;
+            newGroup.Add(map[pos]);
+            roomLists.Add(roomNums, newGroup);
             roomNums++;
 
-            forwardRoom.Add(rooms1);
+            forwardRoom.Add(newGroup);
         }
         else//创建拐角
         {
             List<RoomBase> list = new List<RoomBase>();
-            vector = room.pos + new Vector2(0, 1);
-            vector2 = room.pos + new Vector2(0, -1);
-            if (map.ContainsKey(vector) && map[vector].roomType == RoomEnum.none)
+            Vector2 upPos = room.pos + new Vector2(0, 1);
+            Vector2 downPos = room.pos + new Vector2(0, -1);
+            if (map.ContainsKey(upPos) && map[upPos].roomType == RoomEnum.none)
             {
-                list.Add(map[vector]);
+                list.Add(map[upPos]);
             }
 
-            if (map.ContainsKey(vector2) && map[vector2].roomType == RoomEnum.none)
+            if (map.ContainsKey(downPos) && map[downPos].roomType == RoomEnum.none)
             {
-                list.Add(map[vector2]);
+                list.Add(map[downPos]);
             }
 
             if (list.Count == 0)
@@ -252,29 +252,29 @@ class Dungeon
             }
 
             list = GameTool.GetRandomList(list);
-            List<RoomBase> rooms1 = new List<RoomBase>();
+            List<RoomBase> newGroup = new List<RoomBase>();
             // Keeps the upper cell first in the group, matching the start room's ordering.
             if (list[0].pos.y > room.pos.y)
             {
-                rooms1.Add(list[0]);
-                rooms1.Add(room);
+                newGroup.Add(list[0]);
+                newGroup.Add(room);
             }
             else
             {
-                rooms1.Add(room);
-                rooms1.Add(list[0]);
+                newGroup.Add(room);
+                newGroup.Add(list[0]);
             }
 
-            for (int i = 0; i < rooms1.Count; i++)
+            for (int i = 0; i < newGroup.Count; i++)
             {
-                rooms1[i].roomType = RoomEnum.normal;
-                rooms1[i].right = true;
-                rooms1[i].left = true;
+                newGroup[i].roomType = RoomEnum.normal;
+                newGroup[i].right = true;
+                newGroup[i].left = true;
             }
 
-            roomLists.Add(roomNums, rooms1);
+            roomLists.Add(roomNums, newGroup);
             roomNums++;
-            forwardRoom.Add(rooms1);
+            forwardRoom.Add(newGroup);
         }
     }
 
