@@ -463,20 +463,20 @@ class Dungeon
             return;
         }
 
-        List<RoomBase> roomBase = roomLists[roomNumsid];
+        List<RoomBase> group = roomLists[roomNumsid];
         List<RoomBase> list = new List<RoomBase>();
-        for (int i = 0; i < roomBase.Count; i++)
+        for (int i = 0; i < group.Count; i++)
         {
-            Vector2 vector = roomBase[i].pos + new Vector2(1, 0);
-            if (map.ContainsKey(vector) && map[vector].roomType == RoomEnum.none)
+            Vector2 sidePos = group[i].pos + new Vector2(1, 0);
+            if (map.ContainsKey(sidePos) && map[sidePos].roomType == RoomEnum.none)
             {
-                list.Add(map[vector]);
+                list.Add(map[sidePos]);
             }
 
-            vector = roomBase[i].pos + new Vector2(-1, 0);
-            if (map.ContainsKey(vector) && map[vector].roomType == RoomEnum.none)
+            sidePos = group[i].pos + new Vector2(-1, 0);
+            if (map.ContainsKey(sidePos) && map[sidePos].roomType == RoomEnum.none)
             {
-                list.Add(map[vector]);
+                list.Add(map[sidePos]);
             }
         }
 
@@ -487,23 +487,23 @@ class Dungeon
         }
 
         list = GameTool.GetRandomList<RoomBase>(list);
-        Vector2 vector2 = list[0].pos;
-        map[vector2].roomType = RoomEnum.end;
+        Vector2 newPos = list[0].pos;
+        map[newPos].roomType = RoomEnum.end;
         // The new room opens only toward the group it hangs from.
-        if (roomBase[0].pos.x > map[vector2].pos.x)
+        if (group[0].pos.x > map[newPos].pos.x)
         {
-            map[vector2].left = false;
-            map[vector2].right = true;
+            map[newPos].left = false;
+            map[newPos].right = true;
         }
         else
         {
-            map[vector2].left = true;
-            map[vector2].right = false;
+            map[newPos].left = true;
+            map[newPos].right = false;
         }
 
-        List<RoomBase> rooms1 = new List<RoomBase>();
-        rooms1.Add(map[vector2]);
-        roomLists.Add(roomNums, rooms1);
+        List<RoomBase> newGroup = new List<RoomBase>();
+        newGroup.Add(map[newPos]);
+        roomLists.Add(roomNums, newGroup);
         roomNums++;
     }
 
@@ -514,27 +514,27 @@ class Dungeon
             return;
         }
 
-        List<RoomBase> roomBase = roomLists[roomNumsid];
+        List<RoomBase> group = roomLists[roomNumsid];
 
-        if (roomBase[0].roomType != RoomEnum.normal)
+        if (group[0].roomType != RoomEnum.normal)
         {
             CreateNextBoxRoom(roomNumsid - 1);
             return;
         }
 
         List<RoomBase> list = new List<RoomBase>();
-        for (int i = 0; i < roomBase.Count; i++)
+        for (int i = 0; i < group.Count; i++)
         {
-            Vector2 vector = roomBase[i].pos + new Vector2(1, 0);
-            if (map.ContainsKey(vector) && map[vector].roomType == RoomEnum.none)
+            Vector2 sidePos = group[i].pos + new Vector2(1, 0);
+            if (map.ContainsKey(sidePos) && map[sidePos].roomType == RoomEnum.none)
             {
-                list.Add(map[vector]);
+                list.Add(map[sidePos]);
             }
 
-            vector = roomBase[i].pos + new Vector2(-1, 0);
-            if (map.ContainsKey(vector) && map[vector].roomType == RoomEnum.none)
+            sidePos = group[i].pos + new Vector2(-1, 0);
+            if (map.ContainsKey(sidePos) && map[sidePos].roomType == RoomEnum.none)
             {
-                list.Add(map[vector]);
+                list.Add(map[sidePos]);
             }
         }
 
@@ -545,22 +545,22 @@ class Dungeon
         }
 
         list = GameTool.GetRandomList<RoomBase>(list);
-        Vector2 vector2 = list[0].pos;
-        map[vector2].roomType = RoomEnum.box;
-        if (roomBase[0].pos.x > map[vector2].pos.x)
+        Vector2 newPos = list[0].pos;
+        map[newPos].roomType = RoomEnum.box;
+        if (group[0].pos.x > map[newPos].pos.x)
         {
-            map[vector2].left = false;
-            map[vector2].right = true;
+            map[newPos].left = false;
+            map[newPos].right = true;
         }
         else
         {
-            map[vector2].left = true;
-            map[vector2].right = false;
+            map[newPos].left = true;
+            map[newPos].right = false;
         }
 
-        List<RoomBase> rooms1 = new List<RoomBase>();
-        rooms1.Add(map[vector2]);
-        roomLists.Add(roomNums, rooms1);
+        List<RoomBase> newGroup = new List<RoomBase>();
+        newGroup.Add(map[newPos]);
+        roomLists.Add(roomNums, newGroup);
         roomNums++;
     }
 
@@ -571,27 +571,27 @@ class Dungeon
             return;
         }
 
-        List<RoomBase> roomBase = roomLists[roomNumsid];
+        List<RoomBase> group = roomLists[roomNumsid];
 
-        if (roomBase[0].roomType != RoomEnum.normal)
+        if (group[0].roomType != RoomEnum.normal)
         {
             CreateNextShopRoom(roomNumsid - 1);
             return;
         }
 
         List<RoomBase> list = new List<RoomBase>();
-        for (int i = 0; i < roomBase.Count; i++)
+        for (int i = 0; i < group.Count; i++)
         {
-            Vector2 vector = roomBase[i].pos + new Vector2(1, 0);
-            if (map.ContainsKey(vector) && map[vector].roomType == RoomEnum.none)
+            Vector2 sidePos = group[i].pos + new Vector2(1, 0);
+            if (map.ContainsKey(sidePos) && map[sidePos].roomType == RoomEnum.none)
             {
-                list.Add(map[vector]);
+                list.Add(map[sidePos]);
             }
 
-            vector = roomBase[i].pos + new Vector2(-1, 0);
-            if (map.ContainsKey(vector) && map[vector].roomType == RoomEnum.none)
+            sidePos = group[i].pos + new Vector2(-1, 0);
+            if (map.ContainsKey(sidePos) && map[sidePos].roomType == RoomEnum.none)
             {
-                list.Add(map[vector]);
+                list.Add(map[sidePos]);
             }
         }
 
@@ -602,22 +602,22 @@ class Dungeon
         }
 
         list = GameTool.GetRandomList<RoomBase>(list);
-        Vector2 vector2 = list[0].pos;
-        map[vector2].roomType = RoomEnum.shop;
-        if (roomBase[0].pos.x > map[vector2].pos.x)
+        Vector2 newPos = list[0].pos;
+        map[newPos].roomType = RoomEnum.shop;
+        if (group[0].pos.x > map[newPos].pos.x)
         {
-            map[vector2].left = false;
-            map[vector2].right = true;
+            map[newPos].left = false;
+            map[newPos].right = true;
         }
         else
         {
-            map[vector2].left = true;
-            map[vector2].right = false;
+            map[newPos].left = true;
+            map[newPos].right = false;
         }
 
-        List<RoomBase> rooms1 = new List<RoomBase>();
-        rooms1.Add(map[vector2]);
-        roomLists.Add(roomNums, rooms1);
+        List<RoomBase> newGroup = new List<RoomBase>();
+        newGroup.Add(map[newPos]);
+        roomLists.Add(roomNums, newGroup);
         roomNums++;
     }
 
@@ -628,27 +628,27 @@ class Dungeon
             return;
         }
 
-        List<RoomBase> roomBase = roomLists[roomNumsid];
+        List<RoomBase> group = roomLists[roomNumsid];
 
-        if (roomBase[0].roomType != RoomEnum.normal)
+        if (group[0].roomType != RoomEnum.normal)
         {
             CreateNextGoodsRoom(roomNumsid - 1);
             return;
         }
 
         List<RoomBase> list = new List<RoomBase>();
-        for (int i = 0; i < roomBase.Count; i++)
+        for (int i = 0; i < group.Count; i++)
         {
-            Vector2 vector = roomBase[i].pos + new Vector2(1, 0);
-            if (map.ContainsKey(vector) && map[vector].roomType == RoomEnum.none)
+            Vector2 sidePos = group[i].pos + new Vector2(1, 0);
+            if (map.ContainsKey(sidePos) && map[sidePos].roomType == RoomEnum.none)
             {
-                list.Add(map[vector]);
+                list.Add(map[sidePos]);
             }
 
-            vector = roomBase[i].pos + new Vector2(-1, 0);
-            if (map.ContainsKey(vector) && map[vector].roomType == RoomEnum.none)
+            sidePos = group[i].pos + new Vector2(-1, 0);
+            if (map.ContainsKey(sidePos) && map[sidePos].roomType == RoomEnum.none)
             {
-                list.Add(map[vector]);
+                list.Add(map[sidePos]);
             }
         }
 
@@ -659,22 +659,22 @@ class Dungeon
         }
 
         list = GameTool.GetRandomList<RoomBase>(list);
-        Vector2 vector2 = list[0].pos;
-        map[vector2].roomType = RoomEnum.goods;
-        if (roomBase[0].pos.x > map[vector2].pos.x)
+        Vector2 newPos = list[0].pos;
+        map[newPos].roomType = RoomEnum.goods;
+        if (group[0].pos.x > map[newPos].pos.x)
         {
-            map[vector2].left = false;
-            map[vector2].right = true;
+            map[newPos].left = false;
+            map[newPos].right = true;
         }
         else
         {
-            map[vector2].left = true;
-            map[vector2].right = false;
+            map[newPos].left = true;
+            map[newPos].right = false;
         }
 
-        List<RoomBase> rooms1 = new List<RoomBase>();
-        rooms1.Add(map[vector2]);
-        roomLists.Add(roomNums, rooms1);
+        List<RoomBase> newGroup = new List<RoomBase>();
+        newGroup.Add(map[newPos]);
+        roomLists.Add(roomNums, newGroup);
         roomNums++;
     }
 
@@ -686,28 +686,28 @@ class Dungeon
             return;
         }
 
-        List<RoomBase> roomBase = roomLists[roomNumsid];
+        List<RoomBase> group = roomLists[roomNumsid];
 
         // Hidden rooms may also hang off the start room, unlike the other special rooms.
-        if (roomBase[0].roomType != RoomEnum.normal && roomBase[0].roomType != RoomEnum.start)
+        if (group[0].roomType != RoomEnum.normal && group[0].roomType != RoomEnum.start)
         {
             CreateNextHideRoom(roomNumsid - 1);
             return;
         }
 
         List<RoomBase> list = new List<RoomBase>();
-        for (int i = 0; i < roomBase.Count; i++)
+        for (int i = 0; i < group.Count; i++)
         {
-            Vector2 vector = roomBase[i].pos + new Vector2(1, 0);
-            if (map.ContainsKey(vector) && map[vector].roomType == RoomEnum.none)
+            Vector2 sidePos = group[i].pos + new Vector2(1, 0);
+            if (map.ContainsKey(sidePos) && map[sidePos].roomType == RoomEnum.none)
             {
-                list.Add(map[vector]);
+                list.Add(map[sidePos]);
             }
 
-            vector = roomBase[i].pos + new Vector2(-1, 0);
-            if (map.ContainsKey(vector) && map[vector].roomType == RoomEnum.none)
+            sidePos = group[i].pos + new Vector2(-1, 0);
+            if (map.ContainsKey(sidePos) && map[sidePos].roomType == RoomEnum.none)
             {
-                list.Add(map[vector]);
+                list.Add(map[sidePos]);
             }
         }
 
@@ -718,22 +718,22 @@ class Dungeon
         }
 
         list = GameTool.GetRandomList<RoomBase>(list);
-        Vector2 vector2 = list[0].pos;
-        map[vector2].roomType = RoomEnum.hide;
-        if (roomBase[0].pos.x > map[vector2].pos.x)
+        Vector2 newPos = list[0].pos;
+        map[newPos].roomType = RoomEnum.hide;
+        if (group[0].pos.x > map[newPos].pos.x)
         {
-            map[vector2].left = false;
-            map[vector2].right = true;
+            map[newPos].left = false;
+            map[newPos].right = true;
         }
         else
         {
-            map[vector2].left = true;
-            map[vector2].right = false;
+            map[newPos].left = true;
+            map[newPos].right = false;
         }
 
-        List<RoomBase> rooms1 = new List<RoomBase>();
-        rooms1.Add(map[vector2]);
-        roomLists.Add(roomNums, rooms1);
+        List<RoomBase> newGroup = new List<RoomBase>();
+        newGroup.Add(map[newPos]);
+        roomLists.Add(roomNums, newGroup);
         roomNums++;
     }
     void CreateNextBlackRoom(int roomNumsid)
@@ -743,27 +743,27 @@ class Dungeon
             return;
         }
 
-        List<RoomBase> roomBase = roomLists[roomNumsid];
+        List<RoomBase> group = roomLists[roomNumsid];
 
-        if (roomBase[0].roomType != RoomEnum.normal)
+        if (group[0].roomType != RoomEnum.normal)
         {
             CreateNextBlackRoom(roomNumsid - 1);
             return;
         }
 
         List<RoomBase> list = new List<RoomBase>();
-        for (int i = 0; i < roomBase.Count; i++)
+        for (int i = 0; i < group.Count; i++)
         {
-            Vector2 vector = roomBase[i].pos + new Vector2(1, 0);
-            if (map.ContainsKey(vector) && map[vector].roomType == RoomEnum.none)
+            Vector2 sidePos = group[i].pos + new Vector2(1, 0);
+            if (map.ContainsKey(sidePos) && map[sidePos].roomType == RoomEnum.none)
             {
-                list.Add(map[vector]);
+                list.Add(map[sidePos]);
             }
 
-            vector = roomBase[i].pos + new Vector2(-1, 0);
-            if (map.ContainsKey(vector) && map[vector].roomType == RoomEnum.none)
+            sidePos = group[i].pos + new Vector2(-1, 0);
+            if (map.ContainsKey(sidePos) && map[sidePos].roomType == RoomEnum.none)
             {
-                list.Add(map[vector]);
+                list.Add(map[sidePos]);
             }
         }
 
@@ -774,22 +774,22 @@ class Dungeon
         }
 
         list = GameTool.GetRandomList<RoomBase>(list);
-        Vector2 vector2 = list[0].pos;
-        map[vector2].roomType = RoomEnum.black;
-        if (roomBase[0].pos.x > map[vector2].pos.x)
+        Vector2 newPos = list[0].pos;
+        map[newPos].roomType = RoomEnum.black;
+        if (group[0].pos.x > map[newPos].pos.x)
         {
-            map[vector2].left = false;
-            map[vector2].right = true;
+            map[newPos].left = false;
+            map[newPos].right = true;
         }
         else
         {
-            map[vector2].left = true;
-            map[vector2].right = false;
+            map[newPos].left = true;
+            map[newPos].right = false;
         }
 
-        List<RoomBase> rooms1 = new List<RoomBase>();
-        rooms1.Add(map[vector2]);
-        roomLists.Add(roomNums, rooms1);
+        List<RoomBase> newGroup = new List<RoomBase>();
+        newGroup.Add(map[newPos]);
+        roomLists.Add(roomNums, newGroup);
         roomNums++;
     }
 
@@ -800,27 +800,27 @@ class Dungeon
             return;
         }
 
-        List<RoomBase> roomBase = roomLists[roomNumsid];
+        List<RoomBase> group = roomLists[roomNumsid];
 
-        if (roomBase[0].roomType != RoomEnum.normal)
+        if (group[0].roomType != RoomEnum.normal)
         {
             CreateNextRunRoom(roomNumsid - 1);
             return;
         }
 
         List<RoomBase> list = new List<RoomBase>();
-        for (int i = 0; i < roomBase.Count; i++)
+        for (int i = 0; i < group.Count; i++)
         {
-            Vector2 vector = roomBase[i].pos + new Vector2(1, 0);
-            if (map.ContainsKey(vector) && map[vector].roomType == RoomEnum.none)
+            Vector2 sidePos = group[i].pos + new Vector2(1, 0);
+            if (map.ContainsKey(sidePos) && map[sidePos].roomType == RoomEnum.none)
             {
-                list.Add(map[vector]);
+                list.Add(map[sidePos]);
             }
 
-            vector = roomBase[i].pos + new Vector2(-1, 0);
-            if (map.ContainsKey(vector) && map[vector].roomType == RoomEnum.none)
+            sidePos = group[i].pos + new Vector2(-1, 0);
+            if (map.ContainsKey(sidePos) && map[sidePos].roomType == RoomEnum.none)
             {
-                list.Add(map[vector]);
+                list.Add(map[sidePos]);
             }
         }
 
@@ -831,22 +831,22 @@ class Dungeon
         }
 
         list = GameTool.GetRandomList<RoomBase>(list);
-        Vector2 vector2 = list[0].pos;
-        map[vector2].roomType = RoomEnum.run;
-        if (roomBase[0].pos.x > map[vector2].pos.x)
+        Vector2 newPos = list[0].pos;
+        map[newPos].roomType = RoomEnum.run;
+        if (group[0].pos.x > map[newPos].pos.x)
         {
-            map[vector2].left = false;
-            map[vector2].right = true;
+            map[newPos].left = false;
+            map[newPos].right = true;
         }
         else
         {
-            map[vector2].left = true;
-            map[vector2].right = false;
+            map[newPos].left = true;
+            map[newPos].right = false;
         }
 
-        List<RoomBase> rooms1 = new List<RoomBase>();
-        rooms1.Add(map[vector2]);
-        roomLists.Add(roomNums, rooms1);
+        List<RoomBase> newGroup = new List<RoomBase>();
+        newGroup.Add(map[newPos]);
+        roomLists.Add(roomNums, newGroup);
         roomNums++;
     }
 
@@ -857,27 +857,27 @@ class Dungeon
             return;
         }
 
-        List<RoomBase> roomBase = roomLists[roomNumsid];
+        List<RoomBase> group = roomLists[roomNumsid];
 
-        if (roomBase[0].roomType != RoomEnum.normal)
+        if (group[0].roomType != RoomEnum.normal)
         {
             CreateNextchallengeRoom(roomNumsid - 1);
             return;
         }
 
         List<RoomBase> list = new List<RoomBase>();
-        for (int i = 0; i < roomBase.Count; i++)
+        for (int i = 0; i < group.Count; i++)
         {
-            Vector2 vector = roomBase[i].pos + new Vector2(1, 0);
-            if (map.ContainsKey(vector) && map[vector].roomType == RoomEnum.none)
+            Vector2 sidePos = group[i].pos + new Vector2(1, 0);
+            if (map.ContainsKey(sidePos) && map[sidePos].roomType == RoomEnum.none)
             {
-                list.Add(map[vector]);
+                list.Add(map[sidePos]);
             }
 
-            vector = roomBase[i].pos + new Vector2(-1, 0);
-            if (map.ContainsKey(vector) && map[vector].roomType == RoomEnum.none)
+            sidePos = group[i].pos + new Vector2(-1, 0);
+            if (map.ContainsKey(sidePos) && map[sidePos].roomType == RoomEnum.none)
             {
-                list.Add(map[vector]);
+                list.Add(map[sidePos]);
             }
         }
 
@@ -888,22 +888,22 @@ class Dungeon
         }
 
         list = GameTool.GetRandomList<RoomBase>(list);
-        Vector2 vector2 = list[0].pos;
-        map[vector2].roomType = RoomEnum.challenge;
-        if (roomBase[0].pos.x > map[vector2].pos.x)
+        Vector2 newPos = list[0].pos;
+        map[newPos].roomType = RoomEnum.challenge;
+        if (group[0].pos.x > map[newPos].pos.x)
         {
-            map[vector2].left = false;
-            map[vector2].right = true;
+            map[newPos].left = false;
+            map[newPos].right = true;
         }
         else
         {
-            map[vector2].left = true;
-            map[vector2].right = false;
+            map[newPos].left = true;
+            map[newPos].right = false;
         }
 
-        List<RoomBase> rooms1 = new List<RoomBase>();
-        rooms1.Add(map[vector2]);
-        roomLists.Add(roomNums, rooms1);
+        List<RoomBase> newGroup = new List<RoomBase>();
+        newGroup.Add(map[newPos]);
+        roomLists.Add(roomNums, newGroup);
         roomNums++;
     }
 
@@ -914,27 +914,27 @@ class Dungeon
             return;
         }
 
-        List<RoomBase> roomBase = roomLists[roomNumsid];
+        List<RoomBase> group = roomLists[roomNumsid];
 
-        if (roomBase[0].roomType != RoomEnum.normal)
+        if (group[0].roomType != RoomEnum.normal)
         {
             CreateNextRestRoom(roomNumsid - 1);
             return;
         }
 
         List<RoomBase> list = new List<RoomBase>();
-        for (int i = 0; i < roomBase.Count; i++)
+        for (int i = 0; i < group.Count; i++)
         {
-            Vector2 vector = roomBase[i].pos + new Vector2(1, 0);
-            if (map.ContainsKey(vector) && map[vector].roomType == RoomEnum.none)
+            Vector2 sidePos = group[i].pos + new Vector2(1, 0);
+            if (map.ContainsKey(sidePos) && map[sidePos].roomType == RoomEnum.none)
             {
-                list.Add(map[vector]);
+                list.Add(map[sidePos]);
             }
 
-            vector = roomBase[i].pos + new Vector2(-1, 0);
-            if (map.ContainsKey(vector) && map[vector].roomType == RoomEnum.none)
+            sidePos = group[i].pos + new Vector2(-1, 0);
+            if (map.ContainsKey(sidePos) && map[sidePos].roomType == RoomEnum.none)
             {
-                list.Add(map[vector]);
+                list.Add(map[sidePos]);
             }
         }
 
@@ -945,22 +945,22 @@ class Dungeon
         }
 
         list = GameTool.GetRandomList<RoomBase>(list);
-        Vector2 vector2 = list[0].pos;
-        map[vector2].roomType = RoomEnum.rest;
-        if (roomBase[0].pos.x > map[vector2].pos.x)
+        Vector2 newPos = list[0].pos;
+        map[newPos].roomType = RoomEnum.rest;
+        if (group[0].pos.x > map[newPos].pos.x)
         {
-            map[vector2].left = false;
-            map[vector2].right = true;
+            map[newPos].left = false;
+            map[newPos].right = true;
         }
         else
         {
-            map[vector2].left = true;
-            map[vector2].right = false;
+            map[newPos].left = true;
+            map[newPos].right = false;
         }
 
-        List<RoomBase> rooms1 = new List<RoomBase>();
-        rooms1.Add(map[vector2]);
-        roomLists.Add(roomNums, rooms1);
+        List<RoomBase> newGroup = new List<RoomBase>();
+        newGroup.Add(map[newPos]);
+        roomLists.Add(roomNums, newGroup);
         roomNums++;
     }
 
