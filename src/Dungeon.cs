@@ -29,14 +29,14 @@ class Dungeon
     /// <summary>
     /// Positions outside the map report none instead of throwing.
     /// </summary>
-    public RoomEnum getRoomData(Vector2 vector2)
+    public RoomEnum getRoomData(Vector2 pos)
     {
-        if (!map.ContainsKey(vector2))
+        if (!map.ContainsKey(pos))
         {
             return RoomEnum.none;
         }
 
-        return map[vector2].roomType;
+        return map[pos].roomType;
     }
 
     /// <summary>
@@ -317,18 +317,18 @@ class Dungeon
 
         // Roughly 30% down room, 29% up room, the rest neither; uses Unity's random, so it does
         // not follow the seed.
-        int xx = UnityEngine.Random.Range(0, 100);
-        if (xx < 30)
+        int roll = UnityEngine.Random.Range(0, 100);
+        if (roll < 30)
         {
             CreateNextDownRoom();
         }
-        else if (xx > 70)
+        else if (roll > 70)
         {
             CreateNextUPRoom();
         }
 
-         xx = UnityEngine.Random.Range(0, 100);
-        if (xx > 50)
+         roll = UnityEngine.Random.Range(0, 100);
+        if (roll > 50)
         {
             CreateNextBlackRoom(roomNums - 1);
 
@@ -338,19 +338,19 @@ class Dungeon
         // Clears any cell not listed in roomLists, undoing marks that never joined a group.
         foreach (var item in map.Values)
         {
-            bool isbefore = false;
-            foreach (var roomlits in roomLists.Values)
+            bool isListed = false;
+            foreach (var group in roomLists.Values)
             {
-                for (int i = 0; i < roomlits.Count; i++)
+                for (int i = 0; i < group.Count; i++)
                 {
-                    if (item.pos == roomlits[i].pos)
+                    if (item.pos == group[i].pos)
                     {
-                        isbefore = true;
+                        isListed = true;
                     }
                 }
             }
 
-            if (!isbefore)
+            if (!isListed)
             {
                 item.roomType = RoomEnum.none;
                 item.left = false;
@@ -443,11 +443,11 @@ class Dungeon
     {
         InitializeDungeon(1, 1);
         List<RoomBase> rooms = new List<RoomBase>();
-        Vector2 vector7 = new Vector2(0, 0);
-        map[vector7].roomType = RoomEnum.arena;
-        map[vector7].right = false;
-        map[vector7].left = false;
-        rooms.Add(map[vector7]);
+        Vector2 pos = new Vector2(0, 0);
+        map[pos].roomType = RoomEnum.arena;
+        map[pos].right = false;
+        map[pos].left = false;
+        rooms.Add(map[pos]);
         roomLists.Add(roomNums, rooms);
     }
 
@@ -968,53 +968,51 @@ class Dungeon
     {
         // Fixed off-grid key; creating both an up and a down room would throw on the duplicate
         // key, so FinishDungeon picks one at most.
-        Vector2 vector = new Vector2(999, 999);
+        Vector2 offGridPos = new Vector2(999, 999);
 
         RoomBase roomBase = new RoomBase();
-        roomBase.pos = vector;
+        roomBase.pos = offGridPos;
         roomBase.roomType = RoomEnum.none;
-        map.Add(vector, roomBase);
+        map.Add(offGridPos, roomBase);
 
 
         List<RoomBase> roomBase1 = new List<RoomBase>();
 
 
-        Vector2 vector22 = new Vector2(999, 999);
-        roomBase1.Add(map[vector22]);
+        roomBase1.Add(map[new Vector2(999, 999)]);
 
-        Vector2 vector2 = roomBase1[0].pos;
-        map[vector2].left = false;
-        map[vector2].right = false;
-        map[vector2].roomType = RoomEnum.up;
+        Vector2 pos = roomBase1[0].pos;
+        map[pos].left = false;
+        map[pos].right = false;
+        map[pos].roomType = RoomEnum.up;
 
-        List<RoomBase> rooms1 = new List<RoomBase>();
-        rooms1.Add(map[vector2]);
-        roomLists.Add(roomNums, rooms1);
+        List<RoomBase> newGroup = new List<RoomBase>();
+        newGroup.Add(map[pos]);
+        roomLists.Add(roomNums, newGroup);
         roomNums++;
     }
 
     void CreateNextDownRoom()
     {
-        Vector2 vector = new Vector2(999, 999);
+        Vector2 offGridPos = new Vector2(999, 999);
 
         RoomBase roomBase = new RoomBase();
-        roomBase.pos = vector;
+        roomBase.pos = offGridPos;
         roomBase.roomType = RoomEnum.none;
-        map.Add(vector, roomBase);
+        map.Add(offGridPos, roomBase);
 
 
         List<RoomBase> roomBase1 = new List<RoomBase>();
-        Vector2 vector22 = new Vector2(999, 999);
-        roomBase1.Add(map[vector22]);
+        roomBase1.Add(map[new Vector2(999, 999)]);
 
-        Vector2 vector2 = roomBase1[0].pos;
-        map[vector2].left = false;
-        map[vector2].right = false;
-        map[vector2].roomType = RoomEnum.down;
+        Vector2 pos = roomBase1[0].pos;
+        map[pos].left = false;
+        map[pos].right = false;
+        map[pos].roomType = RoomEnum.down;
 
-        List<RoomBase> rooms1 = new List<RoomBase>();
-        rooms1.Add(map[vector2]);
-        roomLists.Add(roomNums, rooms1);
+        List<RoomBase> newGroup = new List<RoomBase>();
+        newGroup.Add(map[pos]);
+        roomLists.Add(roomNums, newGroup);
         roomNums++;
     }
 }
