@@ -55,49 +55,49 @@ public class PropManager : MonoBehaviour
         // Sorts every config into its pool, working on clones so that url prefixes and flags such
         // as isplay do not change the shared config. Every id also goes into AllPropDicData, and a
         // duplicate id throws there.
-        foreach (var one in GameManager.Instance.config._PropsConfigs.Values)
+        foreach (var config in GameManager.Instance.config._PropsConfigs.Values)
         {
-            var h = (PropConfig) one.Clone();
+            var clone = (PropConfig) config.Clone();
 
             // Type 9 is pickups, 10 is boxes and 11 is cartridges; every other type counts as
             // equipment. Id 10011 stays out of the random pickup pool, and id 1041 stays out of
             // the equipment pools because it is the filler item given when a pool runs dry.
-            if (one.PropType == 9)
+            if (config.PropType == 9)
             {
-                h.url = "goods/" + h.url;
-                if (h.id != 10011)
+                clone.url = "goods/" + clone.url;
+                if (clone.id != 10011)
                 {
-                    AllGoodsDic.Add(h);
+                    AllGoodsDic.Add(clone);
                 }
                 
             }
-            else if (one.PropType == 10)
+            else if (config.PropType == 10)
             {
-                h.url = "box/" + h.url;
+                clone.url = "box/" + clone.url;
 
-                AllBoxDic.Add(h);
+                AllBoxDic.Add(clone);
             }
-            else if (one.PropType == 11)
+            else if (config.PropType == 11)
             {
-                h.url = "zhentong/" + h.url;
-                Allwork_drumDic.Add(h);
+                clone.url = "zhentong/" + clone.url;
+                Allwork_drumDic.Add(clone);
             }
-            else if (one.id != 1041)
+            else if (config.id != 1041)
             {
-                AllPropDic.Add(h.id, h);
-                PlayerNoPorpDic.Add(h);
+                AllPropDic.Add(clone.id, clone);
+                PlayerNoPorpDic.Add(clone);
             }
             
-            AllPropDicData.Add(h.id, h);
+            AllPropDicData.Add(clone.id, clone);
         }
 
         // Maps each cartridge to a shuffled partner. Entry i of the original list maps to entry i
         // of the shuffled list, so the two lists must keep the same length and order, and every id
         // gets exactly one partner. The mapping is fixed for as long as this manager lives.
-        var RandomwList = GameTool.GetRandomList(Allwork_drumDic);
-        for (int i = 0; i < RandomwList.Count; i++)
+        var shuffledList = GameTool.GetRandomList(Allwork_drumDic);
+        for (int i = 0; i < shuffledList.Count; i++)
         {
-            AllRandomwork_drumDic.Add(Allwork_drumDic[i].id, RandomwList[i].id);
+            AllRandomwork_drumDic.Add(Allwork_drumDic[i].id, shuffledList[i].id);
         }
     }
 
