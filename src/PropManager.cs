@@ -109,15 +109,15 @@ public class PropManager : MonoBehaviour
             // The upper bound is exclusive, so this yields 0..Count, one value more than the
             // pickup list holds. That extra value becomes a cartridge roll. With 9 pickups, each
             // pick is a cartridge with odds of 1 in 10.
-            var id = Random.Range(0, AllGoodsDic.Count + 1);
-            if (id == AllGoodsDic.Count)
+            var index = Random.Range(0, AllGoodsDic.Count + 1);
+            if (index == AllGoodsDic.Count)
             {
-                id = Random.Range(0, Allwork_drumDic.Count);
-                PropConfigs.Add(Allwork_drumDic[id]);
+                index = Random.Range(0, Allwork_drumDic.Count);
+                PropConfigs.Add(Allwork_drumDic[index]);
             }
             else
             {
-                if (AllGoodsDic[id].id == 10011)
+                if (AllGoodsDic[index].id == 10011)
                 {
                     // Excluded results are rerolled by stepping i back. The loop then never ends
                     // if every candidate is excluded, for example when ismoney is false and the
@@ -130,14 +130,14 @@ public class PropManager : MonoBehaviour
                 // coin pickups.
                 if (!ismoney)
                 {
-                    if (AllGoodsDic[id].id == 10008 || AllGoodsDic[id].id == 10009 || AllGoodsDic[id].id == 10010)
+                    if (AllGoodsDic[index].id == 10008 || AllGoodsDic[index].id == 10009 || AllGoodsDic[index].id == 10010)
                     {
                         i--;
                         continue;
                     }
                 }
 
-                PropConfigs.Add(AllGoodsDic[id]);
+                PropConfigs.Add(AllGoodsDic[index]);
             }
         }
 
@@ -149,8 +149,8 @@ public class PropManager : MonoBehaviour
         var PropConfigs = new List<PropConfig>();
         for (int i = 0; i < num; i++)
         {
-            var id = Random.Range(0, AllBoxDic.Count);
-            PropConfigs.Add(AllBoxDic[id]);
+            var index = Random.Range(0, AllBoxDic.Count);
+            PropConfigs.Add(AllBoxDic[index]);
         }
 
         return PropConfigs;
@@ -165,28 +165,28 @@ public class PropManager : MonoBehaviour
     {
         var PropConfigs = new List<PropConfig>();
 
-        var PropConfigs2 = new List<PropConfig>();
+        var candidates = new List<PropConfig>();
         for (int i = 0; i < PlayerNoPorpDic.Count; i++)
         {
             if (type == RoomEnum.shop)
             {
                 if (PlayerNoPorpDic[i].PropType == 5 || PlayerNoPorpDic[i].PropType == 0)
                 {
-                    PropConfigs2.Add(PlayerNoPorpDic[i]);
+                    candidates.Add(PlayerNoPorpDic[i]);
                 }
             }
             else if (type == RoomEnum.up)
             {
                 if (PlayerNoPorpDic[i].PropType == 7)
                 {
-                    PropConfigs2.Add(PlayerNoPorpDic[i]);
+                    candidates.Add(PlayerNoPorpDic[i]);
                 }
             }
             else if (type == RoomEnum.down)
             {
                 if (PlayerNoPorpDic[i].PropType == 8)
                 {
-                    PropConfigs2.Add(PlayerNoPorpDic[i]);
+                    candidates.Add(PlayerNoPorpDic[i]);
                 }
             }
             else
@@ -196,18 +196,18 @@ public class PropManager : MonoBehaviour
                 if (PlayerNoPorpDic[i].PropType != 4 && PlayerNoPorpDic[i].PropType != 8 &&
                     PlayerNoPorpDic[i].PropType != 7 && PlayerNoPorpDic[i].PropType != 5)
                 {
-                    PropConfigs2.Add(PlayerNoPorpDic[i]);
+                    candidates.Add(PlayerNoPorpDic[i]);
                 }
             }
         }
 
-        PropConfigs2 = GameTool.GetRandomList(PropConfigs2);
+        candidates = GameTool.GetRandomList(candidates);
 
         for (int i = 0; i < num; i++)
         {
-            if (PropConfigs2.Count > i)
+            if (candidates.Count > i)
             {
-                PropConfigs.Add(PropConfigs2[i]);
+                PropConfigs.Add(candidates[i]);
             }
             else
             {
