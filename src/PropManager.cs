@@ -353,19 +353,19 @@ public class PropManager : MonoBehaviour
     /// </summary>
     public void createGoods(PropConfig goodsConfig, Vector3 pos)
     {
-        var bullet = GameObject.Find("bullet").transform;
+        var parent = GameObject.Find("bullet").transform;
         // Outside the "game" scene, spawned items go under the object named "bullet", which must
         // exist there or Find returns null.
         if (SceneManager.GetActiveScene().name == "game")
         {
-            bullet = LevelManager.Instance.map.Grid.GetComponent<GridMenuView>().goodsNode;
+            parent = LevelManager.Instance.map.Grid.GetComponent<GridMenuView>().goodsNode;
         }
 
-        var goodsObj = PoolBeManager.Instance.spawnObj(GameManager.Instance.PropObjURL, goodsConfig.url, bullet,
+        var goodsObj = PoolBeManager.Instance.spawnObj(GameManager.Instance.PropObjURL, goodsConfig.url, parent,
             Vector3.one, Vector3.zero);
         goodsObj.transform.position = pos;
-        var cackso = new Vector2(Random.Range(-1f, 1f), 1);
-        goodsObj.GetComponent<Rigidbody2D>().velocity = (cackso * 5);
+        var push = new Vector2(Random.Range(-1f, 1f), 1);
+        goodsObj.GetComponent<Rigidbody2D>().velocity = (push * 5);
 
         goodsObj.gameObject.layer = LayerMask.NameToLayer("PlayerNOCollide");
         if (goodsObj.gameObject.GetComponent<GoodsMenuView>() != null)
@@ -388,26 +388,26 @@ public class PropManager : MonoBehaviour
     /// </summary>
     public void createGoods2(PropConfig goodsConfig, Vector3 pos)
     {
-        var bullet = GameObject.Find("bullet").transform;
+        var parent = GameObject.Find("bullet").transform;
         if (SceneManager.GetActiveScene().name == "game")
         {
-            bullet = LevelManager.Instance.map.Grid.GetComponent<GridMenuView>().goodsNode;
+            parent = LevelManager.Instance.map.Grid.GetComponent<GridMenuView>().goodsNode;
         }
 
-        var goodsObj = PoolBeManager.Instance.spawnObj(GameManager.Instance.PropObjURL, goodsConfig.url, bullet,
+        var goodsObj = PoolBeManager.Instance.spawnObj(GameManager.Instance.PropObjURL, goodsConfig.url, parent,
             Vector3.one, Vector3.zero);
         goodsObj.transform.position = pos;
     }
 
     public void createBox(PropConfig goodsConfig, Vector3 pos)
     {
-        var bullet = GameObject.Find("bullet").transform;
+        var parent = GameObject.Find("bullet").transform;
         if (SceneManager.GetActiveScene().name == "game")
         {
-            bullet = LevelManager.Instance.map.Grid.GetComponent<GridMenuView>().goodsNode;
+            parent = LevelManager.Instance.map.Grid.GetComponent<GridMenuView>().goodsNode;
         }
 
-        var goodsObj = PoolBeManager.Instance.spawnObj(GameManager.Instance.PropObjURL, goodsConfig.url, bullet,
+        var goodsObj = PoolBeManager.Instance.spawnObj(GameManager.Instance.PropObjURL, goodsConfig.url, parent,
             Vector3.one, Vector3.zero);
         goodsObj.transform.position = pos;
     }
@@ -418,18 +418,18 @@ public class PropManager : MonoBehaviour
     /// </summary>
     public void createProps(PropConfig goodsConfig, Vector3 pos)
     {
-        var bullet = GameObject.Find("bullet").transform;
+        var parent = GameObject.Find("bullet").transform;
         if (SceneManager.GetActiveScene().name == "game")
         {
-            bullet = LevelManager.Instance.map.Grid.GetComponent<GridMenuView>().goodsNode;
+            parent = LevelManager.Instance.map.Grid.GetComponent<GridMenuView>().goodsNode;
         }
 
-        var PropObj = PoolBeManager.Instance.spawnObj(GameManager.Instance.PropObjURL, goodsConfig.url, bullet,
+        var PropObj = PoolBeManager.Instance.spawnObj(GameManager.Instance.PropObjURL, goodsConfig.url, parent,
             Vector3.one, Vector3.zero);
         PropObj.transform.position = pos;
 
-        var cackso = new Vector2(Random.Range(-1f, 1f), 2);
-        PropObj.GetComponent<Rigidbody2D>().velocity = (cackso * 2);
+        var push = new Vector2(Random.Range(-1f, 1f), 2);
+        PropObj.GetComponent<Rigidbody2D>().velocity = (push * 2);
 
         PropObj.gameObject.layer = LayerMask.NameToLayer("PlayerNOCollide");
 
