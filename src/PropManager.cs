@@ -580,28 +580,28 @@ public class PropManager : MonoBehaviour
         }
 
         bobylist.Clear();
-        var str1 = BattleManagers.Instance.player._skeletonAnimation.Skeleton.FindSlot($"{id}_clothes");
-        var str2 = BattleManagers.Instance.player._skeletonAnimation.Skeleton.FindSlot($"{id}_collar");
-        var str3 = BattleManagers.Instance.player._skeletonAnimation.Skeleton.FindSlot($"{id}_sleeve_left");
-        var str4 = BattleManagers.Instance.player._skeletonAnimation.Skeleton.FindSlot($"{id}_sleeve_right");
-        if (str1 != null)
+        var clothes = BattleManagers.Instance.player._skeletonAnimation.Skeleton.FindSlot($"{id}_clothes");
+        var collar = BattleManagers.Instance.player._skeletonAnimation.Skeleton.FindSlot($"{id}_collar");
+        var leftSleeve = BattleManagers.Instance.player._skeletonAnimation.Skeleton.FindSlot($"{id}_sleeve_left");
+        var rightSleeve = BattleManagers.Instance.player._skeletonAnimation.Skeleton.FindSlot($"{id}_sleeve_right");
+        if (clothes != null)
         {
-            bobylist.Add(str1);
+            bobylist.Add(clothes);
         }
 
-        if (str2 != null)
+        if (collar != null)
         {
-            bobylist.Add(str2);
+            bobylist.Add(collar);
         }
 
-        if (str3 != null)
+        if (leftSleeve != null)
         {
-            bobylist.Add(str3);
+            bobylist.Add(leftSleeve);
         }
 
-        if (str4 != null)
+        if (rightSleeve != null)
         {
-            bobylist.Add(str4);
+            bobylist.Add(rightSleeve);
         }
 
         for (int i = 0; i < bobylist.Count; i++)
@@ -622,10 +622,10 @@ public class PropManager : MonoBehaviour
         }
 
         hatlist.Clear();
-        var str1 = BattleManagers.Instance.player._skeletonAnimation.Skeleton.FindSlot($"{id}_hat");
-        if (str1 != null)
+        var slot = BattleManagers.Instance.player._skeletonAnimation.Skeleton.FindSlot($"{id}_hat");
+        if (slot != null)
         {
-            hatlist.Add(str1);
+            hatlist.Add(slot);
         }
 
         for (int i = 0; i < hatlist.Count; i++)
@@ -646,10 +646,10 @@ public class PropManager : MonoBehaviour
         }
 
         hair_ornamentlist.Clear();
-        var str1 = BattleManagers.Instance.player._skeletonAnimation.Skeleton.FindSlot($"{id}_hair_ornament");
-        if (str1 != null)
+        var slot = BattleManagers.Instance.player._skeletonAnimation.Skeleton.FindSlot($"{id}_hair_ornament");
+        if (slot != null)
         {
-            hair_ornamentlist.Add(str1);
+            hair_ornamentlist.Add(slot);
         }
 
         for (int i = 0; i < hair_ornamentlist.Count; i++)
@@ -670,10 +670,10 @@ public class PropManager : MonoBehaviour
         }
 
         glasseslist.Clear();
-        var str1 = BattleManagers.Instance.player._skeletonAnimation.Skeleton.FindSlot($"{id}_glasses");
-        if (str1 != null)
+        var slot = BattleManagers.Instance.player._skeletonAnimation.Skeleton.FindSlot($"{id}_glasses");
+        if (slot != null)
         {
-            glasseslist.Add(str1);
+            glasseslist.Add(slot);
         }
 
         for (int i = 0; i < glasseslist.Count; i++)
@@ -694,10 +694,10 @@ public class PropManager : MonoBehaviour
         }
 
         dresslist.Clear();
-        var str1 = BattleManagers.Instance.player._skeletonAnimation.Skeleton.FindSlot($"{id}_dress");
-        if (str1 != null)
+        var slot = BattleManagers.Instance.player._skeletonAnimation.Skeleton.FindSlot($"{id}_dress");
+        if (slot != null)
         {
-            dresslist.Add(str1);
+            dresslist.Add(slot);
         }
 
         for (int i = 0; i < dresslist.Count; i++)
@@ -718,22 +718,22 @@ public class PropManager : MonoBehaviour
         }
 
         gloveslist.Clear();
-        var str1 = BattleManagers.Instance.player._skeletonAnimation.Skeleton.FindSlot($"{id}_gloves_left");
-        var str2 = BattleManagers.Instance.player._skeletonAnimation.Skeleton.FindSlot($"{id}_gloves_right");
-        var str3 = BattleManagers.Instance.player._skeletonAnimation.Skeleton.FindSlot($"{id}_hand_ornament");
-        if (str1 != null)
+        var leftGlove = BattleManagers.Instance.player._skeletonAnimation.Skeleton.FindSlot($"{id}_gloves_left");
+        var rightGlove = BattleManagers.Instance.player._skeletonAnimation.Skeleton.FindSlot($"{id}_gloves_right");
+        var handOrnament = BattleManagers.Instance.player._skeletonAnimation.Skeleton.FindSlot($"{id}_hand_ornament");
+        if (leftGlove != null)
         {
-            gloveslist.Add(str1);
+            gloveslist.Add(leftGlove);
         }
 
-        if (str2 != null)
+        if (rightGlove != null)
         {
-            gloveslist.Add(str2);
+            gloveslist.Add(rightGlove);
         }
 
-        if (str3 != null)
+        if (handOrnament != null)
         {
-            gloveslist.Add(str3);
+            gloveslist.Add(handOrnament);
         }
 
         for (int i = 0; i < gloveslist.Count; i++)
@@ -754,10 +754,10 @@ public class PropManager : MonoBehaviour
         }
 
         sockslist.Clear();
-        var str1 = BattleManagers.Instance.player._skeletonAnimation.Skeleton.FindSlot($"{id}_socks");
-        if (str1 != null)
+        var slot = BattleManagers.Instance.player._skeletonAnimation.Skeleton.FindSlot($"{id}_socks");
+        if (slot != null)
         {
-            sockslist.Add(str1);
+            sockslist.Add(slot);
         }
 
         for (int i = 0; i < sockslist.Count; i++)
@@ -778,10 +778,10 @@ public class PropManager : MonoBehaviour
         }
 
         shoelist.Clear();
-        var str1 = BattleManagers.Instance.player._skeletonAnimation.Skeleton.FindSlot($"{id}_shoe");
-        if (str1 != null)
+        var slot = BattleManagers.Instance.player._skeletonAnimation.Skeleton.FindSlot($"{id}_shoe");
+        if (slot != null)
         {
-            shoelist.Add(str1);
+            shoelist.Add(slot);
         }
 
         for (int i = 0; i < shoelist.Count; i++)
@@ -802,24 +802,24 @@ public class PropManager : MonoBehaviour
         }
 
         coatlist.Clear();
-        var str1 = BattleManagers.Instance.player._skeletonAnimation.Skeleton.FindSlot($"{id}_coat");
+        var coat = BattleManagers.Instance.player._skeletonAnimation.Skeleton.FindSlot($"{id}_coat");
         // The slot name suffix "_coat_brak" must match the skeleton's slot name exactly as it is
         // spelled here.
-        var str2 = BattleManagers.Instance.player._skeletonAnimation.Skeleton.FindSlot($"{id}_coat_brak");
-        var str3 = BattleManagers.Instance.player._skeletonAnimation.Skeleton.FindSlot($"{id}_coat_collar");
-        if (str1 != null)
+        var coatBrak = BattleManagers.Instance.player._skeletonAnimation.Skeleton.FindSlot($"{id}_coat_brak");
+        var collar = BattleManagers.Instance.player._skeletonAnimation.Skeleton.FindSlot($"{id}_coat_collar");
+        if (coat != null)
         {
-            coatlist.Add(str1);
+            coatlist.Add(coat);
         }
 
-        if (str2 != null)
+        if (coatBrak != null)
         {
-            coatlist.Add(str2);
+            coatlist.Add(coatBrak);
         }
 
-        if (str3 != null)
+        if (collar != null)
         {
-            coatlist.Add(str3);
+            coatlist.Add(collar);
         }
 
         for (int i = 0; i < coatlist.Count; i++)
@@ -840,10 +840,10 @@ public class PropManager : MonoBehaviour
         }
 
         winglist.Clear();
-        var str1 = BattleManagers.Instance.player._skeletonAnimation.Skeleton.FindSlot($"{id}_wing");
-        if (str1 != null)
+        var slot = BattleManagers.Instance.player._skeletonAnimation.Skeleton.FindSlot($"{id}_wing");
+        if (slot != null)
         {
-            winglist.Add(str1);
+            winglist.Add(slot);
         }
 
         for (int i = 0; i < winglist.Count; i++)
@@ -864,10 +864,10 @@ public class PropManager : MonoBehaviour
         }
 
         faillist.Clear();
-        var str1 = BattleManagers.Instance.player._skeletonAnimation.Skeleton.FindSlot($"{id}_fail");
-        if (str1 != null)
+        var slot = BattleManagers.Instance.player._skeletonAnimation.Skeleton.FindSlot($"{id}_fail");
+        if (slot != null)
         {
-            faillist.Add(str1);
+            faillist.Add(slot);
         }
 
         for (int i = 0; i < faillist.Count; i++)
