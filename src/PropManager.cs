@@ -978,11 +978,11 @@ public class PropManager : MonoBehaviour
         }
 
         // The cartridge picked up is not the one that fires: each id is mapped in Awake to another
-        // cartridge id, and rid is the one whose effect runs and is shown.
-        var rid = AllRandomwork_drumDic[id];
-        if (AllPropDicData[rid].PropType == 11)
+        // cartridge id, and mappedId is the one whose effect runs and is shown.
+        var mappedId = AllRandomwork_drumDic[id];
+        if (AllPropDicData[mappedId].PropType == 11)
         {
-            if (BattleManagers.Instance.player.prop1040 || AllPropDicData[rid].isyes)
+            if (BattleManagers.Instance.player.prop1040 || AllPropDicData[mappedId].isyes)
             {
                 MusicManager.Instance.playAudio("开心");
             }
@@ -993,7 +993,7 @@ public class PropManager : MonoBehaviour
         }
 
         BulletinMenuView.Instance.inifData(GameManager.Instance.PropObjURL + "/" + AllPropDicData[id].url,
-            AllPropDicData[rid].name, AllPropDicData[rid].effect);
+            AllPropDicData[mappedId].name, AllPropDicData[mappedId].effect);
         GameManager.Instance.openTimeCoroutine(3, () => { if (BulletinMenuView.Instance != null) BulletinMenuView.Instance.inifDataEnd(); });
 
         // The id is taken out of the held list before the effect runs, so a second call with the
@@ -1001,8 +1001,8 @@ public class PropManager : MonoBehaviour
         BattleManagers.Instance._playerAttribute.OneProplist.Remove(id);
         // Marks the mapped cartridge as known, so getOneProp later shows its effect instead of
         // "???".
-        AllPropDicData[rid].isplay = true;
-        BattleManagers.Instance.skill.makeOneProp(rid, AllPropDicData[rid].PropType);
+        AllPropDicData[mappedId].isplay = true;
+        BattleManagers.Instance.skill.makeOneProp(mappedId, AllPropDicData[mappedId].PropType);
         BattleUIMenuView.Instance.updateOnePorp("???");
     }
 
@@ -1035,12 +1035,12 @@ public class PropManager : MonoBehaviour
 
         // The effect text is shown only once the cartridge this id maps to has been played; until
         // then the slot shows "???".
-        var ori_id = AllRandomwork_drumDic[id];
+        var mappedId = AllRandomwork_drumDic[id];
         BattleManagers.Instance._playerAttribute.OneProplist.Clear();
         BattleManagers.Instance._playerAttribute.OneProplist.Add(id);
-        if (AllPropDicData[ori_id].isplay)
+        if (AllPropDicData[mappedId].isplay)
         {
-            BattleUIMenuView.Instance.updateOnePorp(AllPropDicData[ori_id].effect);
+            BattleUIMenuView.Instance.updateOnePorp(AllPropDicData[mappedId].effect);
         }
         else
         {
