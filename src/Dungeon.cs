@@ -64,7 +64,7 @@ class Dungeon
     /// One growth round. If no branch grew last round but rooms remain, restarts from up to three
     /// of the most recent groups that are normal.
     /// </summary>
-    void statisticsRoom()
+    void growRooms()
     {
         if (forwardRoom.Count == 0 && roomNumMax - roomNums > 0)
         {
@@ -300,7 +300,7 @@ class Dungeon
         {
             if (roomNums < roomNumMax)
             {
-                statisticsRoom();
+                growRooms();
             }
         }
 
