@@ -30,17 +30,17 @@ public class MapManager
 
     public Vector2 unRoomID=Vector2.zero;//需要关闭的房间的位置
 
-    private List<RoomDataType> roomListlist = new List<RoomDataType>();
+    private List<RoomDataType> placedCells = new List<RoomDataType>();
 
     public void initmapData()
     {
 
         Debug.Log("mapid----------"+ mapid);
 
-        JArray listsss = (JArray)GameManager.Instance.config.getsceneDic(mapid)["maplist"];
+        JArray mapList = (JArray)GameManager.Instance.config.getsceneDic(mapid)["maplist"];
         sceneObjName = GameManager.Instance.config.getsceneDic(mapid)["url"].ToString();
 
-        foreach (var item in listsss)
+        foreach (var item in mapList)
         {
             roomDic.Add((int)item["id"], (JObject)item);
         }
@@ -111,8 +111,8 @@ public class MapManager
                 // rooms can line up against them. Index [1] is read here, so the start entry must
                 // have two cells.
                 roomList[item][0].RoomObj.transform.position = new Vector2(0, -12);
-                roomListlist.Add(roomList[item][0]);
-                roomListlist.Add(roomList[item][1]);
+                placedCells.Add(roomList[item][0]);
+                placedCells.Add(roomList[item][1]);
             }
             else
             {
@@ -140,63 +140,63 @@ public class MapManager
     }
 
     /// <summary>
-    /// Moves a room horizontally so it sits beside a neighbour that is already placed. roomListlist
+    /// Moves a room horizontally so it sits beside a neighbour that is already placed. placedCells
     /// is the set of placed cells, and a room already in it is left alone.
     /// </summary>
-    public void updateRoomObjPos(List<RoomDataType> roomDataTypesk)
+    public void updateRoomObjPos(List<RoomDataType> room)
     {
-        if (roomListlist.Contains(roomDataTypesk[0]))
+        if (placedCells.Contains(room[0]))
         {
             return;
         }
 
         // up and down rooms are parked far off screen instead of being aligned to a neighbour.
-        if (roomDataTypesk[0].roomType == RoomEnum.up || roomDataTypesk[0].roomType == RoomEnum.down)
+        if (room[0].roomType == RoomEnum.up || room[0].roomType == RoomEnum.down)
         {
-            roomDataTypesk[0].RoomObj.transform.position = new Vector2(9999, 9999);
-            for (int k = 0; k < roomDataTypesk.Count; k++)
+            room[0].RoomObj.transform.position = new Vector2(9999, 9999);
+            for (int k = 0; k < room.Count; k++)
             {
-                roomListlist.Add(roomDataTypesk[k]);
+                placedCells.Add(room[k]);
             }
 
             return;
         }
 
 
-        List<RoomDataType> roomDataTypes = new List<RoomDataType>();
-        Vector2 nowpos = Vector2.zero;
+        List<RoomDataType> neighbour = new List<RoomDataType>();
+        Vector2 neighbourPos = Vector2.zero;
 
         // Each cell is checked for a placed neighbour one step left or right. break only leaves
         // the inner foreach, so a match found for a later cell replaces one found for an earlier
         // cell.
-        for (int k = 0; k < roomDataTypesk.Count; k++)
+        for (int k = 0; k < room.Count; k++)
         {
             foreach (var item in roomList.Values)
             {
-                if (item[0].pos == roomDataTypesk[k].pos + new Vector2(1, 0) && roomListlist.Contains(item[0]))
+                if (item[0].pos == room[k].pos + new Vector2(1, 0) && placedCells.Contains(item[0]))
                 {
-                    roomDataTypes = item;
+                    neighbour = item;
 
                     break;
                 }
-                else if(item[0].pos == roomDataTypesk[k].pos + new Vector2(-1, 0) && roomListlist.Contains(item[0]))
+                else if(item[0].pos == room[k].pos + new Vector2(-1, 0) && placedCells.Contains(item[0]))
                 {
-                    roomDataTypes = item;
+                    neighbour = item;
 
                     break;
                 }
 
                 if (item.Count>1)
                 {
-                    if (item[1].pos == roomDataTypesk[k].pos + new Vector2(1, 0) && roomListlist.Contains(item[1]))
+                    if (item[1].pos == room[k].pos + new Vector2(1, 0) && placedCells.Contains(item[1]))
                     {
-                        roomDataTypes = item;
+                        neighbour = item;
 
                         break;
                     }
-                    else if(item[1].pos == roomDataTypesk[k].pos + new Vector2(-1, 0) && roomListlist.Contains(item[1]))
+                    else if(item[1].pos == room[k].pos + new Vector2(-1, 0) && placedCells.Contains(item[1]))
                     {
-                        roomDataTypes = item;
+                        neighbour = item;
 
                         break;
                     }
@@ -204,42 +204,42 @@ public class MapManager
             }
         }
 
-        if (roomDataTypes.Count == 0)
+        if (neighbour.Count == 0)
         {
-            Debug.Log(roomDataTypesk[0].RoomObj.name);
+            Debug.Log(room[0].RoomObj.name);
 
             return;
         }
 
         float setX = 0;
 
-        PolygonCollider2D polygonCollider2D = roomDataTypes[0].RoomObj.GetComponent<GridMenuView>().CameraCollider2d.GetComponent<PolygonCollider2D>();
+        PolygonCollider2D neighbourCollider = neighbour[0].RoomObj.GetComponent<GridMenuView>().CameraCollider2d.GetComponent<PolygonCollider2D>();
 
         // Size is read from collider points 0, 1 and 2, so those points must be corners in that
         // order. For example, point x values of -10 and 10 give a width of 20.
-        Vector2 sizeV= new Vector2(Mathf.Abs(polygonCollider2D.points[0].x)+ Mathf.Abs(polygonCollider2D.points[1].x),Mathf.Abs(polygonCollider2D.points[1].y)+ Mathf.Abs(polygonCollider2D.points[2].y));
+        Vector2 neighbourSize= new Vector2(Mathf.Abs(neighbourCollider.points[0].x)+ Mathf.Abs(neighbourCollider.points[1].x),Mathf.Abs(neighbourCollider.points[1].y)+ Mathf.Abs(neighbourCollider.points[2].y));
 
-        nowpos = roomDataTypes[0].RoomObj.transform.position;
+        neighbourPos = neighbour[0].RoomObj.transform.position;
 
-        PolygonCollider2D polygonCollider2D2 = roomDataTypesk[0].RoomObj.GetComponent<GridMenuView>().CameraCollider2d.GetComponent<PolygonCollider2D>();
+        PolygonCollider2D roomCollider = room[0].RoomObj.GetComponent<GridMenuView>().CameraCollider2d.GetComponent<PolygonCollider2D>();
 
         // A room left of its neighbour shifts left by its own width plus 1. Otherwise it starts at
         // the neighbour's x plus the neighbour's width plus a gap of 2.
-        if (roomDataTypesk[0].pos.x<roomDataTypes[0].pos.x)
+        if (room[0].pos.x<neighbour[0].pos.x)
         {
-            setX = nowpos.x - (Mathf.Abs(polygonCollider2D2.points[0].x) + Mathf.Abs(polygonCollider2D2.points[1].x + 1));
+            setX = neighbourPos.x - (Mathf.Abs(roomCollider.points[0].x) + Mathf.Abs(roomCollider.points[1].x + 1));
         }
         else
         {
-            setX = nowpos.x + sizeV.x+2;
+            setX = neighbourPos.x + neighbourSize.x+2;
         }
 
-        roomDataTypesk[0].RoomObj.transform.position = new Vector2(setX, roomDataTypesk[0].RoomObj.transform.position.y);
+        room[0].RoomObj.transform.position = new Vector2(setX, room[0].RoomObj.transform.position.y);
 
 
-        for (int k = 0; k < roomDataTypesk.Count; k++)
+        for (int k = 0; k < room.Count; k++)
         {
-            roomListlist.Add(roomDataTypesk[k]);
+            placedCells.Add(room[k]);
         }
     }
 
@@ -250,17 +250,17 @@ public class MapManager
     public void nextRoom2(Vector2 roomPos)
     {
 
-        string fileName = "";
+        string suffix = "";
 
         // A single-cell room with no right door, of any type other than normal, up, down or arena,
         // loads the "_left" variant of its template.
         if (roomList[roomPos].Count == 1 && roomList[roomPos][0].roomType != RoomEnum.normal && roomList[roomPos][0].roomType != RoomEnum.up && roomList[roomPos][0].roomType != RoomEnum.down && roomList[roomPos][0].roomType != RoomEnum.arena && !roomList[roomPos][0].right)
         {
-            fileName+= "_left";
+            suffix+= "_left";
         }
 
         // One grid object is spawned per entry, and it is shared by both cells of a two-cell room.
-        GameObject grid = PoolBeManager.Instance.spawnObj("Prefab/BG/map/"+ sceneObjName + "/grid", roomList[roomPos][0].url+fileName, GameObject.Find("map").transform, Vector3.one, Vector3.zero).gameObject;
+        GameObject grid = PoolBeManager.Instance.spawnObj("Prefab/BG/map/"+ sceneObjName + "/grid", roomList[roomPos][0].url+suffix, GameObject.Find("map").transform, Vector3.one, Vector3.zero).gameObject;
         for (int i = 0; i < roomList[roomPos].Count; i++)
         {
             roomList[roomPos][i].RoomObj = grid;
@@ -499,9 +499,9 @@ public class MapManager
         return false;
     }
 
-    public void playMusic(RoomDataType id)
+    public void playMusic(RoomDataType room)
     {
-        switch (id.roomType)
+        switch (room.roomType)
         {
             default:
                 break;
@@ -561,9 +561,9 @@ public class MapManager
     {
         // The door position is moved one unit down and made relative to the tilemap's origin
         // before it is turned into a cell.
-        Vector3Int vector3Int = grid.WorldToCell(door.transform.position+new Vector3(0,-1,0)- targetTileMap.gameObject.transform.position);
+        Vector3Int doorCell = grid.WorldToCell(door.transform.position+new Vector3(0,-1,0)- targetTileMap.gameObject.transform.position);
 
-        Debug.Log($"开启暗门{grid.gameObject.name}--{ vector3Int}");
+        Debug.Log($"开启暗门{grid.gameObject.name}--{ doorCell}");
 
         // Fills a block 4 cells wide and 3 tall, starting at the door cell, extending outward in
         // dir and upward.
@@ -575,13 +575,13 @@ public class MapManager
 
                 if (dir== Vector2.left)
                 {
-                    pos = vector3Int + new Vector3Int(-i, j, 0);
+                    pos = doorCell + new Vector3Int(-i, j, 0);
 
                     SetTile(pos, targetTileMap, tileBase);
                 }
                 else
                 {
-                    pos = vector3Int + new Vector3Int(i, j, 0);
+                    pos = doorCell + new Vector3Int(i, j, 0);
 
                     SetTile(pos, targetTileMap, tileBase);
                 }
@@ -589,9 +589,9 @@ public class MapManager
         }
     }
 
-    void SetTile(Vector3Int vector3Int, Tilemap targetTileMap, TileBase tileBase)
+    void SetTile(Vector3Int cell, Tilemap targetTileMap, TileBase tileBase)
     {
-        targetTileMap.SetTile(vector3Int, tileBase);
+        targetTileMap.SetTile(cell, tileBase);
     }
 
     /// <summary>
@@ -601,125 +601,125 @@ public class MapManager
     {
         foreach (var item in dungeon.roomLists.Values)
         {
-            List<RoomDataType> roomDataTypes = new List<RoomDataType>();
+            List<RoomDataType> candidates = new List<RoomDataType>();
 
-            foreach (var item2 in roomDic.Values)
+            foreach (var template in roomDic.Values)
             {
                 // Only templates of the same type are candidates. A single cell needs a template
                 // with no left2 and no right2. A two-cell room needs one with all four of left1,
                 // right1, left2 and right2 set.
-                if ((int)item[0].roomType == (int)item2["roomType"])
+                if ((int)item[0].roomType == (int)template["roomType"])
                 {
                     //如果是单间
-                    if (item.Count==1&&!(bool)item2["left2"]&& !(bool)item2["right2"])
+                    if (item.Count==1&&!(bool)template["left2"]&& !(bool)template["right2"])
                     {
                         RoomDataType roomDataType = new RoomDataType();
-                        roomDataType.id =(int)item2["id"];
-                        roomDataType.url = item2["url"].ToString();
-                        roomDataType.roomType = (RoomEnum)(int)item2["roomType"];
+                        roomDataType.id =(int)template["id"];
+                        roomDataType.url = template["url"].ToString();
+                        roomDataType.roomType = (RoomEnum)(int)template["roomType"];
                         roomDataType.left =item[0].left;
                         roomDataType.right = item[0].right;
                         roomDataType.pos = item[0].pos;
 
-                        roomDataTypes.Add(roomDataType);
+                        candidates.Add(roomDataType);
 
                         continue;
                     }
                 
                     //双间
-                    if (item.Count>1&& (bool)item2["left1"]&& (bool)item2["right1"] && (bool)item2["left2"] && (bool)item2["right2"])
+                    if (item.Count>1&& (bool)template["left1"]&& (bool)template["right1"] && (bool)template["left2"] && (bool)template["right2"])
                     {
                         RoomDataType roomDataType = new RoomDataType();
-                        roomDataType.id = (int)item2["id"];
-                        roomDataType.url = item2["url"].ToString();
-                        roomDataType.roomType = (RoomEnum)(int)item2["roomType"];
+                        roomDataType.id = (int)template["id"];
+                        roomDataType.url = template["url"].ToString();
+                        roomDataType.roomType = (RoomEnum)(int)template["roomType"];
                         roomDataType.left = item[0].left;
                         roomDataType.right = item[0].right;
                         roomDataType.pos = item[0].pos;
 
-                        roomDataTypes.Add(roomDataType);
+                        candidates.Add(roomDataType);
                     }
                 }
             }
 
-            List<RoomDataType> roomDataTypesk = new List<RoomDataType>();
-            roomDataTypes = GameTool.GetRandomList(roomDataTypes);
+            List<RoomDataType> cells = new List<RoomDataType>();
+            candidates = GameTool.GetRandomList(candidates);
 
             // At least one template must match each dungeon room. With none, index 0 of an empty
             // list is read.
-            int ids = UnityEngine.Random.Range(0, roomDataTypes.Count);
+            int pick = UnityEngine.Random.Range(0, candidates.Count);
 
-            Vector2 pos= roomDataTypes[ids].pos;
+            Vector2 pos= candidates[pick].pos;
 
-            roomDataTypesk.Add(roomDataTypes[ids]);
+            cells.Add(candidates[pick]);
 
             if (item.Count > 1)
             {
                 //加入第二张地图，类型必须相同
 
                 RoomDataType roomDataType = new RoomDataType();
-                roomDataType.id = roomDataTypes[ids].id;
-                roomDataType.url = roomDataTypes[ids].url;
-                roomDataType.roomType = roomDataTypes[ids].roomType;
+                roomDataType.id = candidates[pick].id;
+                roomDataType.url = candidates[pick].url;
+                roomDataType.roomType = candidates[pick].roomType;
                 roomDataType.left = item[1].left;
                 roomDataType.right = item[1].right;
                 roomDataType.pos = item[1].pos;
 
-                roomDataTypesk.Add(roomDataType);
+                cells.Add(roomDataType);
             }
 
             // The key equals item[0].pos, because the chosen template copies it.
-            roomList.Add(pos, roomDataTypesk);
+            roomList.Add(pos, cells);
         }
 
 
         //房间映射
-        foreach (var rymap in roomList.Values)
+        foreach (var room in roomList.Values)
         {
-            Vector2 left = rymap[0].pos + new Vector2(-1, 0);
-            Vector2 right = rymap[0].pos + new Vector2(1, 0);
+            Vector2 left = room[0].pos + new Vector2(-1, 0);
+            Vector2 right = room[0].pos + new Vector2(1, 0);
 
-            foreach (var rymap0 in roomList.Values)
+            foreach (var other in roomList.Values)
             {
-                for (int i = 0; i < rymap0.Count; i++)
+                for (int i = 0; i < other.Count; i++)
                 {
-                    if (rymap[0].left)
+                    if (room[0].left)
                     {
-                        if (rymap0[i].pos == left)
+                        if (other[i].pos == left)
                         {
-                            rymap[0].left_room = rymap0[0].pos;
+                            room[0].left_room = other[0].pos;
                         }
                     }
-                    if (rymap[0].right)
+                    if (room[0].right)
                     {
-                        if (rymap0[i].pos == right)
+                        if (other[i].pos == right)
                         {
-                            rymap[0].right_room = rymap0[0].pos;
+                            room[0].right_room = other[0].pos;
                         }
                     }
                 }
             }
 
-            if (rymap.Count == 2)
+            if (room.Count == 2)
             {
-                 left = rymap[1].pos + new Vector2(-1, 0);
-                 right = rymap[1].pos + new Vector2(1, 0);
-                foreach (var rymap0 in roomList.Values)
+                 left = room[1].pos + new Vector2(-1, 0);
+                 right = room[1].pos + new Vector2(1, 0);
+                foreach (var other in roomList.Values)
                 {
-                    for (int i = 0; i < rymap0.Count; i++)
+                    for (int i = 0; i < other.Count; i++)
                     {
-                        if (rymap[1].left)
+                        if (room[1].left)
                         {
-                            if (rymap0[i].pos == left)
+                            if (other[i].pos == left)
                             {
-                                rymap[1].left_room = rymap0[0].pos;
+                                room[1].left_room = other[0].pos;
                             }
                         }
-                        if (rymap[1].right)
+                        if (room[1].right)
                         {
-                            if (rymap0[i].pos == right)
+                            if (other[i].pos == right)
                             {
-                                rymap[1].right_room = rymap0[0].pos;
+                                room[1].right_room = other[0].pos;
                             }
                         }
                     }
