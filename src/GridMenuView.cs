@@ -75,21 +75,21 @@ public class GridMenuView : MonoBehaviour
     public void updateDoor(List<RoomDataType> roomDataTypes)
     {
 
-        Dictionary<Vector2, List<RoomDataType>> dic = LevelManager.Instance.map.roomList;
+        Dictionary<Vector2, List<RoomDataType>> roomList = LevelManager.Instance.map.roomList;
         if (roomDataTypes[0].left)
-            doorList[0].GetComponent<DoorMenuView>().InifDoorData(this, Vector2.left, dic[roomDataTypes[0].left_room][0]);
+            doorList[0].InifDoorData(this, Vector2.left, roomList[roomDataTypes[0].left_room][0]);
         else doorList[0].gameObject.SetActive(false);
         if (roomDataTypes[0].right)
-            doorList[1].GetComponent<DoorMenuView>().InifDoorData(this, Vector2.right, dic[roomDataTypes[0].right_room][0]);
+            doorList[1].InifDoorData(this, Vector2.right, roomList[roomDataTypes[0].right_room][0]);
         else doorList[1].gameObject.SetActive(false);
         if (roomDataTypes.Count > 1)
         {
             if (roomDataTypes[1].left)
-                doorList[2].GetComponent<DoorMenuView>().InifDoorData(this, Vector2.left, dic[roomDataTypes[1].left_room][0]);
+                doorList[2].InifDoorData(this, Vector2.left, roomList[roomDataTypes[1].left_room][0]);
             else doorList[2].gameObject.SetActive(false);
 
             if (roomDataTypes[1].right)
-                doorList[3].GetComponent<DoorMenuView>().InifDoorData(this, Vector2.right, dic[roomDataTypes[1].right_room][0]);
+                doorList[3].InifDoorData(this, Vector2.right, roomList[roomDataTypes[1].right_room][0]);
             else doorList[3].gameObject.SetActive(false);
         }
     }

@@ -288,12 +288,12 @@ public class MapManager
             // second cell's.
             if (dungeon.getRoomData(list[0].pos + new Vector2(-1, 0)) == RoomEnum.hide)
             {
-                SetDoorTile(gridMenuView.doorList[0].GetComponent<DoorMenuView>(), Vector2.left, currentGrid, targetTileMap, tileBase);
+                SetDoorTile(gridMenuView.doorList[0], Vector2.left, currentGrid, targetTileMap, tileBase);
             }
 
             if (dungeon.getRoomData(list[0].pos + new Vector2(1, 0)) == RoomEnum.hide)
             {
-                SetDoorTile(gridMenuView.doorList[1].GetComponent<DoorMenuView>(), Vector2.right, currentGrid, targetTileMap, tileBase);
+                SetDoorTile(gridMenuView.doorList[1], Vector2.right, currentGrid, targetTileMap, tileBase);
             }
 
 
@@ -301,12 +301,12 @@ public class MapManager
             {
                 if (dungeon.getRoomData(list[1].pos + new Vector2(-1, 0)) == RoomEnum.hide)
                 {
-                    SetDoorTile(gridMenuView.doorList[2].GetComponent<DoorMenuView>(), Vector2.left, currentGrid, targetTileMap, tileBase);
+                    SetDoorTile(gridMenuView.doorList[2], Vector2.left, currentGrid, targetTileMap, tileBase);
                 }
 
                 if (dungeon.getRoomData(list[1].pos + new Vector2(1, 0)) == RoomEnum.hide)
                 {
-                    SetDoorTile(gridMenuView.doorList[3].GetComponent<DoorMenuView>(), Vector2.right, currentGrid, targetTileMap, tileBase);
+                    SetDoorTile(gridMenuView.doorList[3], Vector2.right, currentGrid, targetTileMap, tileBase);
                 }
             }
 
@@ -316,14 +316,14 @@ public class MapManager
                 // A side with no link has its marker and door object hidden, and its opening is
                 // filled with land tiles.
                 roomList[roomPos][0].RoomObj.GetComponent<GridMenuView>().left1.SetActive(false);
-                SetDoorTile(gridMenuView.doorList[0].GetComponent<DoorMenuView>(), Vector2.left, currentGrid, targetTileMap, tileBase);
+                SetDoorTile(gridMenuView.doorList[0], Vector2.left, currentGrid, targetTileMap, tileBase);
                 gridMenuView.doorList[0].gameObject.SetActive(false);
             }
 
             if (!roomList[roomPos][0].right)
             {
                 roomList[roomPos][0].RoomObj.GetComponent<GridMenuView>().right1.SetActive(false);
-                SetDoorTile(gridMenuView.doorList[1].GetComponent<DoorMenuView>(), Vector2.right, currentGrid, targetTileMap, tileBase);
+                SetDoorTile(gridMenuView.doorList[1], Vector2.right, currentGrid, targetTileMap, tileBase);
                 gridMenuView.doorList[1].gameObject.SetActive(false);
             }
 
@@ -332,14 +332,14 @@ public class MapManager
                 if (!roomList[roomPos][1].left)
                 {
                     roomList[roomPos][0].RoomObj.GetComponent<GridMenuView>().left2.SetActive(false);
-                    SetDoorTile(gridMenuView.doorList[2].GetComponent<DoorMenuView>(), Vector2.left, currentGrid, targetTileMap, tileBase);
+                    SetDoorTile(gridMenuView.doorList[2], Vector2.left, currentGrid, targetTileMap, tileBase);
                     gridMenuView.doorList[2].gameObject.SetActive(false);
                 }
 
                 if (!roomList[roomPos][1].right)
                 {
                     roomList[roomPos][0].RoomObj.GetComponent<GridMenuView>().right2.SetActive(false);
-                    SetDoorTile(gridMenuView.doorList[3].GetComponent<DoorMenuView>(), Vector2.right, currentGrid, targetTileMap, tileBase);
+                    SetDoorTile(gridMenuView.doorList[3], Vector2.right, currentGrid, targetTileMap, tileBase);
                     gridMenuView.doorList[3].gameObject.SetActive(false);
                 }
             }
