@@ -29,7 +29,7 @@ public class GridMenuView : MonoBehaviour
     public List<GameObject> portalObjList; // 传送门
     [LabelAttribute("房间当前状态")]
     [SerializeField]
-    public RoomStart rooms;
+    public RoomStart roomStart;
 
     Grid grid;
 

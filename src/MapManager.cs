@@ -771,7 +771,7 @@ public class RoomDataType : RoomBase
         {
             if (RoomObj != null)
             {
-                RoomObj.GetComponent<GridMenuView>().rooms = value;
+                RoomObj.GetComponent<GridMenuView>().roomStart = value;
             }
 
             roomStart = value;
