@@ -55,8 +55,7 @@ public class LevelManager : MonoBehaviour
             SmallMapMenuView.Instance.updateData(pos);
             if (Instance.map.Grid.GetComponent<GridMenuView>().start != null)
             {
-                Vector2 vector2 = Instance.map.Grid.GetComponent<GridMenuView>().start.transform.position;
-                BattleManagers.Instance.playerPos(vector2);
+                BattleManagers.Instance.playerPos(Instance.map.Grid.GetComponent<GridMenuView>().start.transform.position);
                 // Bullets from the old room are ended and the dictionary cleared only after the
                 // loop, since clearing while iterating would throw.
                 foreach (var item in BattleManagers.Instance._Bullet.Values)
@@ -93,7 +92,7 @@ public class LevelManager : MonoBehaviour
             Vector3 newPos = pos;
             map.nextRoom(pos);
             SmallMapMenuView.Instance.updateData(pos);
-            Vector2 vector2 = Vector2.zero;
+            Vector2 spawnPos = Vector2.zero;
             // Entering a room to the right means arriving at its left door, and the player is
             // placed 2 units inward from it.
             if (oldPos.x < newPos.x)//如果新的房间在上一个房间的右侧  那么该门是左门
@@ -102,19 +101,19 @@ public class LevelManager : MonoBehaviour
                 // two, the lower-or-equal arrival uses row 1 and a higher arrival uses row 2.
                 if (map.roomList[newPos].Count == 1)
                 {
-                    vector2 = Instance.map.Grid.GetComponent<GridMenuView>().left1.transform.position + new Vector3(2,0,0);
+                    spawnPos = Instance.map.Grid.GetComponent<GridMenuView>().left1.transform.position + new Vector3(2,0,0);
 
                 }
                 else
                 {
                     if (oldPos.y >= newPos.y)
                     {
-                        vector2 = Instance.map.Grid.GetComponent<GridMenuView>().left1.transform.position + new Vector3(2,0,0);
+                        spawnPos = Instance.map.Grid.GetComponent<GridMenuView>().left1.transform.position + new Vector3(2,0,0);
 
                     }
                     else
                     {
-                        vector2 = Instance.map.Grid.GetComponent<GridMenuView>().left2.transform.position + new Vector3(2, 0, 0);
+                        spawnPos = Instance.map.Grid.GetComponent<GridMenuView>().left2.transform.position + new Vector3(2, 0, 0);
                     }
                 }
             }
@@ -122,26 +121,26 @@ public class LevelManager : MonoBehaviour
             {
                 if (map.roomList[newPos].Count == 1)
                 {
-                    vector2 = Instance.map.Grid.GetComponent<GridMenuView>().right1.transform.position + new Vector3(-2, 0, 0);
+                    spawnPos = Instance.map.Grid.GetComponent<GridMenuView>().right1.transform.position + new Vector3(-2, 0, 0);
                 }
                 else
                 {
                     if (oldPos.y >= newPos.y)
                     {
-                        vector2 = Instance.map.Grid.GetComponent<GridMenuView>().right1.transform.position + new Vector3(-2, 0, 0);
+                        spawnPos = Instance.map.Grid.GetComponent<GridMenuView>().right1.transform.position + new Vector3(-2, 0, 0);
                     }
                     else
                     {
-                        vector2 = Instance.map.Grid.GetComponent<GridMenuView>().right2.transform.position + new Vector3(-2, 0, 0);
+                        spawnPos = Instance.map.Grid.GetComponent<GridMenuView>().right2.transform.position + new Vector3(-2, 0, 0);
                     }
                 }
             }
             // A start marker, when present, overrides the door-based position.
             if (Instance.map.Grid.GetComponent<GridMenuView>().start != null)
             {
-                vector2 = Instance.map.Grid.GetComponent<GridMenuView>().start.transform.position;
+                spawnPos = Instance.map.Grid.GetComponent<GridMenuView>().start.transform.position;
             }
-            BattleManagers.Instance.playerPos(vector2);
+            BattleManagers.Instance.playerPos(spawnPos);
             foreach (var item in BattleManagers.Instance._Bullet.Values)
             {
                 item.bulletEnd(item._transform);
@@ -173,8 +172,8 @@ public class LevelManager : MonoBehaviour
             SmallMapMenuView.Instance.updateData(pos);
             if (Instance.map.Grid.GetComponent<GridMenuView>().portalDoor != null)
             {
-                Vector2 vector2 = Instance.map.Grid.GetComponent<GridMenuView>().portalDoor.transform.position ;
-                BattleManagers.Instance.playerPos(vector2 + new Vector2(0,1.5f)) ;
+                Vector2 doorPos = Instance.map.Grid.GetComponent<GridMenuView>().portalDoor.transform.position ;
+                BattleManagers.Instance.playerPos(doorPos + new Vector2(0,1.5f)) ;
                 foreach (var item in BattleManagers.Instance._Bullet.Values)
                 {
                     item.bulletEnd(item._transform);
@@ -243,40 +242,40 @@ public class LevelManager : MonoBehaviour
        
         BlackMenuView.Instance.playBlack(() =>
         {
-            RoomDataType roomDataType = map.nextRoom(newRoomPos);
-            Vector2 vector2 = Vector2.zero;
+            RoomDataType room = map.nextRoom(newRoomPos);
+            Vector2 spawnPos = Vector2.zero;
             // E.g. nowRoomPos (3,2), pos (1,0) gives doorpos (4,2); a room whose pos is (4,2) uses
             // left1/right1.
-            if (doorpos == roomDataType.pos)
+            if (doorpos == room.pos)
             {
                 if (pos.x < 0)//向左传送
                 {
-                    vector2 = new Vector2(-2, 0)+(Vector2)map.Grid.GetComponent<GridMenuView>().right1.transform.position;
+                    spawnPos = new Vector2(-2, 0)+(Vector2)map.Grid.GetComponent<GridMenuView>().right1.transform.position;
                 }
                 if (pos.x > 0)
                 {
-                    vector2 = new Vector2(2, 0) + (Vector2)map.Grid.GetComponent<GridMenuView>().left1.transform.position;
+                    spawnPos = new Vector2(2, 0) + (Vector2)map.Grid.GetComponent<GridMenuView>().left1.transform.position;
                 }
             }
             else
             {
                 if (pos.x < 0)//向左传送
                 {
-                    vector2 = new Vector2(-2, 0) + (Vector2)map.Grid.GetComponent<GridMenuView>().right2.transform.position;
+                    spawnPos = new Vector2(-2, 0) + (Vector2)map.Grid.GetComponent<GridMenuView>().right2.transform.position;
                 }
                 if (pos.x > 0)
                 {
-                    vector2 = new Vector2(2, 0) + (Vector2)map.Grid.GetComponent<GridMenuView>().left2.transform.position;
+                    spawnPos = new Vector2(2, 0) + (Vector2)map.Grid.GetComponent<GridMenuView>().left2.transform.position;
                 }
             }
-            SmallMapMenuView.Instance.updateData(roomDataType.pos);
+            SmallMapMenuView.Instance.updateData(room.pos);
             foreach (var item in BattleManagers.Instance._Bullet.Values)
             {
                 item.bulletEnd(item._transform) ;
             }
 
             BattleManagers.Instance._Bullet.Clear();
-            BattleManagers.Instance.playerPos(vector2);
+            BattleManagers.Instance.playerPos(spawnPos);
             BattleManagers.Instance.player.nextRoomIdle();
             if (BattleManagers.Instance.bossUI != null && BattleManagers.Instance.bossUI.activeSelf)
             {
@@ -308,7 +307,6 @@ public class LevelManager : MonoBehaviour
         map = new MapManager();
         map.mapid = mapID;
         map.initmapData();
-        Vector3 vector2 = Instance.map.Grid.GetComponent<GridMenuView>().start.transform.position;
-        BattleManagers.Instance.playerPos(vector2);
+        BattleManagers.Instance.playerPos(Instance.map.Grid.GetComponent<GridMenuView>().start.transform.position);
     }
 }
