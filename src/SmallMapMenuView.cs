@@ -121,29 +121,29 @@ public class SmallMapMenuView : MonoBehaviour
             }
             if (isOne)
             {
-                var obj = PoolBeManager.Instance.spawnObj("Prefab/UI/map", "mapOneRoomObg", con.transform, Vector3.one, Vector3.zero).gameObject;
-                Vector2 pos = item[0].pos - new Vector2(offpos.x, offpos.y);
+                var cell = PoolBeManager.Instance.spawnObj("Prefab/UI/map", "mapOneRoomObg", con.transform, Vector3.one, Vector3.zero).gameObject;
+                Vector2 pos = item[0].pos - offpos;
                 // One grid step is 150 wide and 100 high; a room at (2,-1) relative to start is
                 // placed at (300,-100).
                 pos = new Vector2(pos.x * 150, pos.y * 100);
-                obj.transform.localPosition = pos;
-                obj.name = item[0].roomType.ToString();
-                obj.GetComponent<SmallMapObgMenuView>().left1.SetActive(false);
-                obj.GetComponent<SmallMapObgMenuView>().right1.SetActive(false);
+                cell.transform.localPosition = pos;
+                cell.name = item[0].roomType.ToString();
+                cell.GetComponent<SmallMapObgMenuView>().left1.SetActive(false);
+                cell.GetComponent<SmallMapObgMenuView>().right1.SetActive(false);
                 if (item[0].roomType == RoomEnum.end)
                 {
-                    obj.GetComponent<SmallMapObgMenuView>().bg.GetComponent<Image>().sprite = bossbgimg;
+                    cell.GetComponent<SmallMapObgMenuView>().bg.GetComponent<Image>().sprite = bossbgimg;
                 }
                 else
                 {
-                    obj.GetComponent<SmallMapObgMenuView>().bg.GetComponent<Image>().sprite = onedownimg;
+                    cell.GetComponent<SmallMapObgMenuView>().bg.GetComponent<Image>().sprite = onedownimg;
                     // Single rooms that are not the boss room are never made clickable here, so
                     // they cannot be teleport targets.
-                    obj.GetComponent<SmallMapObgMenuView>().bg.gameObject.GetComponent<Button>().interactable = false;
+                    cell.GetComponent<SmallMapObgMenuView>().bg.GetComponent<Button>().interactable = false;
                 }
                 if (item[0].roomType != RoomEnum.normal)
                 {
-                    Sprite _img = null;
+                    Sprite tagSprite = null;
 
                     for (int i = 0; i < imgList.Count; i++)
                     {
@@ -151,63 +151,62 @@ public class SmallMapMenuView : MonoBehaviour
                         // with no match the tag shows a null sprite.
                         if (imgList[i].name == ((int)(item[0]).roomType).ToString())
                         {
-                            _img = imgList[i];
+                            tagSprite = imgList[i];
                         }
                     }
-                    obj.GetComponent<SmallMapObgMenuView>().tagImg.sprite = _img;
-                    obj.GetComponent<SmallMapObgMenuView>().tagImg.gameObject.SetActive(true);
+                    cell.GetComponent<SmallMapObgMenuView>().tagImg.sprite = tagSprite;
+                    cell.GetComponent<SmallMapObgMenuView>().tagImg.gameObject.SetActive(true);
                 }
                 else
                 {
-                    obj.GetComponent<SmallMapObgMenuView>().tagImg.gameObject.SetActive(false);
+                    cell.GetComponent<SmallMapObgMenuView>().tagImg.gameObject.SetActive(false);
                 }
-                obj.SetActive(false);
+                cell.SetActive(false);
                 // Adding a duplicate position throws, so each position must appear in only one
                 // value.
-                maplists.Add(item[0].pos, obj);
+                maplists.Add(item[0].pos, cell);
             }
             if (!isOne)
             {
-                var obj = PoolBeManager.Instance.spawnObj("Prefab/UI/map", "mapRoomObg", con.transform, Vector3.one, Vector3.zero).gameObject;
-                Vector2 pos = item[0].pos - new Vector2(offpos.x, offpos.y);
+                var cell = PoolBeManager.Instance.spawnObj("Prefab/UI/map", "mapRoomObg", con.transform, Vector3.one, Vector3.zero).gameObject;
+                Vector2 pos = item[0].pos - offpos;
                 pos = new Vector2(pos.x * 150, pos.y * 100);
-                obj.transform.localPosition = pos;
-                obj.name = item[0].roomType.ToString();
-                obj.GetComponent<SmallMapObgMenuView>().left1.SetActive(false);
-                obj.GetComponent<SmallMapObgMenuView>().right1.SetActive(false);
-                obj.GetComponent<SmallMapObgMenuView>().left2.SetActive(false);
-                obj.GetComponent<SmallMapObgMenuView>().right2.SetActive(false);
+                cell.transform.localPosition = pos;
+                cell.name = item[0].roomType.ToString();
+                cell.GetComponent<SmallMapObgMenuView>().left1.SetActive(false);
+                cell.GetComponent<SmallMapObgMenuView>().right1.SetActive(false);
+                cell.GetComponent<SmallMapObgMenuView>().left2.SetActive(false);
+                cell.GetComponent<SmallMapObgMenuView>().right2.SetActive(false);
                 if (item[0].roomType != RoomEnum.normal)
                 {
-                    Sprite _img = null;
+                    Sprite tagSprite = null;
 
                     for (int i = 0; i < imgList.Count; i++)
                     {
                         if (imgList[i].name == ((int)(item[0]).roomType).ToString())
                         {
-                            _img = imgList[i];
+                            tagSprite = imgList[i];
                         }
                     }
-                    obj.GetComponent<SmallMapObgMenuView>().tagImg.sprite = _img;
-                    obj.GetComponent<SmallMapObgMenuView>().tagImg.gameObject.SetActive(true);
+                    cell.GetComponent<SmallMapObgMenuView>().tagImg.sprite = tagSprite;
+                    cell.GetComponent<SmallMapObgMenuView>().tagImg.gameObject.SetActive(true);
                 }
                 else
                 {
-                    obj.GetComponent<SmallMapObgMenuView>().tagImg.gameObject.SetActive(false);
+                    cell.GetComponent<SmallMapObgMenuView>().tagImg.gameObject.SetActive(false);
                 }
-                obj.SetActive(false);
-                maplists.Add(item[0].pos, obj);
-                obj.GetComponent<SmallMapObgMenuView>().portal.SetActive(false);
+                cell.SetActive(false);
+                maplists.Add(item[0].pos, cell);
+                cell.GetComponent<SmallMapObgMenuView>().portal.SetActive(false);
                 // The position is copied into a local so each click handler keeps its own room.
-                var buttonID = item[0].pos;
+                var roomPos = item[0].pos;
                 // Stays disabled until the room is visited; updateData enables it.
-                obj.GetComponent<SmallMapObgMenuView>().bg.gameObject.GetComponent<Button>().interactable = false;
-                obj.GetComponent<SmallMapObgMenuView>().bg.GetComponent<Button>().onClick.AddListener(() =>
+                cell.GetComponent<SmallMapObgMenuView>().bg.GetComponent<Button>().interactable = false;
+                cell.GetComponent<SmallMapObgMenuView>().bg.GetComponent<Button>().onClick.AddListener(() =>
                 {
-                    Vector2 endpos = buttonID;
                     // A click only teleports while portal mode is on; otherwise it does nothing.
                     if (isPortal)
-                        LevelManager.Instance.transferNextRoom(endpos);
+                        LevelManager.Instance.transferNextRoom(roomPos);
                 });
             }
         }
