@@ -23,8 +23,8 @@ public class DoorMenuView : MonoBehaviour
 
 
     /// <summary>
-    /// Reading Room also refreshes the inspector fields start and e; it is null when the target
-    /// position is not in roomList.
+    /// Reading Room also refreshes the inspector fields start and roomType; it is null when the
+    /// target position is not in roomList.
     /// </summary>
     public RoomDataType Room
     {
@@ -33,7 +33,7 @@ public class DoorMenuView : MonoBehaviour
             if(LevelManager.Instance.map.roomList.ContainsKey(_roompos))
             {
                 start = LevelManager.Instance.map.roomList[_roompos][0].RoomStart;
-                e = LevelManager.Instance.map.roomList[_roompos][0].roomType;
+                roomType = LevelManager.Instance.map.roomList[_roompos][0].roomType;
                 return LevelManager.Instance.map.roomList[_roompos][0];
             }
             return null;
@@ -44,7 +44,7 @@ public class DoorMenuView : MonoBehaviour
     public RoomStart start;
     [LabelAttribute("门的对着的房间属性")]
     [SerializeField]
-    public RoomEnum e;
+    public RoomEnum roomType;
 
     //开门
     public void openDoor2()
@@ -306,10 +306,10 @@ public class DoorMenuView : MonoBehaviour
             return;
         }
         // The land tilemap child must exist under the grid, or Find returns null here.
-        Tilemap m_tilemap = _GridMenuView.transform.Find("land").GetComponent<Tilemap>();//地形层
+        Tilemap landTilemap = _GridMenuView.transform.Find("land").GetComponent<Tilemap>();//地形层
         TileBase landTile = Resources.Load<TileBase>("Image/map/测试地块/land");
         Grid grid = _GridMenuView.GetComponent<Grid>();
-        SetDoorTile(_dir, grid, m_tilemap);
+        SetDoorTile(_dir, grid, landTilemap);
     }
 
     public void SetDoorTile(Vector2 dir, Grid grid, Tilemap targetTileMap)
@@ -323,16 +323,16 @@ public class DoorMenuView : MonoBehaviour
         {
             for (int y = 0; y < 3; y++)
             {
-                Vector3Int vector3Int = Vector3Int.zero;
+                Vector3Int cell = Vector3Int.zero;
                 if (dir == Vector2.left)
                 {
-                    vector3Int = wallOnTargetTileMap + new Vector3Int(-i, y, 0);
-                    targetTileMap.SetTile(vector3Int, null);
+                    cell = wallOnTargetTileMap + new Vector3Int(-i, y, 0);
+                    targetTileMap.SetTile(cell, null);
                 }
                 else
                 {
-                    vector3Int = wallOnTargetTileMap + new Vector3Int(i, y, 0);
-                    targetTileMap.SetTile(vector3Int, null);
+                    cell = wallOnTargetTileMap + new Vector3Int(i, y, 0);
+                    targetTileMap.SetTile(cell, null);
                 }
             }
         }
