@@ -45,18 +45,18 @@ public class DownRoomMenuView : MonoBehaviour
         {
             // Integer division: money 55 shows 5. When hpmax ≤ 0 the display becomes 15 with mode
             // 2, otherwise 5 with mode 1.
-            int t = prop1.money / 10;
+            int price = prop1.money / 10;
             taizi[0].GetComponent<shopObj>().Img.sprite = PoolBeManager.Instance.loadImage(GameManager.Instance.PropObjURL + "/" + prop1.url);
             if (BattleManagers.Instance.player._attribute.Config.hpmax <= 0)
             {
-                taizi[0].GetComponent<shopObj>().numImg.inif(t * 3,2);
+                taizi[0].GetComponent<shopObj>().numImg.inif(price * 3,2);
                 taizi[0].GetComponent<shopObj>().numImg.gameObject.SetActive(true);
                 // shopGoods finds the slot by this name. "shop" marks an empty slot.
                 taizi[0].name = "shop1";
             }
             else
             {
-                taizi[0].GetComponent<shopObj>().numImg.inif(t, 1);
+                taizi[0].GetComponent<shopObj>().numImg.inif(price, 1);
                 taizi[0].GetComponent<shopObj>().numImg.gameObject.SetActive(true);
                 taizi[0].name = "shop1";
             }
@@ -69,15 +69,15 @@ public class DownRoomMenuView : MonoBehaviour
         }
         if (prop2 != null)
         {
-            int t = prop2.money / 10;
+            int price = prop2.money / 10;
             taizi[1].GetComponent<shopObj>().Img.sprite = PoolBeManager.Instance.loadImage(GameManager.Instance.PropObjURL + "/" + prop2.url);
             if (BattleManagers.Instance.player._attribute.Config.hpmax <= 0)
             {
-                taizi[1].GetComponent<shopObj>().numImg.inif(t * 3, 2);
+                taizi[1].GetComponent<shopObj>().numImg.inif(price * 3, 2);
             }
             else
             {
-                taizi[1].GetComponent<shopObj>().numImg.inif(t, 1);
+                taizi[1].GetComponent<shopObj>().numImg.inif(price, 1);
             }
             taizi[1].GetComponent<shopObj>().numImg.gameObject.SetActive(true);
             taizi[1].name = "shop2";
