@@ -41,9 +41,9 @@ public class UPRoomMenuView : MonoBehaviour
     {
         if (prop1 != null)
         {
-            int t = prop1.money / 10;
+            int price = prop1.money / 10;
             taizi[0].GetComponent<shopObj>().Img.sprite = PoolBeManager.Instance.loadImage(GameManager.Instance.PropObjURL + "/" + prop1.url);
-            taizi[0].GetComponent<shopObj>().numImg.inif(t, 3);
+            taizi[0].GetComponent<shopObj>().numImg.inif(price, 3);
             taizi[0].GetComponent<shopObj>().numImg.gameObject.SetActive(true);
             taizi[0].name = "shop1";
         }
@@ -55,13 +55,10 @@ public class UPRoomMenuView : MonoBehaviour
         }
         if (prop2 != null)
         {
-            int t = 0;
-
-            t = prop2.money / 10;
-           
+            int price = prop2.money / 10;
 
             taizi[1].GetComponent<shopObj>().Img.sprite = PoolBeManager.Instance.loadImage(GameManager.Instance.PropObjURL + "/" + prop2.url);
-            taizi[1].GetComponent<shopObj>().numImg.inif(t, 3);
+            taizi[1].GetComponent<shopObj>().numImg.inif(price, 3);
             taizi[1].GetComponent<shopObj>().numImg.gameObject.SetActive(true);
             taizi[1].name = "shop2";
         }
