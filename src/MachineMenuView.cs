@@ -66,9 +66,9 @@ public class MachineMenuView : MonoBehaviour
                 // Reels take random sprites from indices 1 to 7; objs needs at least 8 entries.
                 for (int i = 0; i < icons.Count; i++)
                 {
-                    int a = Random.Range(1, 8);
-                    icons[i].sprite = objs[a];
-                    icons2[i].sprite = objs[a];
+                    int spriteIndex = Random.Range(1, 8);
+                    icons[i].sprite = objs[spriteIndex];
+                    icons2[i].sprite = objs[spriteIndex];
                 }
                // The first two reels are forced apart so a spin never starts with a visible match
                // on them.
@@ -87,15 +87,15 @@ public class MachineMenuView : MonoBehaviour
                 GetComponent<AnimatorEnd>().Act = () =>
                 {
                     Debug.Log(BattleManagers.Instance.player._attribute.Config.luck);
-                    int a = UnityEngine.Random.Range(0, 100);
+                    int roll = UnityEngine.Random.Range(0, 100);
                     // Win chance is the player's luck value out of 100; a luck of 30 wins 30% of
                     // spins.
-                    if (a < BattleManagers.Instance.player._attribute.Config.luck)
+                    if (roll < BattleManagers.Instance.player._attribute.Config.luck)
                     {
-                        a = UnityEngine.Random.Range(0, 20);
+                        roll = UnityEngine.Random.Range(0, 20);
                         // One win in 20 gives a prop, after which the machine explodes and
                         // disappears.
-                        if (a == 0)//道具
+                        if (roll == 0)//道具
                         {
                             updateimg("prop");
                             GetComponent<AnimatorEnd>().aniAction = () =>
@@ -122,10 +122,10 @@ public class MachineMenuView : MonoBehaviour
                         }
                         else
                         {
-                            a = UnityEngine.Random.Range(0, 10);
+                            roll = UnityEngine.Random.Range(0, 10);
                             // Of remaining wins, a roll of 9 out of 0 to 9 pays 2 coins, 2 to 8
                             // give an item, 0 and 1 explode.
-                            if (a > 8)//金币
+                            if (roll > 8)//金币
                             {
                                 updateimg("money");
                                 GetComponent<AnimatorEnd>().aniAction = () =>
@@ -139,14 +139,14 @@ public class MachineMenuView : MonoBehaviour
                                     }
                                 };
                             }
-                            else if(a >1)//物品
+                            else if(roll >1)//物品
                             {
-                                PropConfig lists= PropManager.Instance.randomGoods(1, true)[0];
-                                updateimg(lists.url);
+                                PropConfig goods= PropManager.Instance.randomGoods(1, true)[0];
+                                updateimg(goods.url);
                                 GetComponent<AnimatorEnd>().aniAction = () =>
                                 {
                                     isanimator = false;
-                                    PropManager.Instance.createGoods(lists, transform.position);
+                                    PropManager.Instance.createGoods(goods, transform.position);
                                   
                                     // After an item drop, playM runs too, which for this machine
                                     // type only clears isanimator.
@@ -215,56 +215,56 @@ public class MachineMenuView : MonoBehaviour
     public void updateimg(string url)
     {
         Debug.Log(url);
-        Sprite tag = objs[1];
+        Sprite sprite = objs[1];
         switch (url)
         {
             case "prop":
-                tag = objs[6];
+                sprite = objs[6];
                 break;
             case "end":
-                tag = objs[2];
+                sprite = objs[2];
                 break;
             case "key":
-                tag = objs[1];
+                sprite = objs[1];
                 break;
             case "boom":
-                tag = objs[7];
+                sprite = objs[7];
                 break;
             case "cell":
-                tag = objs[3];
+                sprite = objs[3];
                 break;
             case "red5":
-                tag = objs[4];
+                sprite = objs[4];
                 break;
             case "red10":
-                tag = objs[4];
+                sprite = objs[4];
                 break;
             case "bluehp10":
-                tag = objs[4];
+                sprite = objs[4];
                 break;
             case "bluehp5":
-                tag = objs[4];
+                sprite = objs[4];
                 break;
             case "money":
-                tag = objs[5];
+                sprite = objs[5];
                 break;
             case "money5":
-                tag = objs[5];
+                sprite = objs[5];
                 break;
             case "money10":
-                tag = objs[5];
+                sprite = objs[5];
                 break;
 
 
         }
         // Assumes at least three entries in both icon lists.
-        icons[0].sprite = tag;
-        icons[1].sprite = tag;
-        icons[2].sprite = tag;
+        icons[0].sprite = sprite;
+        icons[1].sprite = sprite;
+        icons[2].sprite = sprite;
 
-        icons2[0].sprite = tag;
-        icons2[1].sprite = tag;
-        icons2[2].sprite = tag;
+        icons2[0].sprite = sprite;
+        icons2[1].sprite = sprite;
+        icons2[2].sprite = sprite;
     }
     /// <summary>
     /// Drops loot when the machine is destroyed by force; isyes prevents a second payout from an
@@ -284,8 +284,8 @@ public class MachineMenuView : MonoBehaviour
                 // The bank removes 5 from the player's money only if they hold any, then spills 2
                 // to 4 coins.
                 GameManager.Instance.playerMoney(-5);
-                int a = UnityEngine.Random.Range(2, 5);
-                for (int i = 0; i < a; i++)
+                int count = UnityEngine.Random.Range(2, 5);
+                for (int i = 0; i < count; i++)
                 {
                     //播放金币掉落
                     PropManager.Instance.createGoods(
@@ -298,39 +298,39 @@ public class MachineMenuView : MonoBehaviour
         if (machineEnum == MachineEnum.hp && isyes == true)
         {
             // Range is exclusive at the top, so 0 to 2 coins and 0 to 2 goods drop.
-            int a = UnityEngine.Random.Range(0, 3);
-            for (int i = 0; i < a; i++)
+            int count = UnityEngine.Random.Range(0, 3);
+            for (int i = 0; i < count; i++)
             {
                 //播放金币掉落
                 PropManager.Instance.createGoods(
                          PropManager.Instance.AllPropDicData[10008],
                          transform.position);
             }
-            a = UnityEngine.Random.Range(0, 3);
-            List<PropConfig> lists = PropManager.Instance.randomGoods(a,true);
-            for (int i = 0; i < lists.Count; i++)
+            count = UnityEngine.Random.Range(0, 3);
+            List<PropConfig> goods = PropManager.Instance.randomGoods(count,true);
+            for (int i = 0; i < goods.Count; i++)
             {
                 PropManager.Instance.createGoods(
-                         lists[i], transform.position);
+                         goods[i], transform.position);
             }
             isyes = false;
         }
         if (machineEnum == MachineEnum.luck && isyes == true)
         {
-            int a = UnityEngine.Random.Range(0, 3);
-            for (int i = 0; i < a; i++)
+            int count = UnityEngine.Random.Range(0, 3);
+            for (int i = 0; i < count; i++)
             {
                 //播放金币掉落
                 PropManager.Instance.createGoods(
                          PropManager.Instance.AllPropDicData[10008],
                          transform.position);
             }
-            a = UnityEngine.Random.Range(0, 3);
-            List<PropConfig> lists = PropManager.Instance.randomGoods(a,true);
-            for (int i = 0; i < lists.Count; i++)
+            count = UnityEngine.Random.Range(0, 3);
+            List<PropConfig> goods = PropManager.Instance.randomGoods(count,true);
+            for (int i = 0; i < goods.Count; i++)
             {
                 PropManager.Instance.createGoods(
-                         lists[i], transform.position);
+                         goods[i], transform.position);
             }
             isyes = false;
         }
@@ -345,8 +345,8 @@ public class MachineMenuView : MonoBehaviour
         {
              // 70% of bank uses pay 1 coin; the other 30% break it and disable banks for the
              // level.
-             int a = UnityEngine.Random.Range(0, 100);
-            if (a>30)
+             int roll = UnityEngine.Random.Range(0, 100);
+            if (roll>30)
             {
                 GameManager.Instance.playerMoney(1);
             }
@@ -365,12 +365,12 @@ public class MachineMenuView : MonoBehaviour
         }
         if (machineEnum == MachineEnum.hp)
         {
-            int a = UnityEngine.Random.Range(0, 100);
+            int roll = UnityEngine.Random.Range(0, 100);
             // 70% of hp uses drop 2 to 4 coins; the rest explode the machine.
-            if (a > 30)
+            if (roll > 30)
             {
-                a = UnityEngine.Random.Range(2,5);
-                for (int i = 0; i < a; i++)
+                roll = UnityEngine.Random.Range(2,5);
+                for (int i = 0; i < roll; i++)
                 {
                     //播放金币掉落
                     PropManager.Instance.createGoods(
@@ -385,26 +385,26 @@ public class MachineMenuView : MonoBehaviour
         }
         if(machineEnum== MachineEnum.niudanji)//小镇牛蛋机
         {
-            int a = UnityEngine.Random.Range(0, 100);
+            int roll = UnityEngine.Random.Range(0, 100);
             // The capsule only pays out when the roll is at or below luck; otherwise it explodes.
-            if (a > BattleManagers.Instance.player._attribute.Config.luck)
+            if (roll > BattleManagers.Instance.player._attribute.Config.luck)
             {
                 boom();
             }
             else
             {
-                 a = UnityEngine.Random.Range(0, 20);
-                if (a==0)//道具
+                 roll = UnityEngine.Random.Range(0, 20);
+                if (roll==0)//道具
                 {
                     PropManager.Instance.createProps(PropManager.Instance.AllPropDicData[1036], transform.position);
                     boom();
                 }
                 else
                 {
-                    List<PropConfig> lists = PropManager.Instance.randomGoods(1, true);
-                    for (int i = 0; i < lists.Count; i++)
+                    List<PropConfig> goods = PropManager.Instance.randomGoods(1, true);
+                    for (int i = 0; i < goods.Count; i++)
                     {
-                        PropManager.Instance.createGoods(lists[i], transform.position);
+                        PropManager.Instance.createGoods(goods[i], transform.position);
                     }
                 }
             }
