@@ -30,14 +30,14 @@ public class ShopMenuView : MonoBehaviour
     private void randomGoods()
     {
         // Both lists must hold at least two entries. Null entries show as empty pedestals.
-        List<PropConfig> rind = PropManager.Instance.randomGoods(2, false);
+        List<PropConfig> goods = PropManager.Instance.randomGoods(2, false);
 
-        goods1 = rind[0];
-        goods2 = rind[1];
-        List<PropConfig> list = PropManager.Instance.randomProps(2, RoomEnum.shop);
+        goods1 = goods[0];
+        goods2 = goods[1];
+        List<PropConfig> props = PropManager.Instance.randomProps(2, RoomEnum.shop);
 
-        prop1 = list[0];
-        prop2 = list[1];
+        prop1 = props[0];
+        prop2 = props[1];
 
         updateShopData();
     }
@@ -48,21 +48,19 @@ public class ShopMenuView : MonoBehaviour
     {
         if (goods1 != null)
         {
-            int m = 0;
-
-            m = goods1.money;
+            int price = goods1.money;
             // prop1042 of 1 halves the price with integer division (15 → 7), and 2 or more makes
             // it free. shopGoods repeats this rule, so both must stay in step.
             if (BattleManagers.Instance.player.prop1042 == 1)
             {
-                m /= 2;
+                price /= 2;
             }
             else if (BattleManagers.Instance.player.prop1042 >= 2)
             {
-                m = 0;
+                price = 0;
             }
             taizi[0].GetComponent<shopObj>().Img.sprite = PoolBeManager.Instance.loadImage(GameManager.Instance.PropObjURL + "/" + goods1.url);
-            taizi[0].GetComponent<shopObj>().numImg.inif(m, 0);
+            taizi[0].GetComponent<shopObj>().numImg.inif(price, 0);
             taizi[0].GetComponent<shopObj>().numImg.gameObject.SetActive(true);
             taizi[0].name = "shop1";
         }
@@ -74,20 +72,18 @@ public class ShopMenuView : MonoBehaviour
         }
         if (goods2 != null)
         {
-            int m = 0;
-
-            m = goods2.money;
+            int price = goods2.money;
             if (BattleManagers.Instance.player.prop1042 == 1)
             {
-                m /= 2;
+                price /= 2;
             }
             else if (BattleManagers.Instance.player.prop1042 >= 2)
 {
-                m = 0;
+                price = 0;
             }
 
             taizi[1].GetComponent<shopObj>().Img.sprite = PoolBeManager.Instance.loadImage(GameManager.Instance.PropObjURL + "/" + goods2.url);
-            taizi[1].GetComponent<shopObj>().numImg.inif(m, 0);
+            taizi[1].GetComponent<shopObj>().numImg.inif(price, 0);
             taizi[1].GetComponent<shopObj>().numImg.gameObject.SetActive(true);
             taizi[1].name = "shop2";
         }
@@ -99,19 +95,17 @@ public class ShopMenuView : MonoBehaviour
         }
         if (prop1 != null)
         {
-            int m = 0;
-
-            m = prop1.money;
+            int price = prop1.money;
             if (BattleManagers.Instance.player.prop1042 == 1)
             {
-                m /= 2;
+                price /= 2;
             }
             else if (BattleManagers.Instance.player.prop1042 >= 2)
             {
-                m = 0;
+                price = 0;
             }
             taizi[2].GetComponent<shopObj>().Img.sprite = PoolBeManager.Instance.loadImage(GameManager.Instance.PropObjURL + "/" + prop1.url);
-            taizi[2].GetComponent<shopObj>().numImg.inif(m, 0);
+            taizi[2].GetComponent<shopObj>().numImg.inif(price, 0);
             taizi[2].GetComponent<shopObj>().numImg.gameObject.SetActive(true);
             taizi[2].name = "shop3";
         }
@@ -123,19 +117,17 @@ public class ShopMenuView : MonoBehaviour
         }
         if (prop2 != null)
         {
-            int m = 0;
-
-            m = prop2.money;
+            int price = prop2.money;
             if (BattleManagers.Instance.player.prop1042 == 1)
             {
-                m /= 2;
+                price /= 2;
             }
             else if (BattleManagers.Instance.player.prop1042 >= 2)
             {
-                m = 0;
+                price = 0;
             }
             taizi[3].GetComponent<shopObj>().Img.sprite = PoolBeManager.Instance.loadImage(GameManager.Instance.PropObjURL + "/" + prop2.url);
-            taizi[3].GetComponent<shopObj>().numImg.inif(m, 0);
+            taizi[3].GetComponent<shopObj>().numImg.inif(price, 0);
             taizi[3].GetComponent<shopObj>().numImg.gameObject.SetActive(true);
             taizi[3].name = "shop4";
         }
@@ -153,63 +145,63 @@ public class ShopMenuView : MonoBehaviour
     /// <param name="name"></param>
     public void shopGoods(string name)
     {
-        // m stays 0 when the name matches no stocked slot. No branch below then matches, and the
+        // price stays 0 when the name matches no stocked slot. No branch below then matches, and the
         // missing-coins message is shown.
-        int m = 0;
+        int price = 0;
         if (name == "shop1" && goods1 != null)
         {
-            m = goods1.money;
+            price = goods1.money;
         }
         if (name == "shop2" && goods2 != null)
         {
-            m = goods2.money;
+            price = goods2.money;
         }
         if (name == "shop3" && prop1 != null)
         {
-            m = prop1.money;
+            price = prop1.money;
         }
         if (name == "shop4" && prop2 != null)
         {
-            m = prop2.money;
+            price = prop2.money;
         }
 
         // Must match the discount in updateShopData, or the charge differs from the shown price.
         if (BattleManagers.Instance.player.prop1042 == 1)
         {
-            m /= 2;
+            price /= 2;
         }
         else if (BattleManagers.Instance.player.prop1042 >= 2)
         {
-            m = 0;
+            price = 0;
         }
 
-        // money ≥ m, so a free item (m = 0) can always be bought.
-        if (name == "shop1" && goods1 != null && BattleManagers.Instance._playerAttribute.money >= m)
+        // money ≥ price, so a free item (price = 0) can always be bought.
+        if (name == "shop1" && goods1 != null && BattleManagers.Instance._playerAttribute.money >= price)
         {
-            BattleManagers.Instance.Money(-m);
+            BattleManagers.Instance.Money(-price);
             PropManager.Instance.addGoods(goods1);
             // Nulling the slot and refreshing renames the pedestal to "shop", which blocks a
             // repeat purchase.
             goods1 = null;
             updateShopData();
         }
-        else if (name == "shop2" && goods2 != null && BattleManagers.Instance._playerAttribute.money >= m)
+        else if (name == "shop2" && goods2 != null && BattleManagers.Instance._playerAttribute.money >= price)
         {
-            BattleManagers.Instance.Money(-m);
+            BattleManagers.Instance.Money(-price);
             PropManager.Instance.addGoods(goods2);
             goods2 = null;
             updateShopData();
         }
-        else if (name == "shop3" && prop1 != null && BattleManagers.Instance._playerAttribute.money >= m)
+        else if (name == "shop3" && prop1 != null && BattleManagers.Instance._playerAttribute.money >= price)
         {
-            BattleManagers.Instance.Money(-m);
+            BattleManagers.Instance.Money(-price);
             PropManager.Instance.addProp(prop1.id, true);
             prop1 = null;
             updateShopData();
         }
-        else if (name == "shop4" && prop2 != null && BattleManagers.Instance._playerAttribute.money >= m)
+        else if (name == "shop4" && prop2 != null && BattleManagers.Instance._playerAttribute.money >= price)
         {
-            BattleManagers.Instance.Money(-m);
+            BattleManagers.Instance.Money(-price);
             PropManager.Instance.addProp(prop2.id, true);
             prop2 = null;
             updateShopData();
