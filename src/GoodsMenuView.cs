@@ -22,7 +22,7 @@ public class GoodsMenuView : MonoBehaviour
     /// 最少物品数量
     /// </summary>
     [SerializeField]
-    private int _mixGoodsNum = 1;
+    private int _minGoodsNum = 1;
 
     /// <summary>
     /// 箱子的动画控制器
@@ -152,53 +152,53 @@ public class GoodsMenuView : MonoBehaviour
         {
             /// 在箱子上直接刷新一次道具
 
-            int d = UnityEngine.Random.Range(0, 100);
+            int roll = UnityEngine.Random.Range(0, 100);
 
             #region 黑市箱子开启
 
-            d = UnityEngine.Random.Range(0,100);
+            roll = UnityEngine.Random.Range(0,100);
             // A roll of 0 or 1 (2%) drops one prop instead of goods. If that prop is null, goods
             // are dropped as usual.
-            if (d <= 1)
+            if (roll <= 1)
             {
-                PropConfig hp = new PropConfig();
+                PropConfig prop = new PropConfig();
                 if (LevelManager.Instance != null)
                 {
-                    hp = PropManager.Instance.randomProps(1, LevelManager.Instance.map.GridData[0].roomType)[0];
+                    prop = PropManager.Instance.randomProps(1, LevelManager.Instance.map.GridData[0].roomType)[0];
                 }
                 else
                 {
-                    hp = PropManager.Instance.randomProps(1, RoomEnum.normal)[0];
+                    prop = PropManager.Instance.randomProps(1, RoomEnum.normal)[0];
                 }
                 
 
-                if (hp != null)
+                if (prop != null)
                 {
-                    PropManager.Instance.createProps(hp, transform.position);
+                    PropManager.Instance.createProps(prop, transform.position);
                     return;
                 }
             }
             #endregion
-            List<PropConfig> rind = PropManager.Instance.randomGoods(3, true);
+            List<PropConfig> goods = PropManager.Instance.randomGoods(3, true);
 
-            List<PropConfig> blest = PropManager.Instance.randomBoxs(3);
-            List<PropConfig> list = new List<PropConfig>();
-            for (int i = 0; i < rind.Count; i++)
+            List<PropConfig> boxes = PropManager.Instance.randomBoxs(3);
+            List<PropConfig> drops = new List<PropConfig>();
+            for (int i = 0; i < goods.Count; i++)
             {
-                list.Add(rind[i]);
+                drops.Add(goods[i]);
             }
-            for (int i = 0; i < blest.Count; i++)
+            for (int i = 0; i < boxes.Count; i++)
             {
-                list.Add(blest[i]);
+                drops.Add(boxes[i]);
             }
 
-            // Shuffled so the first d entries form a random pick.
-            rind = GameTool.GetRandomList(list);                                       
+            // Shuffled so the first roll entries form a random pick.
+            goods = GameTool.GetRandomList(drops);                                       
             ///箱子里随机刷新若干道具
-             d = UnityEngine.Random.Range(_mixGoodsNum, _goodsNum + 1);
-            for (int i = 0; i < d; i++)
+             roll = UnityEngine.Random.Range(_minGoodsNum, _goodsNum + 1);
+            for (int i = 0; i < roll; i++)
             {
-                PropManager.Instance.createGoods(rind[i], transform.position);
+                PropManager.Instance.createGoods(goods[i], transform.position);
             }
 
         }
