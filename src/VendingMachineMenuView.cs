@@ -14,9 +14,9 @@ public class VendingMachineMenuView : MonoBehaviour
         {
             beAtkNum = 0;
           
-            int a = UnityEngine.Random.Range(0, 100);
+            int roll = UnityEngine.Random.Range(0, 100);
             Transform g = null;
-            if (a>50)
+            if (roll>50)
             {
                 g = PoolBeManager.Instance.spawnObj(GameManager.Instance.PropObjURL + "/goods", "bluehp5");
                 g.name = "bluehp5";
