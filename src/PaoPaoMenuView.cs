@@ -10,12 +10,12 @@ public class PaoPaoMenuView : MonoBehaviour
 
     [SerializeField] private GameObject light;
 
-    private int num = 3;
+    private int hitsLeft = 3;
 
     public void buttleATK()
     {
-        num--;
-        if (num <= 0)
+        hitsLeft--;
+        if (hitsLeft <= 0)
         {
             boom();
         }
