@@ -28,10 +28,10 @@ public class ObstacleMenuView : MonoBehaviour
         // Break loot chance equals the player's luck out of 100.
         if (Random.Range(0,100)< BattleManagers.Instance.player._attribute.Config.luck)
         {
-            List<PropConfig> lists = PropManager.Instance.randomGoods(1, true);
-            for (int i = 0; i < lists.Count; i++)
+            List<PropConfig> goods = PropManager.Instance.randomGoods(1, true);
+            for (int i = 0; i < goods.Count; i++)
             {
-                PropManager.Instance.createGoods(lists[i], transform.position);
+                PropManager.Instance.createGoods(goods[i], transform.position);
             }
         }
     }
