@@ -11,22 +11,22 @@ public class HpMenuView : MonoBehaviour
     private Vector3 moveSpeed;
     private float dTime;
     private Vector3 initialDirection = Vector3.zero;
-    private Vector3 GritySpeed = Vector3.zero;
+    private Vector3 gravitySpeed = Vector3.zero;
 
     private float time;
     /// <summary>
     /// Shows an absolute damage value; the text scale grows 0.05 per point, so 20 damage draws at
     /// 2x size.
     /// </summary>
-    public void initialize(float hp, Vector3 d, int color)
+    public void initialize(float hp, Vector3 offset, int color)
     {
-        int pas = (int)hp;
-        if (pas < 0)
+        int amount = (int)hp;
+        if (amount < 0)
         {
-            pas = pas * -1;
+            amount = amount * -1;
         }
-        hptxt.gameObject.GetComponent<RectTransform>().localScale = new Vector3(1+(pas*0.05f), 1 + (pas * 0.05f),1);
-        hptxt.text = pas.ToString();
+        hptxt.gameObject.GetComponent<RectTransform>().localScale = new Vector3(1+(amount*0.05f), 1 + (amount * 0.05f),1);
+        hptxt.text = amount.ToString();
         if (color == 0)
         {
             hptxt.color = Color.white;
@@ -47,19 +47,19 @@ public class HpMenuView : MonoBehaviour
             return;
         }
         Gravity = -10;
-        Vector3 tag =transform.position+ d;
+        Vector3 target =transform.position+ offset;
         // Flight time is distance over speed, e.g. a 4 unit offset at speed 2 takes 2 seconds.
-        dTime = Vector3.Distance(transform.position, tag) / speed;
+        dTime = Vector3.Distance(transform.position, target) / speed;
         // The upward term cancels gravity over dTime so the arc lands on the target offset.
-        moveSpeed = new Vector3((tag.x - transform.position.x) / dTime, (tag.y - transform.position.y) / dTime - 0.5f * Gravity * dTime, (tag.z - transform.position.z) / dTime);
+        moveSpeed = new Vector3((target.x - transform.position.x) / dTime, (target.y - transform.position.y) / dTime - 0.5f * Gravity * dTime, (target.z - transform.position.z) / dTime);
         StartCoroutine(end());
     }
     public IEnumerator end()
     {
         // time is advanced twice per frame here, so this path ends after about half a second.
-        GritySpeed.y =Gravity * (time += Time.deltaTime);
+        gravitySpeed.y =Gravity * (time += Time.deltaTime);
         time += Time.deltaTime;
-        transform.position += (moveSpeed + GritySpeed) * Time.deltaTime;
+        transform.position += (moveSpeed + gravitySpeed) * Time.deltaTime;
         transform.GetComponent<CanvasGroup>().alpha -= Time.deltaTime;
         yield return null;
         // Each frame starts a fresh coroutine until time passes 1, then the object returns to the
