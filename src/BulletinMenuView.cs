@@ -17,9 +17,9 @@ public class BulletinMenuView : MonoBehaviour
             {
                 if (BattleUIMenuView.Instance != null)
                 {
-                  var BulletinData  = PoolBeManager.Instance.spawnObj("Prefab/UI", "BulletinDataObj", BattleUIMenuView.Instance.transform, Vector3.one, Vector3.zero);
-                    _instance = BulletinData.gameObject.GetComponent<BulletinMenuView>();
-                    BulletinData.gameObject.SetActive(false);
+                  var panel  = PoolBeManager.Instance.spawnObj("Prefab/UI", "BulletinDataObj", BattleUIMenuView.Instance.transform, Vector3.one, Vector3.zero);
+                    _instance = panel.gameObject.GetComponent<BulletinMenuView>();
+                    panel.gameObject.SetActive(false);
                 }
                 else
                 {
@@ -65,7 +65,7 @@ public class BulletinMenuView : MonoBehaviour
         // Native size makes the icon match the sprite pixels instead of the layout box.
         GoodsImg.GetComponent<Image>().SetNativeSize();
     }
-    public void inifData(string ImageURL,string name, string str)
+    public void inifData(string imageURL,string name, string effect)
     {
         print("inifData");
         if (propObj != null)
@@ -74,8 +74,8 @@ public class BulletinMenuView : MonoBehaviour
         }
         gameObject.SetActive(true);
         _name.text = name;
-        _data.text = str;
-        GoodsImg.GetComponent<Image>().sprite = PoolBeManager.Instance.loadImage(ImageURL);
+        _data.text = effect;
+        GoodsImg.GetComponent<Image>().sprite = PoolBeManager.Instance.loadImage(imageURL);
 
         GoodsImg.GetComponent<Image>().SetNativeSize();
     }
