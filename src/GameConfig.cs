@@ -111,10 +111,10 @@ public class GameConfig : MonoBehaviour
 
             Debug.Log("文件路径" + fileName);
             var cells = JArray.Parse(x);
-            foreach (var temp in cells)
+            foreach (var cell in cells)
             {
-                var config = JsonConvert.DeserializeObject<T>(temp.ToString());
-                var id = temp["id"].Value<int>();
+                var config = JsonConvert.DeserializeObject<T>(cell.ToString());
+                var id = cell["id"].Value<int>();
                 // Add throws on a repeated id, and on a second load into an already filled
                 // dictionary.
                 _dic.Add(id, config);
@@ -139,13 +139,13 @@ public class GameConfig : MonoBehaviour
         Debug.Log("文件路径" + fileName);
         if (File.Exists(fileName))
         {
-            var saveFile = File.ReadAllText(fileName, Encoding.UTF8);
-            saveFile = Encryption.OnBtnDecrypt(saveFile);
-            var cells = JArray.Parse(saveFile);
-            foreach (var temp in cells)
+            var text = File.ReadAllText(fileName, Encoding.UTF8);
+            text = Encryption.OnBtnDecrypt(text);
+            var cells = JArray.Parse(text);
+            foreach (var cell in cells)
             {
-                var config = JsonConvert.DeserializeObject<T>(temp.ToString());
-                var id = temp["id"].Value<int>();
+                var config = JsonConvert.DeserializeObject<T>(cell.ToString());
+                var id = cell["id"].Value<int>();
                 _dic.Add(id, config);
             }
         }
@@ -173,9 +173,9 @@ public class GameConfig : MonoBehaviour
             yield return new WaitForEndOfFrame();
         }
 
-        var saveFile = Encoding.UTF8.GetString(www.bytes);
-        saveFile = Encryption.OnBtnDecrypt(saveFile);
-        action.Invoke(saveFile);
+        var text = Encoding.UTF8.GetString(www.bytes);
+        text = Encryption.OnBtnDecrypt(text);
+        action.Invoke(text);
     }
 #endregion
 
@@ -185,9 +185,7 @@ public class GameConfig : MonoBehaviour
     {
         if (_PropsConfigs.ContainsKey(ID))
         {
-            var data = (PropConfig) _PropsConfigs[ID].Clone();
-
-            return data;
+            return (PropConfig) _PropsConfigs[ID].Clone();
         }
 
         Debug.Log("PropsConfig" + ID);
@@ -202,10 +200,10 @@ public class GameConfig : MonoBehaviour
     {
         if (_RoleConfigs.ContainsKey(ID))
         {
-            var __data = (EnemyConfig) _RoleConfigs[ID].Clone();
-            __data.hpmax = __data.hp;
-            __data.mpmax = __data.mp;
-            return __data;
+            var data = (EnemyConfig) _RoleConfigs[ID].Clone();
+            data.hpmax = data.hp;
+            data.mpmax = data.mp;
+            return data;
         }
 
         return null;
@@ -215,10 +213,10 @@ public class GameConfig : MonoBehaviour
     {
         if (_EnemyConfigs.ContainsKey(ID))
         {
-            var __data = (EnemyConfig) _EnemyConfigs[ID].Clone();
-            __data.hpmax = __data.hp;
-            __data.mpmax = __data.mp;
-            return __data;
+            var data = (EnemyConfig) _EnemyConfigs[ID].Clone();
+            data.hpmax = data.hp;
+            data.mpmax = data.mp;
+            return data;
         }
 
         return null;
@@ -256,9 +254,9 @@ public class GameConfig : MonoBehaviour
     /// <summary>
     /// Deep copy of the map entry; an unknown id throws KeyNotFoundException.
     /// </summary>
-    public JObject getsceneDic(int skillID)
+    public JObject getsceneDic(int mapID)
     {
-        return sceneDic[skillID].DeepClone() as JObject;
+        return sceneDic[mapID].DeepClone() as JObject;
     }
   #endregion
 }
