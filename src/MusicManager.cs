@@ -75,7 +75,7 @@ public class MusicManager :MonoBehaviour
     public void StopAllMusic()
     {
         Debug.Log("停止播放所有的音频");
-        BgmNname = "";
+        bgmName = "";
         BGmusicList.Stop();
         for (int i = 0; i < SoundList.Count; i++)
         {
@@ -87,27 +87,27 @@ public class MusicManager :MonoBehaviour
     /// <summary>
     /// Name of the current track, so asking for the same track again does not restart it.
     /// </summary>
-    string BgmNname = "";
+    string bgmName = "";
     public AudioSource playBgLoop(string musicname)
     {
-        // Stopping clears BgmNname, so the same track can be asked for again.
+        // Stopping clears bgmName, so the same track can be asked for again.
         if (musicname == "")
         {
-            BgmNname = "";
+            bgmName = "";
             BGmusicList.Stop();
             return BGmusicList;
         }
-        if (BgmNname == musicname)
+        if (bgmName == musicname)
         {
             return BGmusicList;
         }
-        BgmNname = musicname;
+        bgmName = musicname;
         // Clips are loaded once per name and then reused from the cache.
         if (!AudioClipDic.ContainsKey(musicname))
         {
-            AudioClip ac = PoolBeManager.Instance.loadMusic("Music/bgm/" + musicname);
-            ac.name = musicname;
-            AudioClipDic.Add(musicname, ac);
+            AudioClip clip = PoolBeManager.Instance.loadMusic("Music/bgm/" + musicname);
+            clip.name = musicname;
+            AudioClipDic.Add(musicname, clip);
         }
         // The clip is assigned and played after a 0.1 second delay, not immediately.
         StartCoroutine(GameManager.Instance.openTimeCoroutines(0.1f, () => {
