@@ -63,8 +63,7 @@ public class PoolBeManager : MonoBehaviour
     //获取对象池对象
     public Transform spawnObj(string url, string name)
     {
-        string prefabUrl = "";
-        prefabUrl = url + "/" + name;
+        string prefabUrl = url + "/" + name;
 
         Transform obj = null;
         try
@@ -149,7 +148,7 @@ public class PoolBeManager : MonoBehaviour
             Debug.Log("物体为空，请查询");
             return;
         }
-        Destroy(obj.gameObject);
+        Destroy(obj);
     }
 
 }
