@@ -66,29 +66,29 @@ public class GameSetingUIMenuView : MonoBehaviour
         // Opening the panel sets the pause factor to 0; quit sets it back to 1.
         GameManager._IsPauseSize = 0.0f;
     }
-    public void mainMusic(float num)
+    public void mainMusic(float volume)
     {
-        MusicManager.Instance.SetMasterVolume(num);
+        MusicManager.Instance.SetMasterVolume(volume);
     }
-    public void BGMusic(float num)
+    public void BGMusic(float volume)
     {
-        MusicManager.Instance.SetMusicVolume(num);
+        MusicManager.Instance.SetMusicVolume(volume);
     }
-    public void sound(float num)
+    public void sound(float volume)
     {
-        MusicManager.Instance.SetSoundEffectVolume(num);
+        MusicManager.Instance.SetSoundEffectVolume(volume);
     }
-    public void isshake(bool num)
+    public void isshake(bool isOn)
     {
-        PlayerSaveManager.Instance.GameData["shake"] = num;
+        PlayerSaveManager.Instance.GameData["shake"] = isOn;
         // The camera may have no CameraSetMenuView, so the refresh is skipped; the saved value
         // still changes.
         if (Camera.main.GetComponent<CameraSetMenuView>() != null)
             Camera.main.GetComponent<CameraSetMenuView>().setShake();
     }
-    public void isatkline(bool num)
+    public void isatkline(bool isOn)
     {
-        PlayerSaveManager.Instance.GameData["atk_line"] = num;
+        PlayerSaveManager.Instance.GameData["atk_line"] = isOn;
     }
     public void quit()
     {
@@ -98,22 +98,22 @@ public class GameSetingUIMenuView : MonoBehaviour
         PlayerSaveManager.Instance.saveJSON(FileType.data);
         gameObject.SetActive(false);
     }
-    public void isaim(bool num)
+    public void isaim(bool isOn)
     {
-        PlayerSaveManager.Instance.GameData["isaim"] = num;
+        PlayerSaveManager.Instance.GameData["isaim"] = isOn;
     }
-    public void ispossOn(bool num)
+    public void ispossOn(bool isOn)
     {
-        PlayerSaveManager.Instance.GameData["ispost"] = num;
+        PlayerSaveManager.Instance.GameData["ispost"] = isOn;
         if (Camera.main.GetComponent<CameraSetMenuView>() != null)
             Camera.main.GetComponent<CameraSetMenuView>().setPost();
     }
-    public void isfull_screen(bool num)
+    public void isfull_screen(bool isOn)
     {
-        PlayerSaveManager.Instance.GameData["full_screen"] = num;
+        PlayerSaveManager.Instance.GameData["full_screen"] = isOn;
         // The fixed sizes are 1920x1080 when on and 1280x720 when off, whatever the display
         // supports.
-        if (num)
+        if (isOn)
         {
             Screen.fullScreen = true;
             Screen.SetResolution(1920, 1080, true);
