@@ -9,9 +9,9 @@ using System.IO;
 /// </summary>
 public class FileCtrl : MonoBehaviour
 {
-    string data = "GameData.txt";
+    string dataFileName = "GameData.txt";
 
-    string save = "PlayerSave.txt";
+    string saveFileName = "PlayerSave.txt";
 
 
     /// <summary>
@@ -35,10 +35,10 @@ public class FileCtrl : MonoBehaviour
         switch (type)
         {
             case FileType.data:
-                filePath += data;
+                filePath += dataFileName;
                 break;
             case FileType.save:
-                filePath += save;
+                filePath += saveFileName;
                 break;
         }
         // Creates the file or overwrites it whole; the file is not appended to.
@@ -56,11 +56,11 @@ public class FileCtrl : MonoBehaviour
         switch (type)
         {
             case FileType.data:
-                filePath += data;
+                filePath += dataFileName;
 
                 break;
             case FileType.save:
-                filePath += save;
+                filePath += saveFileName;
                 break;
         }
         Debug.Log("路径" + filePath);
@@ -89,10 +89,10 @@ public class FileCtrl : MonoBehaviour
     public void Delete()
     {
         // Only the player save is removed; GameData.txt stays.
-        string saveData = Application.persistentDataPath + "/" + save;
-        if (File.Exists(saveData))
+        string savePath = Application.persistentDataPath + "/" + saveFileName;
+        if (File.Exists(savePath))
         {
-            File.Delete(saveData);
+            File.Delete(savePath);
         }
     }
 }
