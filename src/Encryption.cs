@@ -15,12 +15,12 @@ public static class  Encryption
     /// 加密
     /// </summary>
     /// <param name="text">Text.输入</param>
-    public static string OnBtnEncryption(string t)
+    public static string OnBtnEncryption(string text)
     {
         // Empty input returns "" without encrypting; a null string throws.
-        if (t.Length != 0)
+        if (text.Length != 0)
         {
-            return ConductEncryption(t, keyValue);
+            return ConductEncryption(text, keyValue);
         }
         else
         {
@@ -40,12 +40,12 @@ public static class  Encryption
         // be one of these.
         byte[] keyArray = Encoding.UTF8.GetBytes(_keyValue);
         //使用RijndaelManaged实现AES加密算法
-        using RijndaelManaged desEncrypt = new RijndaelManaged();
-        desEncrypt.Key = keyArray;
+        using RijndaelManaged rijndael = new RijndaelManaged();
+        rijndael.Key = keyArray;
         // Mode and padding must be the same in ConductDecrypt, or saved text cannot be read back.
-        desEncrypt.Mode = CipherMode.ECB;//加密模式
-        desEncrypt.Padding = PaddingMode.PKCS7;//填充模式
-        using ICryptoTransform cTransForm = desEncrypt.CreateEncryptor();
+        rijndael.Mode = CipherMode.ECB;//加密模式
+        rijndael.Padding = PaddingMode.PKCS7;//填充模式
+        using ICryptoTransform cTransForm = rijndael.CreateEncryptor();
         byte[] toEncryptArray = Encoding.UTF8.GetBytes(_input);
         // PKCS7 pads to whole 16-byte blocks, e.g. 5 bytes become 16 and encode to 24 Base64
         // chars, while 16 bytes become 32 and encode to 44.
@@ -57,11 +57,11 @@ public static class  Encryption
     /// 解密
     /// </summary>
     /// <param name="text">Text.输入</param>
-    public static string OnBtnDecrypt(string t)
+    public static string OnBtnDecrypt(string text)
     {
-        if (t.Length != 0)
+        if (text.Length != 0)
         {
-            return ConductDecrypt(t, keyValue);
+            return ConductDecrypt(text, keyValue);
         }
         else
         {
@@ -78,15 +78,15 @@ public static class  Encryption
     static string ConductDecrypt(string _valueDense, string _keyValue)
     {
         byte[] keyArray = Encoding.UTF8.GetBytes(_keyValue);
-        using RijndaelManaged desEncrypt = new RijndaelManaged();
-        desEncrypt.Key = keyArray;
-        desEncrypt.Mode = CipherMode.ECB;//加密模式
-        desEncrypt.Padding = PaddingMode.PKCS7;//填充模式
-        using ICryptoTransform cTransForm = desEncrypt.CreateDecryptor();
+        using RijndaelManaged rijndael = new RijndaelManaged();
+        rijndael.Key = keyArray;
+        rijndael.Mode = CipherMode.ECB;//加密模式
+        rijndael.Padding = PaddingMode.PKCS7;//填充模式
+        using ICryptoTransform cTransForm = rijndael.CreateDecryptor();
         // Input that is not Base64 throws FormatException; a wrong key or damaged data throws
         // CryptographicException on the padding check.
-        byte[] toEncryptArray = System.Convert.FromBase64String(_valueDense);
-        byte[] resultArray = cTransForm.TransformFinalBlock(toEncryptArray, 0, toEncryptArray.Length);
+        byte[] encryptedArray = System.Convert.FromBase64String(_valueDense);
+        byte[] resultArray = cTransForm.TransformFinalBlock(encryptedArray, 0, encryptedArray.Length);
         return Encoding.UTF8.GetString(resultArray);
     }
 }
