@@ -7,7 +7,7 @@ using UnityEngine;
 
 public class Explodable : MonoBehaviour
 {
-    public int pieces = 4;
+    [SerializeField] internal int pieces = 4;
 
     public void explode(Vector2 from)
     {
