@@ -7,7 +7,7 @@ namespace UnityEngine
 {
     public class LineRenderer : Component
     {
-        public Vector3[] positions = new Vector3[0];
+        [SerializeField] internal Vector3[] positions = new Vector3[0];
         public void SetPositions(Vector3[] positions) => this.positions = (Vector3[])positions.Clone();
     }
 
