@@ -11,7 +11,7 @@ namespace UnityEngine.SceneManagement
 
     public struct Scene
     {
-        public Scene(string name) { this.name = name; }
+        internal Scene(string name) { this.name = name; }
         public string name { get; }
         public GameObject[] GetRootGameObjects() => Engine.Objects().Where(o => o.transform.parent == null).ToArray();
     }
