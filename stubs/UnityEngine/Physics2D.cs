@@ -207,7 +207,7 @@ namespace UnityEngine
             foreach (var (self, other) in new[] { (pair.a, pair.b), (pair.b, pair.a) })
             {
                 if (self.destroyed || !self.gameObject.activeInHierarchy) continue;
-                object arg = trigger ? (object)other : new Collision2D { collider = other };
+                object arg = trigger ? other : new Collision2D { collider = other };
                 Engine.SendMessage(self.gameObject, message, arg);
                 var body = self.attachedRigidbody;
                 if (body != null && body.gameObject != self.gameObject) Engine.SendMessage(body.gameObject, message, arg);
