@@ -57,9 +57,9 @@ namespace StandIn
                 case UnityEventBase e: return e.Copy(map);
                 case IDictionary _: return v;
                 case Array a:
-                    var array = Array.CreateInstance(a.GetType().GetElementType(), a.Length);
-                    for (int i = 0; i < a.Length; i++) array.SetValue(CloneValue(a.GetValue(i), map), i);
-                    return array;
+                    var newArray = Array.CreateInstance(a.GetType().GetElementType(), a.Length);
+                    for (int i = 0; i < a.Length; i++) newArray.SetValue(CloneValue(a.GetValue(i), map), i);
+                    return newArray;
                 case IList list when v.GetType().IsGenericType:
                     var newList = (IList)Activator.CreateInstance(v.GetType());
                     foreach (var item in list) newList.Add(CloneValue(item, map));
