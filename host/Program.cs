@@ -57,14 +57,14 @@ public static class Program
     /// <summary>A command line: the command, then a path, which may hold spaces, then any trailing values.</summary>
     public static void Run(string line)
     {
-        var c = line.Split(' ', 2);
-        var rest = c.Length > 1 ? c[1] : "";
+        var parts = line.Split(' ', 2);
+        var rest = parts.Length > 1 ? parts[1] : "";
         var words = rest.Split(' ');
         // The path before the last n words, and those words.
         string PathBefore(int n) => string.Join(" ", words.SkipLast(n));
         string Value(int i) => words[^i];
         float Number(int i) => float.Parse(Value(i), CultureInfo.InvariantCulture);
-        switch (c[0])
+        switch (parts[0])
         {
             case "frames": Engine.Frames(int.Parse(rest)); break;
             case "click": Click(Find(rest)); break;
