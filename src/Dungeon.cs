@@ -114,7 +114,7 @@ class Dungeon
         rooms.Add(map[currentPos]);
         roomLists.Add(roomNums, rooms);
         roomNums++;
-        LevelManager.Instance.map.unRoomID = currentPos;
+        LevelManager.Instance.map.lastRoomPos = currentPos;
         forwardRoom.Add(rooms);
     }
 

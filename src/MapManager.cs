@@ -28,7 +28,7 @@ public class MapManager
 
     public List<RoomDataType> GridData { get => roomList[nowRoomPos]; }
 
-    public Vector2 unRoomID=Vector2.zero;//需要关闭的房间的位置
+    public Vector2 lastRoomPos=Vector2.zero;//需要关闭的房间的位置
 
     private List<RoomDataType> placedCells = new List<RoomDataType>();
 
@@ -380,13 +380,13 @@ public class MapManager
 
         Vector2 tagRoomPos = roomPos;
 
-        // The previous room is hidden and the battle state is reset before switching, and unRoomID
+        // The previous room is hidden and the battle state is reset before switching, and lastRoomPos
         // records which room was left.
         if (roomList.ContainsKey(nowRoomPos))
         {
             if (roomList[nowRoomPos][0].RoomObj != null)
             {
-                unRoomID = nowRoomPos;
+                lastRoomPos = nowRoomPos;
 
                 roomList[nowRoomPos][0].RoomObj.SetActive(false);
 

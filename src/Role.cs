@@ -431,14 +431,14 @@ public abstract class Role
     public int prop1042;
     public bool prop1043;
     /// <summary>
-    /// Uses up one prop1026 charge, sets hpmax to 10 and moves to the room given by map.unRoomID.
+    /// Uses up one prop1026 charge, sets hpmax to 10 and moves to the room given by map.lastRoomPos.
     /// </summary>
     public void prop1026s()
     {
         prop1026--;
         _attribute.Config.hpmax = 10;
         BattleManagers.Instance.hp(- 10);
-        LevelManager.Instance.transferAssignRoom2(LevelManager.Instance.map.unRoomID);
+        LevelManager.Instance.transferAssignRoom2(LevelManager.Instance.map.lastRoomPos);
         BattleUIMenuView.Instance.updateResurgenceNum();
     }
     private bool isprop1027;
