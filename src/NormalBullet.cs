@@ -417,7 +417,7 @@ public class NormalBullet : SkillBullet
         }
         if (bulletEndType==BulletEndEnum.stop||bulletEndType==BulletEndEnum.next)
         {
-            // Any PlayerCollide hit ends the bullet. PaoPao objects also receive buttleATK.
+            // Any PlayerCollide hit ends the bullet. PaoPao objects also receive bulletAtk.
             LayerMask layerMask =  1 << LayerMask.NameToLayer("PlayerCollide");
             RaycastHit2D hit = Physics2D.Raycast(_transform.position, _targetPos, 0.3f, layerMask);
             if (hit)
@@ -430,7 +430,7 @@ public class NormalBullet : SkillBullet
 
                 if (hit.collider.GetComponent<PaoPaoMenuView>()!=null)
                 {
-                    hit.collider.GetComponent<PaoPaoMenuView>().buttleATK();
+                    hit.collider.GetComponent<PaoPaoMenuView>().bulletAtk();
                 }
                 var skillSpell = new SkillSpell(_roleid, _roleAttribute,_bulletCfg,_spell._InitspellCfg,_spellNum);
                 skillSpell.action(_transform.position, _targetPos);

@@ -12,7 +12,7 @@ public class PaoPaoMenuView : MonoBehaviour
 
     private int hitsLeft = 3;
 
-    public void buttleATK()
+    public void bulletAtk()
     {
         hitsLeft--;
         if (hitsLeft <= 0)
