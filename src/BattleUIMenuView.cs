@@ -50,7 +50,7 @@ public class BattleUIMenuView : MonoBehaviour
         mptxt.text = mp + "/" + mpmax;
     }
 
-    public void updateOnePorp(string effect)
+    public void updateOneProp(string effect)
     {
         onePorptxt.text = effect;
     }

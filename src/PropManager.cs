@@ -18,14 +18,14 @@ public class PropManager : MonoBehaviour
     public Dictionary<int, PropConfig> AllPropDic = new Dictionary<int, PropConfig>();
     public Dictionary<int, PropConfig> AllPropDicData = new Dictionary<int, PropConfig>();
 
-    public List<PropConfig> AllGoodsDic = new List<PropConfig>();
+    public List<PropConfig> AllGoodsList = new List<PropConfig>();
 
-    public List<PropConfig> AllBoxDic = new List<PropConfig>();
+    public List<PropConfig> AllBoxList = new List<PropConfig>();
 
-    public List<PropConfig> Allwork_drumDic = new List<PropConfig>();
+    public List<PropConfig> Allwork_drumList = new List<PropConfig>();
     public Dictionary<int, int> AllRandomwork_drumDic = new Dictionary<int, int>();
 
-    public List<PropConfig> PlayerNoPorpDic = new List<PropConfig>();
+    public List<PropConfig> PlayerNoPropList = new List<PropConfig>();
 
     private List<Slot> bobylist = new List<Slot>();
     private List<Slot> hatlist = new List<Slot>();
@@ -67,7 +67,7 @@ public class PropManager : MonoBehaviour
                 clone.url = "goods/" + clone.url;
                 if (clone.id != 10011)
                 {
-                    AllGoodsDic.Add(clone);
+                    AllGoodsList.Add(clone);
                 }
                 
             }
@@ -75,17 +75,17 @@ public class PropManager : MonoBehaviour
             {
                 clone.url = "box/" + clone.url;
 
-                AllBoxDic.Add(clone);
+                AllBoxList.Add(clone);
             }
             else if (config.PropType == 11)
             {
                 clone.url = "zhentong/" + clone.url;
-                Allwork_drumDic.Add(clone);
+                Allwork_drumList.Add(clone);
             }
             else if (config.id != 1041)
             {
                 AllPropDic.Add(clone.id, clone);
-                PlayerNoPorpDic.Add(clone);
+                PlayerNoPropList.Add(clone);
             }
             
             AllPropDicData.Add(clone.id, clone);
@@ -94,10 +94,10 @@ public class PropManager : MonoBehaviour
         // Maps each cartridge to a shuffled partner. Entry i of the original list maps to entry i
         // of the shuffled list, so the two lists must keep the same length and order, and every id
         // gets exactly one partner. The mapping is fixed for as long as this manager lives.
-        var shuffledList = GameTool.GetRandomList(Allwork_drumDic);
+        var shuffledList = GameTool.GetRandomList(Allwork_drumList);
         for (int i = 0; i < shuffledList.Count; i++)
         {
-            AllRandomwork_drumDic.Add(Allwork_drumDic[i].id, shuffledList[i].id);
+            AllRandomwork_drumDic.Add(Allwork_drumList[i].id, shuffledList[i].id);
         }
     }
 
@@ -109,15 +109,15 @@ public class PropManager : MonoBehaviour
             // The upper bound is exclusive, so this yields 0..Count, one value more than the
             // pickup list holds. That extra value becomes a cartridge roll. With 9 pickups, each
             // pick is a cartridge with odds of 1 in 10.
-            var index = Random.Range(0, AllGoodsDic.Count + 1);
-            if (index == AllGoodsDic.Count)
+            var index = Random.Range(0, AllGoodsList.Count + 1);
+            if (index == AllGoodsList.Count)
             {
-                index = Random.Range(0, Allwork_drumDic.Count);
-                PropConfigs.Add(Allwork_drumDic[index]);
+                index = Random.Range(0, Allwork_drumList.Count);
+                PropConfigs.Add(Allwork_drumList[index]);
             }
             else
             {
-                if (AllGoodsDic[index].id == 10011)
+                if (AllGoodsList[index].id == 10011)
                 {
                     // Excluded results are rerolled by stepping i back. The loop then never ends
                     // if every candidate is excluded, for example when ismoney is false and the
@@ -130,14 +130,14 @@ public class PropManager : MonoBehaviour
                 // coin pickups.
                 if (!ismoney)
                 {
-                    if (AllGoodsDic[index].id == 10008 || AllGoodsDic[index].id == 10009 || AllGoodsDic[index].id == 10010)
+                    if (AllGoodsList[index].id == 10008 || AllGoodsList[index].id == 10009 || AllGoodsList[index].id == 10010)
                     {
                         i--;
                         continue;
                     }
                 }
 
-                PropConfigs.Add(AllGoodsDic[index]);
+                PropConfigs.Add(AllGoodsList[index]);
             }
         }
 
@@ -149,8 +149,8 @@ public class PropManager : MonoBehaviour
         var PropConfigs = new List<PropConfig>();
         for (int i = 0; i < num; i++)
         {
-            var index = Random.Range(0, AllBoxDic.Count);
-            PropConfigs.Add(AllBoxDic[index]);
+            var index = Random.Range(0, AllBoxList.Count);
+            PropConfigs.Add(AllBoxList[index]);
         }
 
         return PropConfigs;
@@ -166,37 +166,37 @@ public class PropManager : MonoBehaviour
         var PropConfigs = new List<PropConfig>();
 
         var candidates = new List<PropConfig>();
-        for (int i = 0; i < PlayerNoPorpDic.Count; i++)
+        for (int i = 0; i < PlayerNoPropList.Count; i++)
         {
             if (type == RoomEnum.shop)
             {
-                if (PlayerNoPorpDic[i].PropType == 5 || PlayerNoPorpDic[i].PropType == 0)
+                if (PlayerNoPropList[i].PropType == 5 || PlayerNoPropList[i].PropType == 0)
                 {
-                    candidates.Add(PlayerNoPorpDic[i]);
+                    candidates.Add(PlayerNoPropList[i]);
                 }
             }
             else if (type == RoomEnum.up)
             {
-                if (PlayerNoPorpDic[i].PropType == 7)
+                if (PlayerNoPropList[i].PropType == 7)
                 {
-                    candidates.Add(PlayerNoPorpDic[i]);
+                    candidates.Add(PlayerNoPropList[i]);
                 }
             }
             else if (type == RoomEnum.down)
             {
-                if (PlayerNoPorpDic[i].PropType == 8)
+                if (PlayerNoPropList[i].PropType == 8)
                 {
-                    candidates.Add(PlayerNoPorpDic[i]);
+                    candidates.Add(PlayerNoPropList[i]);
                 }
             }
             else
             {
                 // A normal room leaves out types 4, 5, 7 and 8; shop, up and down rooms draw only
                 // from their own types.
-                if (PlayerNoPorpDic[i].PropType != 4 && PlayerNoPorpDic[i].PropType != 8 &&
-                    PlayerNoPorpDic[i].PropType != 7 && PlayerNoPorpDic[i].PropType != 5)
+                if (PlayerNoPropList[i].PropType != 4 && PlayerNoPropList[i].PropType != 8 &&
+                    PlayerNoPropList[i].PropType != 7 && PlayerNoPropList[i].PropType != 5)
                 {
-                    candidates.Add(PlayerNoPorpDic[i]);
+                    candidates.Add(PlayerNoPropList[i]);
                 }
             }
         }
@@ -477,9 +477,9 @@ public class PropManager : MonoBehaviour
             }
 
             // Removing the item from the unowned pool keeps randomProps from offering it again.
-            if (PlayerNoPorpDic.Contains(AllPropDic[propID]))
+            if (PlayerNoPropList.Contains(AllPropDic[propID]))
             {
-                PlayerNoPorpDic.Remove(AllPropDic[propID]);
+                PlayerNoPropList.Remove(AllPropDic[propID]);
             }
         }
 
@@ -1003,7 +1003,7 @@ public class PropManager : MonoBehaviour
         // "???".
         AllPropDicData[mappedId].isplay = true;
         BattleManagers.Instance.skill.makeOneProp(mappedId, AllPropDicData[mappedId].PropType);
-        BattleUIMenuView.Instance.updateOnePorp("???");
+        BattleUIMenuView.Instance.updateOneProp("???");
     }
 
     /// <summary>
@@ -1040,11 +1040,11 @@ public class PropManager : MonoBehaviour
         BattleManagers.Instance._playerAttribute.OneProplist.Add(id);
         if (AllPropDicData[mappedId].isplay)
         {
-            BattleUIMenuView.Instance.updateOnePorp(AllPropDicData[mappedId].effect);
+            BattleUIMenuView.Instance.updateOneProp(AllPropDicData[mappedId].effect);
         }
         else
         {
-            BattleUIMenuView.Instance.updateOnePorp("???");
+            BattleUIMenuView.Instance.updateOneProp("???");
         }
 
         return true;
