@@ -1,5 +1,6 @@
 using Newtonsoft.Json.Linq;
 using Spine;
+using Spine.Unity;
 using UnityEngine;
 public class PlayerManager : Role
 {

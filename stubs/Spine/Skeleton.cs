@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Spine.Unity;
 using UnityEngine;
 
 namespace Spine
@@ -128,15 +129,5 @@ namespace Spine
             attachments.TryGetValue((slotIndex, name), out var a) ? a : attachments[(slotIndex, name)] = new Attachment(name);
 
         public void SetAttachment(int slotIndex, string name, Attachment attachment) => attachments[(slotIndex, name)] = attachment;
-    }
-
-    /// <summary>spine-unity's bone and slot helpers, in Spine's namespace as the game imports them.</summary>
-    public static class SkeletonExtensions
-    {
-        public static Vector2 GetLocalPosition(this Bone bone) => new Vector2(bone.x, bone.y);
-        public static void SetLocalPosition(this Bone bone, Vector2 position) { bone.x = position.x; bone.y = position.y; }
-        /// <summary>The bones sit at the root, so skeleton space is their local space.</summary>
-        public static void SetPositionSkeletonSpace(this Bone bone, Vector2 skeletonSpacePosition) => bone.SetLocalPosition(skeletonSpacePosition);
-        public static void SetColor(this Slot slot, Color color) => slot.color = color;
     }
 }

@@ -1,9 +1,9 @@
 // Stand-in for spine-unity (Spine's Unity components): SkeletonRenderer, SkeletonAnimation,
-// SkeletonGraphic and SkeletonDataAsset. Nothing is drawn. A prefab describes the skeleton with
-// "animations" (the names it has), "events" ({"animation": ["event", ...]}, raised half way through)
-// and "length" (every animation's nominal length, 0.5 s). The skeleton and animation state are made
-// on first use, one per component, and the state advances each frame by the scaled frame time times
-// the component's timeScale.
+// SkeletonGraphic, SkeletonDataAsset and the bone and slot helpers. Nothing is drawn. A prefab
+// describes the skeleton with "animations" (the names it has), "events" ({"animation": ["event",
+// ...]}, raised half way through) and "length" (every animation's nominal length, 0.5 s). The
+// skeleton and animation state are made on first use, one per component, and the state advances
+// each frame by the scaled frame time times the component's timeScale.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -60,6 +60,16 @@ namespace Spine.Unity
         public AnimationState AnimationState => state ??= new AnimationState(new SkeletonData(animations, events, length));
 
         internal override void Tick(float dt) => state?.Update(dt * timeScale);
+    }
+
+    /// <summary>spine-unity's bone and slot helpers.</summary>
+    public static class SkeletonExtensions
+    {
+        public static Vector2 GetLocalPosition(this Bone bone) => new Vector2(bone.x, bone.y);
+        public static void SetLocalPosition(this Bone bone, Vector2 position) { bone.x = position.x; bone.y = position.y; }
+        /// <summary>The bones sit at the root, so skeleton space is their local space.</summary>
+        public static void SetPositionSkeletonSpace(this Bone bone, Vector2 skeletonSpacePosition) => bone.SetLocalPosition(skeletonSpacePosition);
+        public static void SetColor(this Slot slot, Color color) => slot.color = color;
     }
 }
 
