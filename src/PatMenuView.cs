@@ -128,7 +128,7 @@ public class PatMenuView
 
                 if (_skillShooters[10022].CDComplete())
                 {
-                    ((Component)_transform).gameObject.SetActive(true);
+                    _transform.gameObject.SetActive(true);
                 }
             }
         }
@@ -143,17 +143,17 @@ public class PatMenuView
             {
                 for (int i = 0; i < array.Length; i++)
                 {
-                    if (((Component)array[i]).gameObject.tag == "goods")
+                    if (array[i].gameObject.tag == "goods")
                     {
-                        if ((UnityEngine.Object)tag != (UnityEngine.Object)null && (UnityEngine.Object)tag != (UnityEngine.Object)((Component)array[i]).transform && Vector2.Distance(_transform.position, ((Component)array[i]).transform.position) < Vector2.Distance(_transform.position, ((Component)tag).transform.position))
+                        if (tag != null && tag != array[i].transform && Vector2.Distance(_transform.position, array[i].transform.position) < Vector2.Distance(_transform.position, tag.transform.position))
                         {
-                            tag = ((Component)array[i]).transform;
-                            Debug.Log((object)("目标变更 " + ((UnityEngine.Object)((Component)array[i]).gameObject).name));
+                            tag = array[i].transform;
+                            Debug.Log("目标变更 " + array[i].gameObject.name);
                             _patState = PatStateEnum.skill;
                         }
-                        if ((UnityEngine.Object)tag == (UnityEngine.Object)null)
+                        if (tag == null)
                         {
-                            tag = ((Component)array[i]).transform;
+                            tag = array[i].transform;
                             _patState = PatStateEnum.skill;
                         }
                     }
@@ -162,10 +162,10 @@ public class PatMenuView
         }
         if (_attribute.Config.id == 1003)
         {
-            LayerMask layerMask = (LayerMask)(1 << LayerMask.NameToLayer("Enemy"));
+            LayerMask layerMask = 1 << LayerMask.NameToLayer("Enemy");
             // Fires at the first collider returned, not necessarily the nearest; the direction is
             // from the pet to that collider's closest point.
-            Collider2D[] array = Physics2D.OverlapCircleAll(_transform.position, _attribute.Config.atk_distance, (int)layerMask);
+            Collider2D[] array = Physics2D.OverlapCircleAll(_transform.position, _attribute.Config.atk_distance, layerMask);
             if (array.Length != 0)
             {
                 playSkill(_attribute.Config.skill[0], array[0].ClosestPoint(_transform.position) - (Vector2)_transform.position);
@@ -173,7 +173,7 @@ public class PatMenuView
         }
         if (_attribute.Config.id == 1004 && _skillShooters[10022].CDComplete())
         {
-            ((Component)_transform).gameObject.SetActive(true);
+            _transform.gameObject.SetActive(true);
         }
         if (_patState == PatStateEnum.move && _attribute.Config.id == 1004)
         {
@@ -183,13 +183,13 @@ public class PatMenuView
             if (time1004dt < 5)
             {
                 _transform.position += (Vector3)dir.normalized * dt * _attribute.Config.speed;
-                LayerMask layerMask = (LayerMask)((1 << LayerMask.NameToLayer("Enemy")) | (1 << LayerMask.NameToLayer("Interaction")) | (1 << LayerMask.NameToLayer("Default")) | (1 << LayerMask.NameToLayer("Furniture")) | (1 << LayerMask.NameToLayer("PlayerCollide")) | (1 << LayerMask.NameToLayer("Traversable")));
-                if ((bool)Physics2D.OverlapCircle(_transform.position, 0.5f, layerMask))
+                LayerMask layerMask = (1 << LayerMask.NameToLayer("Enemy")) | (1 << LayerMask.NameToLayer("Interaction")) | (1 << LayerMask.NameToLayer("Default")) | (1 << LayerMask.NameToLayer("Furniture")) | (1 << LayerMask.NameToLayer("PlayerCollide")) | (1 << LayerMask.NameToLayer("Traversable"));
+                if (Physics2D.OverlapCircle(_transform.position, 0.5f, layerMask))
                 {
                     playSkill(10022, Vector2.zero);
                     time1004dt = 0;
                     _patState = PatStateEnum.normal;
-                    ((Component)_transform).gameObject.SetActive(false);
+                    _transform.gameObject.SetActive(false);
                 }
             }
             else
@@ -202,33 +202,33 @@ public class PatMenuView
         }
         if (_patState == PatStateEnum.skill && _attribute.Config.id == 1002)
         {
-            if ((UnityEngine.Object)tag != (UnityEngine.Object)null)
+            if (tag != null)
             {
                 if (prop1010 == false)
                 {
-                    if (Vector2.Distance(_transform.position, ((Component)tag).transform.position) < 0.1f)
+                    if (Vector2.Distance(_transform.position, tag.transform.position) < 0.1f)
                     {
                         // Once within 0.1 units the item is parented to the pet and its gravity
                         // turned off so it rides along.
                         prop1010 = true;
-                        ((Component)tag).transform.SetParent(_transform);
-                        ((Component)tag).GetComponent<Rigidbody2D>().gravityScale = 0f;
+                        tag.transform.SetParent(_transform);
+                        tag.GetComponent<Rigidbody2D>().gravityScale = 0f;
                         
                     }
                     else
                     {
-                        _transform.position = Vector3.SmoothDamp(_transform.position, ((Component)tag).transform.position, ref currentVelocity, 1f);
+                        _transform.position = Vector3.SmoothDamp(_transform.position, tag.transform.position, ref currentVelocity, 1f);
                     }
                 }
                 if (prop1010)
                 {
-                    ((Component)tag).transform.position = _transform.position;
+                    tag.transform.position = _transform.position;
                     if (Vector2.Distance(_transform.position, pos) > 1.5f)
                     {
                         _transform.position = Vector3.SmoothDamp(_transform.position, pos, ref currentVelocity, 1);
                     }
                     // Releases the carry state once the item has been destroyed.
-                    if ((UnityEngine.Object)tag == (UnityEngine.Object)null)
+                    if (tag == null)
                     {
                         prop1010 = false;
                         _patState = PatStateEnum.normal;
