@@ -13,7 +13,7 @@ public class PatMenuView
     public RoleAttribute _attribute;
     Transform _playerSonObj;
     public Transform _transform;
-    Transform tag;
+    Transform target;
     int _patid;
     PlayerManager playerdata;
     public Dictionary<int, SkillShooter> _skillShooters = new Dictionary<int, SkillShooter>();
@@ -137,23 +137,23 @@ public class PatMenuView
         // within 7 units becomes the target.
         if (_attribute.Config.id == 1002 && false == prop1010)
         {
-            int num = 1 << LayerMask.NameToLayer("Goods");
-            Collider2D[] array = Physics2D.OverlapCircleAll(_transform.position, 7, num);
-            if (array.Length != 0)
+            int goodsMask = 1 << LayerMask.NameToLayer("Goods");
+            Collider2D[] goods = Physics2D.OverlapCircleAll(_transform.position, 7, goodsMask);
+            if (goods.Length != 0)
             {
-                for (int i = 0; i < array.Length; i++)
+                for (int i = 0; i < goods.Length; i++)
                 {
-                    if (array[i].gameObject.tag == "goods")
+                    if (goods[i].gameObject.tag == "goods")
                     {
-                        if (tag != null && tag != array[i].transform && Vector2.Distance(_transform.position, array[i].transform.position) < Vector2.Distance(_transform.position, tag.transform.position))
+                        if (target != null && target != goods[i].transform && Vector2.Distance(_transform.position, goods[i].transform.position) < Vector2.Distance(_transform.position, target.transform.position))
                         {
-                            tag = array[i].transform;
-                            Debug.Log("目标变更 " + array[i].gameObject.name);
+                            target = goods[i].transform;
+                            Debug.Log("目标变更 " + goods[i].gameObject.name);
                             _patState = PatStateEnum.skill;
                         }
-                        if (tag == null)
+                        if (target == null)
                         {
-                            tag = array[i].transform;
+                            target = goods[i].transform;
                             _patState = PatStateEnum.skill;
                         }
                     }
@@ -165,10 +165,10 @@ public class PatMenuView
             LayerMask layerMask = 1 << LayerMask.NameToLayer("Enemy");
             // Fires at the first collider returned, not necessarily the nearest; the direction is
             // from the pet to that collider's closest point.
-            Collider2D[] array = Physics2D.OverlapCircleAll(_transform.position, _attribute.Config.atk_distance, layerMask);
-            if (array.Length != 0)
+            Collider2D[] enemies = Physics2D.OverlapCircleAll(_transform.position, _attribute.Config.atk_distance, layerMask);
+            if (enemies.Length != 0)
             {
-                playSkill(_attribute.Config.skill[0], array[0].ClosestPoint(_transform.position) - (Vector2)_transform.position);
+                playSkill(_attribute.Config.skill[0], enemies[0].ClosestPoint(_transform.position) - (Vector2)_transform.position);
             }
         }
         if (_attribute.Config.id == 1004 && _skillShooters[10022].CDComplete())
@@ -202,33 +202,33 @@ public class PatMenuView
         }
         if (_patState == PatStateEnum.skill && _attribute.Config.id == 1002)
         {
-            if (tag != null)
+            if (target != null)
             {
                 if (prop1010 == false)
                 {
-                    if (Vector2.Distance(_transform.position, tag.transform.position) < 0.1f)
+                    if (Vector2.Distance(_transform.position, target.transform.position) < 0.1f)
                     {
                         // Once within 0.1 units the item is parented to the pet and its gravity
                         // turned off so it rides along.
                         prop1010 = true;
-                        tag.transform.SetParent(_transform);
-                        tag.GetComponent<Rigidbody2D>().gravityScale = 0f;
+                        target.transform.SetParent(_transform);
+                        target.GetComponent<Rigidbody2D>().gravityScale = 0f;
                         
                     }
                     else
                     {
-                        _transform.position = Vector3.SmoothDamp(_transform.position, tag.transform.position, ref currentVelocity, 1f);
+                        _transform.position = Vector3.SmoothDamp(_transform.position, target.transform.position, ref currentVelocity, 1f);
                     }
                 }
                 if (prop1010)
                 {
-                    tag.transform.position = _transform.position;
+                    target.transform.position = _transform.position;
                     if (Vector2.Distance(_transform.position, pos) > 1.5f)
                     {
                         _transform.position = Vector3.SmoothDamp(_transform.position, pos, ref currentVelocity, 1);
                     }
                     // Releases the carry state once the item has been destroyed.
-                    if (tag == null)
+                    if (target == null)
                     {
                         prop1010 = false;
                         _patState = PatStateEnum.normal;
