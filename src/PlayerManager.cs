@@ -111,8 +111,8 @@ public class PlayerManager : Role
         _Interaction = _transform.Find("e").gameObject;
         _Interaction.SetActive(false);
 
-        ((Spine.Unity.SkeletonRenderer)_skeletonAnimation).SkeletonDataAsset.GetAnimationStateData().SetMix("idle", "run", 0);
-        ((Spine.Unity.SkeletonRenderer)_skeletonAnimation).SkeletonDataAsset.GetAnimationStateData().SetMix("run", "idle", 0);
+        _skeletonAnimation.SkeletonDataAsset.GetAnimationStateData().SetMix("idle", "run", 0);
+        _skeletonAnimation.SkeletonDataAsset.GetAnimationStateData().SetMix("run", "idle", 0);
 
         // Listeners are added each time this runs, so calling it again would fire every button
         // action twice.
@@ -144,7 +144,7 @@ public class PlayerManager : Role
 
     public void updateKey()
     {
-        if (!!BattleUIMenuView.Instance)
+        if (BattleUIMenuView.Instance)
         {
             BattleUIMenuView.Instance.KeyEBut.GetComponent<ButtonExtension>().onButtonDown.AddListener(() =>
             {
@@ -1297,7 +1297,7 @@ public class PlayerManager : Role
                     Bone aim = _transform.GetComponent<Spine.Unity.SkeletonAnimation>().Skeleton.FindBone("aim_boby_atk_ikik");
                     Vector3 aimVect = _transform.TransformPoint(new Vector3(aim.WorldX, aim.WorldY));
                     direction2 = targât.position - aimVect;
-                    direction2 = ((Vector2)direction2).normalized;
+                    direction2 = direction2.normalized;
                 }
 
 
@@ -1556,11 +1556,11 @@ public class PlayerManager : Role
         }
 
 
-        if (collision.gameObject.gameObject.tag == "portal")
+        if (collision.gameObject.tag == "portal")
         {
-            if (collision.gameObject.gameObject.GetComponent<PortalMenuView>() != null)
+            if (collision.gameObject.GetComponent<PortalMenuView>() != null)
             {
-                collision.gameObject.gameObject.GetComponent<PortalMenuView>().openPortal();
+                collision.gameObject.GetComponent<PortalMenuView>().openPortal();
 
             }
 
@@ -1668,10 +1668,10 @@ public class PlayerManager : Role
             return;
         }
 
-        LayerMask layer = (LayerMask)(1 << LayerMask.NameToLayer("Furniture"))
-        | (LayerMask)(1 << LayerMask.NameToLayer("OperableFurniture"))
-          | (LayerMask)(1 << LayerMask.NameToLayer("Traversable"))
-          | (LayerMask)(1 << LayerMask.NameToLayer("Interaction"))
+        LayerMask layer = (1 << LayerMask.NameToLayer("Furniture"))
+        | (1 << LayerMask.NameToLayer("OperableFurniture"))
+          | (1 << LayerMask.NameToLayer("Traversable"))
+          | (1 << LayerMask.NameToLayer("Interaction"))
           ;
         // First a 1-unit upward cast from just below the feet finds objects the player overlaps.
         // Doors in front are only checked when nothing is hit there.
@@ -1688,7 +1688,7 @@ public class PlayerManager : Role
         }
         else
         {
-            layer = (LayerMask)(1 << LayerMask.NameToLayer("Interaction"))
+            layer = 1 << LayerMask.NameToLayer("Interaction")
         ;
 
             Vector2 dir = Vector2.right;
@@ -1806,7 +1806,7 @@ public class PlayerManager : Role
                 LevelManager.Instance.nextLayer();
             }
         }
-        else if (obj.gameObject.tag == "portal" && obj.gameObject.GetComponent<PortalMenuView>() != null)
+        else if (obj.tag == "portal" && obj.GetComponent<PortalMenuView>() != null)
         {
             open();
             if (isE)
@@ -1815,12 +1815,12 @@ public class PlayerManager : Role
 
             }
         }
-        else if (obj.gameObject.tag == "portal" && obj.gameObject.GetComponent<GoRoomObj>() != null)
+        else if (obj.tag == "portal" && obj.GetComponent<GoRoomObj>() != null)
         {
             open();
             if (isE)
             {
-                LevelManager.Instance.transferAssignRoom(obj.gameObject.GetComponent<GoRoomObj>().roomPos);
+                LevelManager.Instance.transferAssignRoom(obj.GetComponent<GoRoomObj>().roomPos);
 
             }
         }
