@@ -1180,7 +1180,7 @@ public class PlayerManager : Role
         // The preview line is drawn before the config, cooldown and mp checks, so it updates even
         // when the shot is refused. The indexer throws if the id was never added; playSkill adds
         // it first.
-        if (_skillShooters[id]._spellCfg.skill_type==0)
+        if (_skillShooters[id]._spellCfg.skill_type == SkillType.Hero)
         {
             Bone aim = _transform.GetComponent<Spine.Unity.SkeletonAnimation>().Skeleton.FindBone("aim_boby_atk_ikik");
             Vector3 aimVect = _transform.TransformPoint(new Vector3(aim.WorldX, aim.WorldY));
