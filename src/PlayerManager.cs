@@ -79,18 +79,18 @@ public class PlayerManager : Role
 
         }
 
-        SkillShooter _skillshooter2 = new SkillShooter();
-        _skillshooter2.InitSkill(_idAgent.globalID, 10001);
-        _skillShooters.Add(10001, _skillshooter2);
+        SkillShooter atkShooter = new SkillShooter();
+        atkShooter.InitSkill(_idAgent.globalID, 10001);
+        _skillShooters.Add(10001, atkShooter);
 
 
-        SkillShooter _skillshooter3 = new SkillShooter();
-        _skillshooter3.InitSkill(_idAgent.globalID, 10003);
-        _skillShooters.Add(10003, _skillshooter3);
+        SkillShooter skill2Shooter = new SkillShooter();
+        skill2Shooter.InitSkill(_idAgent.globalID, 10003);
+        _skillShooters.Add(10003, skill2Shooter);
 
-        SkillShooter _skillshooter4 = new SkillShooter();
-        _skillshooter4.InitSkill(_idAgent.globalID, 10007);
-        _skillShooters.Add(10007, _skillshooter4);
+        SkillShooter boomShooter = new SkillShooter();
+        boomShooter.InitSkill(_idAgent.globalID, 10007);
+        _skillShooters.Add(10007, boomShooter);
 
 
 
@@ -235,18 +235,18 @@ public class PlayerManager : Role
                     mousePos = BattleUIMenuView.Instance.Keypad2.GetComponent<SpeedKeypad>().tagpos;
                     Vector2 aimDir = ((Vector2)mousePos).normalized;
 
-                    Bone tagvect = _transform.GetComponent<Spine.Unity.SkeletonAnimation>().Skeleton.FindBone("tag");
+                    Bone tagBone = _transform.GetComponent<Spine.Unity.SkeletonAnimation>().Skeleton.FindBone("tag");
 
                     // The aim point is placed 100 units out along the aim direction, then scaled
                     // by the skeleton's scale so a flipped skeleton still points the bone the
                     // right way.
-                    Vector3 vect = _skeletonAnimation.transform.InverseTransformPoint((Vector2)_transform.position + aimDir * 100);
+                    Vector3 aimPoint = _skeletonAnimation.transform.InverseTransformPoint((Vector2)_transform.position + aimDir * 100);
 
-                    vect.x *= _skeletonAnimation.Skeleton.ScaleX;
+                    aimPoint.x *= _skeletonAnimation.Skeleton.ScaleX;
 
-                    vect.y *= _skeletonAnimation.Skeleton.ScaleY;
+                    aimPoint.y *= _skeletonAnimation.Skeleton.ScaleY;
 
-                    tagvect.SetLocalPosition(vect);
+                    tagBone.SetLocalPosition(aimPoint);
 
                     isatk = true;
                     playSkill(10001);
@@ -257,7 +257,7 @@ public class PlayerManager : Role
 
                 if (PlayerSaveManager.Instance.GameData["isaim"].Value<bool>())
                 {
-                    Role targât = null;
+                    Role target = null;
                     LayerMask mask = 1 << LayerMask.NameToLayer("Enemy");
                     // Auto-aim scans radius 99 and keeps the nearest living enemy. Unlike skill
                     // 10003, it does not check line of sight.
@@ -274,16 +274,16 @@ public class PlayerManager : Role
                                 Role _role = BattleManagers.Instance.GetRole(id);
                                 if (_role != null && _role._isAlive)
                                 {
-                                    if (targât != null && targât._isAlive)
+                                    if (target != null && target._isAlive)
                                     {
-                                        if (Vector2.Distance(targât.position, position) > Vector2.Distance(_role.position, position))
+                                        if (Vector2.Distance(target.position, position) > Vector2.Distance(_role.position, position))
                                         {
-                                            targât = _role;
+                                            target = _role;
                                         }
                                     }
                                     else
                                     {
-                                        targât = _role;
+                                        target = _role;
                                     }
 
                                 }
@@ -295,26 +295,26 @@ public class PlayerManager : Role
 
                     }
 
-                    if (targât != null && targât._isAlive)
+                    if (target != null && target._isAlive)
                     {
                         Bone aim = _transform.GetComponent<Spine.Unity.SkeletonAnimation>().Skeleton.FindBone("aim_boby_atk_ikik");
                         Vector3 aimVect = _transform.TransformPoint(new Vector3(aim.WorldX, aim.WorldY));
                         // The direction is measured from the aim bone's world position, not from
                         // the player's origin, so the shot lines up with the weapon.
-                        mousePos = (Vector2)(targât.position - aimVect);
+                        mousePos = (Vector2)(target.position - aimVect);
                         Vector2 aimDir = ((Vector2)mousePos).normalized;
 
-                        Bone tagvect = _transform.GetComponent<Spine.Unity.SkeletonAnimation>().Skeleton.FindBone("tag");
+                        Bone tagBone = _transform.GetComponent<Spine.Unity.SkeletonAnimation>().Skeleton.FindBone("tag");
 
-                        Vector3 vect = _skeletonAnimation.transform.InverseTransformPoint((Vector2)_transform.position + aimDir * 100);
+                        Vector3 aimPoint = _skeletonAnimation.transform.InverseTransformPoint((Vector2)_transform.position + aimDir * 100);
 
-                        vect.x *= _skeletonAnimation.Skeleton.ScaleX;
+                        aimPoint.x *= _skeletonAnimation.Skeleton.ScaleX;
 
-                        vect.y *= _skeletonAnimation.Skeleton.ScaleY;
+                        aimPoint.y *= _skeletonAnimation.Skeleton.ScaleY;
 
                         // This branch sets the tag bone in skeleton space, while the manual branch
                         // above uses local position.
-                        tagvect.SetPositionSkeletonSpace(vect);
+                        tagBone.SetPositionSkeletonSpace(aimPoint);
 
                         isatk = true;
                         playSkill(10001);
@@ -554,16 +554,16 @@ public class PlayerManager : Role
                 // above the orb while the orb rises 0.02 per tick.
                 int n = 0;
 
-                Transform endobj2 = _transform.Find("OrbBlue");
+                Transform orb = _transform.Find("OrbBlue");
 
 
                 if (_skeletonAnimation.skeleton.FlipX)
                 {
-                    endobj2.transform.localScale = new Vector3(-1, 1, 1);
+                    orb.transform.localScale = new Vector3(-1, 1, 1);
                 }
                 else
                 {
-                    endobj2.transform.localScale = new Vector3(1, 1, 1);
+                    orb.transform.localScale = new Vector3(1, 1, 1);
                 }
 
 
@@ -594,15 +594,15 @@ public class PlayerManager : Role
                     {
                         if (j == n)
                         {
-                            PropManager.Instance.createProps(item, endobj2.transform.position + new Vector3(0, 0.5f));
+                            PropManager.Instance.createProps(item, orb.transform.position + new Vector3(0, 0.5f));
                         }
                         j++;
                     }
                     n++;
 
-                    if (endobj2 != null)
+                    if (orb != null)
                     {
-                        endobj2.transform.position = endobj2.transform.position + new Vector3(0, 0.02f);
+                        orb.transform.position = orb.transform.position + new Vector3(0, 0.02f);
                     }
 
                 }, () =>
@@ -611,7 +611,7 @@ public class PlayerManager : Role
                     GameEndMenuView.Instance.gameObject.SetActive(true);
                 });
 
-                endobj2.gameObject.SetActive(true);
+                orb.gameObject.SetActive(true);
 
 
             }
@@ -633,9 +633,9 @@ public class PlayerManager : Role
 
     public void updateTagskeke()
     {
-        Bone tagvect = _transform.GetComponent<Spine.Unity.SkeletonAnimation>().Skeleton.FindBone("tag");
+        Bone tagBone = _transform.GetComponent<Spine.Unity.SkeletonAnimation>().Skeleton.FindBone("tag");
 
-        tagvect.SetLocalPosition(tagpos);
+        tagBone.SetLocalPosition(tagpos);
     }
     public override void Update(float dt)
     {
@@ -919,10 +919,10 @@ public class PlayerManager : Role
             {
                 // This fires once each time the grounded, moving player enters a new whole-unit
                 // cell. For example, moving from x 2.4 to 2.6 rounds 2 to 3 and triggers.
-                Vector3 vector = new Vector3(Mathf.RoundToInt(_transform.position.x), Mathf.RoundToInt(_transform.position.y));
-                if (vector != prop1015Pos)
+                Vector3 cell = new Vector3(Mathf.RoundToInt(_transform.position.x), Mathf.RoundToInt(_transform.position.y));
+                if (cell != prop1015Pos)
                 {
-                    prop1015Pos = vector;
+                    prop1015Pos = cell;
                     playSkill(10006);
                 }
             }
@@ -1246,8 +1246,8 @@ public class PlayerManager : Role
             }
             // Default direction is straight ahead along the facing side, used when no enemy is
             // visible.
-            Vector2 direction1 = new Vector2((_skeletonAnimation.skeleton.FlipX ? -1 : 1), 0).normalized;
-            Role targât = null;
+            Vector2 facingDir = new Vector2((_skeletonAnimation.skeleton.FlipX ? -1 : 1), 0).normalized;
+            Role target = null;
             LayerMask mask = (1 << LayerMask.NameToLayer("Enemy"));
 
             float r = _attribute.Config.sight;
@@ -1262,8 +1262,8 @@ public class PlayerManager : Role
                 {
                     if (_list[i].GetComponent<IDAgent>() != null)
                     {
-                        int id2 = _list[i].GetComponent<IDAgent>().globalID;
-                        Role _role = BattleManagers.Instance.GetRole(id2);
+                        int enemyId = _list[i].GetComponent<IDAgent>().globalID;
+                        Role _role = BattleManagers.Instance.GetRole(enemyId);
                         float d = Vector2.Distance(position, _role.position);
 
 
@@ -1273,15 +1273,14 @@ public class PlayerManager : Role
 
                         // Physics2D.Raycast does not require a normalized direction; the distance
                         // d bounds the ray to the enemy itself.
-                        RaycastHit2D _hit2D2 = Physics2D.Raycast(position, direction, d, layerMask: layer);
+                        RaycastHit2D blocker = Physics2D.Raycast(position, direction, d, layerMask: layer);
 
-                        if (_hit2D2)
+                        if (blocker)
                         {
                             continue;
                         }
 
-                        Role _target = _role;
-                        targât = _target;
+                        target = _role;
 
                         break;
 
@@ -1291,17 +1290,17 @@ public class PlayerManager : Role
                 }
 
             }
-            Vector2 direction2 = direction1;
-                if (targât != null && targât._isAlive)
+            Vector2 shotDir = facingDir;
+                if (target != null && target._isAlive)
                 {
                     Bone aim = _transform.GetComponent<Spine.Unity.SkeletonAnimation>().Skeleton.FindBone("aim_boby_atk_ikik");
                     Vector3 aimVect = _transform.TransformPoint(new Vector3(aim.WorldX, aim.WorldY));
-                    direction2 = targât.position - aimVect;
-                    direction2 = direction2.normalized;
+                    shotDir = target.position - aimVect;
+                    shotDir = shotDir.normalized;
                 }
 
 
-            _skillShooters[id].startSkill(position, _attribute, direction2);
+            _skillShooters[id].startSkill(position, _attribute, shotDir);
             return;
         }
 
@@ -1379,9 +1378,9 @@ public class PlayerManager : Role
         {
             SkillCfg _spellCfg = GameManager.Instance.config.GetSkillSpell(id);
 
-            SkillShooter _skillshooter2 = new SkillShooter();
-            _skillshooter2.InitSkill(_idAgent.globalID, id);
-            _skillShooters.Add(id, _skillshooter2);
+            SkillShooter skillShooter = new SkillShooter();
+            skillShooter.InitSkill(_idAgent.globalID, id);
+            _skillShooters.Add(id, skillShooter);
             PlayerPlaySkill(id);
         }
 
@@ -1731,11 +1730,11 @@ public class PlayerManager : Role
 
     public void InformationData(string str)
     {
-        GameObject obj = PoolBeManager.Instance.spawnObj("Prefab/UI", "information", _transform, Vector3.one, new Vector2(0, _boxCollider.size.y)).gameObject;
+        GameObject info = PoolBeManager.Instance.spawnObj("Prefab/UI", "information", _transform, Vector3.one, new Vector2(0, _boxCollider.size.y)).gameObject;
 
 
 
-        obj.GetComponent<InformationMenuView>().dataTXT.text = str;
+        info.GetComponent<InformationMenuView>().dataTXT.text = str;
     }
     /// <summary>
     /// Only the first matching branch applies to an object, in this order of checks.
