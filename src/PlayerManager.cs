@@ -20,9 +20,9 @@ public class PlayerManager : Role
     [Header("跳跃增量")]
     public float jumpCounterNum = 1.5f;
 
-    private float fly;
+    private float hoverTime;
 
-    private float fly2 = 0.2f;
+    private float hoverBob = 0.2f;
 
     private float Horizontal;
 
@@ -807,13 +807,13 @@ public class PlayerManager : Role
 
                 // When hovering with no vertical input, the player bobs up and down, flipping
                 // between +0.08 and -0.08 every 0.5 s (0.4 * 0.2).
-                fly += dt;
-                if (fly > 0.5f)
+                hoverTime += dt;
+                if (hoverTime > 0.5f)
                 {
-                    fly = 0;
-                    fly2 *= -1;
+                    hoverTime = 0;
+                    hoverBob *= -1;
                 }
-                y = 0.4f * fly2;
+                y = 0.4f * hoverBob;
             }
             else
             {
