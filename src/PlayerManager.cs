@@ -1436,8 +1436,7 @@ public class PlayerManager : Role
                     Debug.Log("得到了道具=" + collision.gameObject.name);
                     // The first four characters of the name are parsed as the prop id. Shorter or
                     // non-numeric names make Substring or int.Parse throw.
-                    string dat = collision.gameObject.name.Substring(0, 4);
-                    if (PropManager.Instance.addProp(int.Parse(dat), true))
+                    if (PropManager.Instance.addProp(int.Parse(collision.gameObject.name.Substring(0, 4)), true))
                     {
                         MonoBehaviour.Destroy(collision.gameObject);
                     }
