@@ -166,75 +166,64 @@ public class BattleManagers : MonoBehaviour
         Debug.Log("生成敌人" + roleid);
         // The player holds id 1 and globalID is raised before use, so enemy ids start at 2.
         globalID++;
-        var _roledata = RoleAttribute.GetAttribute(GameManager.Instance.config.GetEnemyConfig(roleid), RoleSide.enemy);
-        Role roledata = null;
+        var attribute = RoleAttribute.GetAttribute(GameManager.Instance.config.GetEnemyConfig(roleid), RoleSide.enemy);
+        Role role = null;
         // Only the ids listed here produce a role. Any other id still consumes a globalID and adds
         // nothing.
         if (roleid == 10001)
         {
-            enemy_10001 role = new enemy_10001();
-            roledata = role;
-            roledata.inifRole(globalID, "Prefab/Role/Enemy", _roledata, pos);
+            role = new enemy_10001();
+            role.inifRole(globalID, "Prefab/Role/Enemy", attribute, pos);
         }
         if (roleid == 10002)
         {
-            enemy_10002 role = new enemy_10002();
-            roledata = role;
-            roledata.inifRole(globalID, "Prefab/Role/Enemy", _roledata, pos);
+            role = new enemy_10002();
+            role.inifRole(globalID, "Prefab/Role/Enemy", attribute, pos);
         }
         if (roleid == 10003)
         {
-            enemy_10003 role = new enemy_10003();
-            roledata = role;
-            roledata.inifRole(globalID, "Prefab/Role/Enemy", _roledata, pos);
+            role = new enemy_10003();
+            role.inifRole(globalID, "Prefab/Role/Enemy", attribute, pos);
         }
         if (roleid == 10004)
         {
-            enemy_10004 role = new enemy_10004();
-            roledata = role;
-            roledata.inifRole(globalID, "Prefab/Role/Enemy", _roledata, pos);
+            role = new enemy_10004();
+            role.inifRole(globalID, "Prefab/Role/Enemy", attribute, pos);
         }
         if (roleid == 10005)
         {
-            enemy_10005 role = new enemy_10005();
-            roledata = role;
-            roledata.inifRole(globalID, "Prefab/Role/Enemy", _roledata, pos);
+            role = new enemy_10005();
+            role.inifRole(globalID, "Prefab/Role/Enemy", attribute, pos);
         }
         if (roleid == 10006)
         {
-            enemy_10006 role = new enemy_10006();
-            roledata = role;
-            roledata.inifRole(globalID, "Prefab/Role/Enemy", _roledata, pos);
+            role = new enemy_10006();
+            role.inifRole(globalID, "Prefab/Role/Enemy", attribute, pos);
         }
         if (roleid == 10007)
         {
-            enemy_10007 role = new enemy_10007();
-            roledata = role;
-            roledata.inifRole(globalID, "Prefab/Role/Enemy", _roledata, pos);
+            role = new enemy_10007();
+            role.inifRole(globalID, "Prefab/Role/Enemy", attribute, pos);
         }
         if (roleid == 10008)
         {
-            enemy_10008 role = new enemy_10008();
-            roledata = role;
-            roledata.inifRole(globalID, "Prefab/Role/Enemy", _roledata, pos);
+            role = new enemy_10008();
+            role.inifRole(globalID, "Prefab/Role/Enemy", attribute, pos);
         }
         if (roleid == 90001)
         {
-            enemy_90001 role = new enemy_90001();
-            roledata = role;
-            roledata.inifRole(globalID, "Prefab/Role/Boss", _roledata, pos);
+            role = new enemy_90001();
+            role.inifRole(globalID, "Prefab/Role/Boss", attribute, pos);
         }
         if (roleid == 90002)
         {
-            enemy_90002 role = new enemy_90002();
-            roledata = role;
-            roledata.inifRole(globalID, "Prefab/Role/Boss", _roledata, pos);
+            role = new enemy_90002();
+            role.inifRole(globalID, "Prefab/Role/Boss", attribute, pos);
         }
         if (roleid == 90003)
         {
-            enemy_90003 role = new enemy_90003();
-            roledata = role;
-            roledata.inifRole(globalID, "Prefab/Role/Boss", _roledata, pos);
+            role = new enemy_90003();
+            role.inifRole(globalID, "Prefab/Role/Boss", attribute, pos);
         }
 
         int rid = globalID;
@@ -243,9 +232,9 @@ public class BattleManagers : MonoBehaviour
         // runs.
         GameManager.Instance.openTimeCoroutine(0.01f, () =>
         {
-            if (roledata != null)
+            if (role != null)
             {
-                _roles.Add(rid, roledata);
+                _roles.Add(rid, role);
             }
         });
 
