@@ -591,7 +591,7 @@ public class BattleManagers : MonoBehaviour
     /// </summary>
     public int hp(int hp)
     {
-        var bh = player._attribute.Config.hp;
+        var oldHp = player._attribute.Config.hp;
         // Passing a positive value deals damage and a negative one heals. The result is clamped to
         // 0..hpmax. For example, with hp 30 and hpmax 60, hp(50) gives 0 and hp(-50) gives 60.
         player._attribute.Config.hp = Mathf.Clamp(player._attribute.Config.hp -= hp, 0, player._attribute.Config.hpmax);
@@ -608,7 +608,7 @@ public class BattleManagers : MonoBehaviour
         battleMenuView.GetComponent<BattleUIMenuView>().Hp(player._attribute.Config.hp, _playerAttribute.bluehp, player._attribute.Config.hpmax);
         // Returns 0 when the call changed nothing, such as a heal at full health. Otherwise it
         // returns the new hp.
-        if (bh == player._attribute.Config.hp)
+        if (oldHp == player._attribute.Config.hp)
         {
             return 0;
         }
@@ -621,7 +621,7 @@ public class BattleManagers : MonoBehaviour
         {
             return 0;
         }
-        var bh = _playerAttribute.bluehp;
+        var oldBlueHp = _playerAttribute.bluehp;
         // The clamp to zero comes after updateHP, so updateHP may see a negative value. Its own
         // clamp already raises that to 0 when hpmax is below 200.
         _playerAttribute.bluehp -= hp;
@@ -633,7 +633,7 @@ public class BattleManagers : MonoBehaviour
         player.update_isAlive();
         battleMenuView.GetComponent<BattleUIMenuView>().Hp(player._attribute.Config.hp, _playerAttribute.bluehp, player._attribute.Config.hpmax);
         // Returns 0 when blue hp did not move. Otherwise it returns the remaining blue hp.
-        if (bh == _playerAttribute.bluehp)
+        if (oldBlueHp == _playerAttribute.bluehp)
         {
             return 0;
         }
@@ -666,10 +666,10 @@ public class BattleManagers : MonoBehaviour
         {
             return 0;
         }
-        var bh = player._attribute.Config.mp;
+        var oldMp = player._attribute.Config.mp;
         player._attribute.Config.mp = Mathf.Clamp(player._attribute.Config.mp -= mp, 0, player._attribute.Config.mpmax);
         battleMenuView.GetComponent<BattleUIMenuView>().Mp(player._attribute.Config.mp, player._attribute.Config.mpmax);
-        if (bh == player._attribute.Config.mp)
+        if (oldMp == player._attribute.Config.mp)
         {
             return 0;
         }
@@ -682,12 +682,12 @@ public class BattleManagers : MonoBehaviour
         {
             return false;
         }
-        var ck = _playerAttribute.money;
+        var oldMoney = _playerAttribute.money;
         // Money stays within 0..999. The result is false when clamping leaves it unchanged, such
         // as spending with 0 coins or gaining at 999.
         _playerAttribute.money = Mathf.Clamp(_playerAttribute.money += num, 0, 999);
         battleMenuView.GetComponent<BattleUIMenuView>().money.text = _playerAttribute.money.ToString();
-        if (_playerAttribute.money == ck)
+        if (_playerAttribute.money == oldMoney)
         {
             return false;
         }
@@ -699,11 +699,11 @@ public class BattleManagers : MonoBehaviour
         {
             return false;
         }
-        var ck = _playerAttribute.boom;
+        var oldBoom = _playerAttribute.boom;
         // Bombs are capped to 0..99. The result is false when nothing changed.
         _playerAttribute.boom = Mathf.Clamp(_playerAttribute.boom += num, 0, 99);
         battleMenuView.GetComponent<BattleUIMenuView>().boom.text = _playerAttribute.boom.ToString();
-        if (_playerAttribute.boom == ck)
+        if (_playerAttribute.boom == oldBoom)
         {
             return false;
         }
@@ -715,11 +715,11 @@ public class BattleManagers : MonoBehaviour
         {
             return false;
         }
-        var ck = _playerAttribute.key;
+        var oldKey = _playerAttribute.key;
         // Keys are capped to 0..99. The result is false when nothing changed.
         _playerAttribute.key = Mathf.Clamp(_playerAttribute.key += num, 0, 99);
         battleMenuView.GetComponent<BattleUIMenuView>().key.text = _playerAttribute.key.ToString();
-        if (_playerAttribute.key == ck)
+        if (_playerAttribute.key == oldKey)
         {
             return false;
         }
