@@ -154,8 +154,8 @@ public class BattleManagers : MonoBehaviour
     {
         PatID++;
         PatMenuView pat = new PatMenuView();
-        RoleAttribute _attribute = RoleAttribute.GetAttribute(GameManager.Instance.config.GetRoleConfig(id), RoleSide.pet);
-        pat.Initialize(player, PatID, _attribute);
+        RoleAttribute attribute = RoleAttribute.GetAttribute(GameManager.Instance.config.GetRoleConfig(id), RoleSide.pet);
+        pat.Initialize(player, PatID, attribute);
         _PatList.Add(PatID, pat);
     }
     /// <summary>
@@ -359,10 +359,10 @@ public class BattleManagers : MonoBehaviour
                         {
                             if (Enemyes[i].time <= roleTime)
                             {
-                                var poso = LevelManager.Instance.map.Grid.GetComponent<GridMenuView>().enemyTagSize.transform.position;
-                                var size = LevelManager.Instance.map.Grid.GetComponent<GridMenuView>().enemyTagSize.GetComponent<BoxCollider2D>();
-                                var x = UnityEngine.Random.Range(poso.x-size.size.x/2,poso.x+ size.size.x / 2);
-                                var y = UnityEngine.Random.Range(poso.y - size.size.y / 2, poso.y + size.size.y / 2);
+                                var center = LevelManager.Instance.map.Grid.GetComponent<GridMenuView>().enemyTagSize.transform.position;
+                                var area = LevelManager.Instance.map.Grid.GetComponent<GridMenuView>().enemyTagSize.GetComponent<BoxCollider2D>();
+                                var x = UnityEngine.Random.Range(center.x-area.size.x/2,center.x+ area.size.x / 2);
+                                var y = UnityEngine.Random.Range(center.y - area.size.y / 2, center.y + area.size.y / 2);
                                 Vector2 pos = new Vector2(x,y);
                                 addRole(pos, Enemyes[i].enemyid, null);
                                 Enemyes[i].isStart = true;
@@ -410,19 +410,19 @@ public class BattleManagers : MonoBehaviour
     /// </summary>
     public void PlaySkill(int id, Vector2 pos, Vector2 dir, Action endAct = null, RoleSide side = RoleSide.player)
     {
-        var sp = GameManager.Instance.config.GetSkillSpell(id);
-        if (sp == null)
+        var spell = GameManager.Instance.config.GetSkillSpell(id);
+        if (spell == null)
         {
             Debug.LogError("Can not find skill: " + id);
             return;
         }
-        SkillShooter sh = new SkillShooter();
+        SkillShooter shooter = new SkillShooter();
         // 999 is the shooter id used for these player-side shots.
-        sh.InitSkill(999, id);//玩家的子弹发射器
-        _skillShooters.Add(sh);
-        RoleAttribute roledata = new RoleAttribute();
-        roledata.roleSide = side;
-        _skillShooters[_skillShooters.Count - 1].startSkill(pos, roledata, dir);
+        shooter.InitSkill(999, id);//玩家的子弹发射器
+        _skillShooters.Add(shooter);
+        RoleAttribute attribute = new RoleAttribute();
+        attribute.roleSide = side;
+        _skillShooters[_skillShooters.Count - 1].startSkill(pos, attribute, dir);
         _skillShooters[_skillShooters.Count - 1].skillEndAction = delegate ()
         {
             if (endAct != null)
@@ -461,15 +461,15 @@ public class BattleManagers : MonoBehaviour
     {
         // The room stays in combat while any enemy is not yet in the end state, and the endless
         // arena, whose waves come from the clock, stays in combat until its time is up.
-        bool ispass = false;
+        bool enemyLeft = false;
         foreach (var item in _roles.Values)
         {
             if (item._attribute.roleSide == RoleSide.enemy && item.PlayerState != PlayerState.end)
             {
-                ispass = true;
+                enemyLeft = true;
             }
         }
-        if (ispass || GameManager.Instance.gamePattern == GamePattern.endless)
+        if (enemyLeft || GameManager.Instance.gamePattern == GamePattern.endless)
         {
             return;
         }
@@ -493,20 +493,20 @@ public class BattleManagers : MonoBehaviour
     public void ResetRoom()
     {
         isAtk = false;
-        List<int> _removerole = new List<int>();
+        List<int> enemyIds = new List<int>();
         // Ids are collected first and removed afterwards, because a Dictionary cannot be modified
         // while it is being enumerated.
         foreach (var item in _roles)
         {
             if (item.Value._attribute.roleSide == RoleSide.enemy)
             {
-                _removerole.Add(item.Key);
+                enemyIds.Add(item.Key);
                 item.Value.end();
             }
         }
-        for (int i = 0; i < _removerole.Count; i++)
+        for (int i = 0; i < enemyIds.Count; i++)
         {
-            _roles.Remove(_removerole[i]);
+            _roles.Remove(enemyIds[i]);
         }
 
         foreach (var item in _Bullet)
@@ -650,11 +650,11 @@ public class BattleManagers : MonoBehaviour
         }
         else
         {
-            // Blue hp fills whatever hpmax leaves below 200. For example, hpmax 120 gives a = 20 -
-            // 12 = 8, so bluehp is capped at 80. Integer division drops partial tens: hpmax 125
+            // Blue hp fills whatever hpmax leaves below 200. For example, hpmax 120 gives blueTens =
+            // 20 - 12 = 8, so bluehp is capped at 80. Integer division drops partial tens: hpmax 125
             // also allows 80.
-            int a = 20 - player._attribute.Config.hpmax / 10;
-            _playerAttribute.bluehp = Mathf.Clamp(_playerAttribute.bluehp, 0, a * 10);
+            int blueTens = 20 - player._attribute.Config.hpmax / 10;
+            _playerAttribute.bluehp = Mathf.Clamp(_playerAttribute.bluehp, 0, blueTens * 10);
         }
     }
     /// <summary>
@@ -799,8 +799,7 @@ public class BattleManagers : MonoBehaviour
         }
         if (n > 0)
         {
-            int bluehp = n *3;
-            _playerAttribute.bluehp -= bluehp;
+            _playerAttribute.bluehp -= n *3;
             if (_playerAttribute.bluehp<0)
             {
                 _playerAttribute.bluehp = 0;
