@@ -14,8 +14,8 @@ public abstract class EnemyMenuView : Role
     public abstract void InitializeData(); // 子类初始化像数据
     public abstract void FixedUpdateData(float dt); // 敌人的行动
 
-    Color freezeColor = new Color(1, 0.7f, 0.7f, 1);//出场颜色
-    Color freezeBlackColor = new Color(1, 0.1f, 0.1f, 0);//出怪场颜色
+    Color hitColor = new Color(1, 0.7f, 0.7f, 1);//出场颜色
+    Color hitBlackColor = new Color(1, 0.1f, 0.1f, 0);//出怪场颜色
     public override void Initialize(RoleAttribute attribute)
     {
         _transform.gameObject.layer = LayerMask.NameToLayer("Enemy");
@@ -123,11 +123,11 @@ public abstract class EnemyMenuView : Role
             WoundAction(hp);
         if (!_isAlive)
         {
-            Transform Obj = PoolBeManager.Instance.spawnObj("Prefab/Skill", "roleEnd", GameObject.Find("bullet").transform, Vector3.one, Vector3.zero);
-            Obj.transform.position = position;
+            Transform endEffect = PoolBeManager.Instance.spawnObj("Prefab/Skill", "roleEnd", GameObject.Find("bullet").transform, Vector3.one, Vector3.zero);
+            endEffect.transform.position = position;
             GameManager.Instance.openTimeCoroutine(1f, () =>
             {
-                PoolBeManager.Instance.unSpawn(Obj);
+                PoolBeManager.Instance.unSpawn(endEffect);
             });
 
             EnemyEnd();
@@ -150,10 +150,9 @@ public abstract class EnemyMenuView : Role
             // Range(0, 100) yields 0..99 and the test is <=, so a luck of 0 still gives a 1% drop
             // and a luck of 99 or more always drops.
             var randomnum = UnityEngine.Random.Range(0, 100);
-            Vector2 ve = position;
             if (randomnum <= BattleManagers.Instance.player._attribute.Config.luck)
             {
-                BattleManagers.Instance.PlaySkill(10015, ve, Vector2.zero, null, RoleSide.player);
+                BattleManagers.Instance.PlaySkill(10015, position, Vector2.zero, null, RoleSide.player);
             }
         }
         if (_attribute.Config.roletype == 2)
@@ -174,10 +173,10 @@ public abstract class EnemyMenuView : Role
     public void beAtkColor()
     {
         MaterialPropertyBlock materialpb = new MaterialPropertyBlock();//material参数块
-        var heroReder = _transform.GetComponent<MeshRenderer>();
-        materialpb.SetColor("_Color", freezeColor);//颜色
-        materialpb.SetColor("_Black", freezeBlackColor);//出怪颜色
-        heroReder.SetPropertyBlock(materialpb);
+        var meshRenderer = _transform.GetComponent<MeshRenderer>();
+        materialpb.SetColor("_Color", hitColor);//颜色
+        materialpb.SetColor("_Black", hitBlackColor);//出怪颜色
+        meshRenderer.SetPropertyBlock(materialpb);
     }
 
     public void restoreAtkColor()
@@ -186,10 +185,10 @@ public abstract class EnemyMenuView : Role
         // a recycled object.
         if (PlayerState == PlayerState.end) return;
         MaterialPropertyBlock materialpb = new MaterialPropertyBlock();//material参数块
-        var heroReder = _transform.GetComponent<MeshRenderer>();
+        var meshRenderer = _transform.GetComponent<MeshRenderer>();
         materialpb.SetColor("_Color", Color.white);//颜色
         materialpb.SetColor("_Black", Color.black);//出怪颜色
-        heroReder.SetPropertyBlock(materialpb);
+        meshRenderer.SetPropertyBlock(materialpb);
     }
 
     /// <summary>
@@ -209,11 +208,11 @@ public abstract class EnemyMenuView : Role
             }
             if (PlayerState == PlayerState.die)
             {
-                Transform Obj = PoolBeManager.Instance.spawnObj("Prefab/Skill", "roleEnd", GameObject.Find("bullet").transform, Vector3.one, Vector3.zero);
-                Obj.transform.position = position;
+                Transform endEffect = PoolBeManager.Instance.spawnObj("Prefab/Skill", "roleEnd", GameObject.Find("bullet").transform, Vector3.one, Vector3.zero);
+                endEffect.transform.position = position;
                 GameManager.Instance.openTimeCoroutine(1f, () =>
                 {
-                    PoolBeManager.Instance.unSpawn(Obj);
+                    PoolBeManager.Instance.unSpawn(endEffect);
                 });
                 EnemyEnd();
             }
@@ -363,7 +362,7 @@ public abstract class EnemyMenuView : Role
     /// </summary>
     public List<Role> gettag()
     {
-        List<Role> alltag = new List<Role>();
+        List<Role> targets = new List<Role>();
         if (_attribute.Config.roletype == 2)
         {
             foreach (var r in BattleManagers.Instance._roles)
@@ -372,7 +371,7 @@ public abstract class EnemyMenuView : Role
                     continue;
                 if (r.Value._attribute.roleSide == RoleSide.player)
                 {
-                    alltag.Add(r.Value);
+                    targets.Add(r.Value);
                 }
             }
         }
@@ -386,16 +385,16 @@ public abstract class EnemyMenuView : Role
                 {
                     if (r.Value._attribute.roleSide == RoleSide.enemy)
                     {
-                        alltag.Add(r.Value);
+                        targets.Add(r.Value);
                     }
                 }
                 if (r.Value._attribute.roleSide == RoleSide.player)
                 {
-                    alltag.Add(r.Value);
+                    targets.Add(r.Value);
                 }
             }
         }
-        return alltag;
+        return targets;
     }
 
     public virtual void onControllerCollider(Collision2D collision) { }
