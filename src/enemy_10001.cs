@@ -15,8 +15,8 @@ public class enemy_10001 : EnemyMenuView
         Role role = gettag()[0];
         if (role != null && Vector2.Distance(_transform.position, role._transform.position) < _attribute.Config.sight)
         {
-            Vector2 vector2 = (role.position - _transform.position).normalized;
-            playSkill(10002, vector2);
+            Vector2 dir = (role.position - _transform.position).normalized;
+            playSkill(10002, dir);
         }
     }
 }
