@@ -9,7 +9,7 @@ public class enemy_10002 : EnemyMenuView
 {
     Vector2 dir = new Vector2(1, 0);
 
-    Role tags;
+    Role target;
 
     public override void InitializeData()
     {
@@ -30,15 +30,15 @@ public class enemy_10002 : EnemyMenuView
                 // Only the Player layer is scanned for targets, and only while grounded, so an
                 // airborne walker never acquires one.
                 LayerMask layer = 1 << LayerMask.NameToLayer("Player");
-                Collider2D[] playerCollider = Physics2D.OverlapCircleAll(position, _attribute.Config.sight, layer);
-                if (playerCollider.Length > 0)
+                Collider2D[] playerColliders = Physics2D.OverlapCircleAll(position, _attribute.Config.sight, layer);
+                if (playerColliders.Length > 0)
                 {
                     // 确定视野内是否有玩家
-                    for (int i = 0; i < playerCollider.Length; i++)
+                    for (int i = 0; i < playerColliders.Length; i++)
                     {
-                        if (playerCollider[i].GetComponent<IDAgent>() != null)
+                        if (playerColliders[i].GetComponent<IDAgent>() != null)
                         {
-                            int globalID = playerCollider[i].GetComponent<IDAgent>().globalID;
+                            int globalID = playerColliders[i].GetComponent<IDAgent>().globalID;
                             Role filter_Role = BattleManagers.Instance.GetRole(globalID);
 
                             float distance = Vector2.Distance(this.position, filter_Role.position);
@@ -51,7 +51,7 @@ public class enemy_10002 : EnemyMenuView
                             var hit = Physics2D.Raycast(this.position, direction, distance, layer);
                             if (!hit)
                             {
-                                tags = filter_Role;
+                                target = filter_Role;
                                 PlayerState = PlayerState.zhuiji;
                                 break;
                             }
@@ -62,14 +62,14 @@ public class enemy_10002 : EnemyMenuView
         }
         if (PlayerState == PlayerState.zhuiji)
         {
-            if (tags != null && tags._isAlive)
+            if (target != null && target._isAlive)
             {
                 // Compared against sight, not atk_distance, so the chase lasts as long as the
                 // target stays inside the same radius that detected it.
-                if (Vector2.Distance(position, tags.position) < _attribute.Config.sight)
+                if (Vector2.Distance(position, target.position) < _attribute.Config.sight)
                 {
                     LayerMask layer = 1 << LayerMask.NameToLayer("Player") | 1 << LayerMask.NameToLayer("Default") | 1 << LayerMask.NameToLayer("Interaction");
-                    Vector2 direction = tags.position - position;
+                    Vector2 direction = target.position - position;
                     // Player is in this mask as well, so the first hit tells whether the target or
                     // a wall is nearer; a miss leaves the state as chase.
                     var hit = Physics2D.Raycast(position, direction, _attribute.Config.atk_distance, layer);
@@ -98,7 +98,7 @@ public class enemy_10002 : EnemyMenuView
         if (PlayerState == PlayerState.atk)
         {
             // Drops a dead or missing target back to idle before the attack step dereferences it.
-            if (tags == null || !tags._isAlive)
+            if (target == null || !target._isAlive)
             {
                 PlayerState = PlayerState.idle;
             }
@@ -141,7 +141,7 @@ public class enemy_10002 : EnemyMenuView
         if (PlayerState == PlayerState.zhuiji)
         {
             // Faces the target on x only; a target straight above still gets Vector2.right.
-            if (tags.position.x - position.x < 0)
+            if (target.position.x - position.x < 0)
             {
                 dir = Vector2.left;
             }
@@ -158,14 +158,14 @@ public class enemy_10002 : EnemyMenuView
                 updateSpineAni("run", true);
             }
 
-            _skeletonAnimation.skeleton.FlipX = tags.position.x - position.x < 0;
+            _skeletonAnimation.skeleton.FlipX = target.position.x - position.x < 0;
         }
 
         if (PlayerState == PlayerState.atk)
         {
            
-            Vector2 dir2 = (tags.position - position).normalized;
-            playSkill(_attribute.Config.skill[0], dir2);
+            Vector2 targetDir = (target.position - position).normalized;
+            playSkill(_attribute.Config.skill[0], targetDir);
         }
     }
 }

@@ -8,7 +8,7 @@ public class enemy_10006 : EnemyMenuView
 
     Vector2 dir = new Vector2(1, 0);
 
-    Role tags;
+    Role target;
 
     public override void InitializeData()
     {
@@ -28,15 +28,15 @@ public class enemy_10006 : EnemyMenuView
             {//判断视野
                 // Targets are searched only on the Player layer and only while grounded.
                 LayerMask layer = 1 << LayerMask.NameToLayer("Player");
-                Collider2D[] playerCollider = Physics2D.OverlapCircleAll(position, _attribute.Config.sight, layer);
-                if (playerCollider.Length > 0)
+                Collider2D[] playerColliders = Physics2D.OverlapCircleAll(position, _attribute.Config.sight, layer);
+                if (playerColliders.Length > 0)
                 {
                     // 确定视野内是否有玩家
-                    for (int i = 0; i < playerCollider.Length; i++)
+                    for (int i = 0; i < playerColliders.Length; i++)
                     {
-                        if (playerCollider[i].GetComponent<IDAgent>() != null)
+                        if (playerColliders[i].GetComponent<IDAgent>() != null)
                         {
-                            int globalID = playerCollider[i].GetComponent<IDAgent>().globalID;
+                            int globalID = playerColliders[i].GetComponent<IDAgent>().globalID;
                             Role filter_Role = BattleManagers.Instance.GetRole(globalID);
 
                             float distance = Vector2.Distance(this.position, filter_Role.position);
@@ -48,7 +48,7 @@ public class enemy_10006 : EnemyMenuView
                             var hit = Physics2D.Raycast(this.position, direction, distance, layer);
                             if (!hit)
                             {
-                                tags = filter_Role;
+                                target = filter_Role;
                                 PlayerState = PlayerState.zhuiji;
                                 break;
                             }
@@ -59,13 +59,13 @@ public class enemy_10006 : EnemyMenuView
         }
         if (PlayerState == PlayerState.zhuiji)
         {
-            if (tags != null && tags._isAlive)
+            if (target != null && target._isAlive)
             {
                 // The chase goes on while the distance stays under sight.
-                if (Vector2.Distance(position, tags.position) < _attribute.Config.sight)
+                if (Vector2.Distance(position, target.position) < _attribute.Config.sight)
                 {
                     LayerMask layer = 1 << LayerMask.NameToLayer("Player") | 1 << LayerMask.NameToLayer("Default") | 1 << LayerMask.NameToLayer("Interaction");
-                    Vector2 direction = tags.position - position;
+                    Vector2 direction = target.position - position;
                     // Player is in the mask, so a wall in front wins the raycast and sends the
                     // walker back to idle; no hit keeps the chase.
                     var hit = Physics2D.Raycast(position, direction, _attribute.Config.atk_distance, layer);
@@ -95,7 +95,7 @@ public class enemy_10006 : EnemyMenuView
         if (PlayerState == PlayerState.atk)
         {
             // A dead or missing target goes back to idle before it would be dereferenced below.
-            if (tags == null || !tags._isAlive)
+            if (target == null || !target._isAlive)
             {
                 PlayerState = PlayerState.idle;
             }
@@ -136,7 +136,7 @@ public class enemy_10006 : EnemyMenuView
 
         if (PlayerState == PlayerState.zhuiji)
         {
-            if (tags.position.x - position.x < 0)
+            if (target.position.x - position.x < 0)
             {
                 dir = Vector2.left;
             }
@@ -152,13 +152,13 @@ public class enemy_10006 : EnemyMenuView
                 updateSpineAni("run", true);
             }
 
-            _skeletonAnimation.skeleton.FlipX = tags.position.x - position.x < 0;
+            _skeletonAnimation.skeleton.FlipX = target.position.x - position.x < 0;
         }
 
         if (PlayerState == PlayerState.atk)
         {
-            Vector2 dir2 = (tags.position - position).normalized;
-            playSkill(_attribute.Config.skill[0], dir2);
+            Vector2 targetDir = (target.position - position).normalized;
+            playSkill(_attribute.Config.skill[0], targetDir);
         }
     }
 }

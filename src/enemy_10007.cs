@@ -8,7 +8,7 @@ public class enemy_10007 : EnemyMenuView
 {
     Vector2 dir = new Vector2(1, 0);
 
-    Role tags;
+    Role target;
 
     bool isjump = false;
 
@@ -28,15 +28,15 @@ public class enemy_10007 : EnemyMenuView
         if (_Controller.isGrounded)
         {//判断视野
             LayerMask layer = 1 << LayerMask.NameToLayer("Player");
-            Collider2D[] playerCollider = Physics2D.OverlapCircleAll(position, _attribute.Config.sight, layer);
-            if (playerCollider.Length > 0)
+            Collider2D[] playerColliders = Physics2D.OverlapCircleAll(position, _attribute.Config.sight, layer);
+            if (playerColliders.Length > 0)
             {
                 // 确定视野内是否有玩家
-                for (int i = 0; i < playerCollider.Length; i++)
+                for (int i = 0; i < playerColliders.Length; i++)
                 {
-                    if (playerCollider[i].GetComponent<IDAgent>() != null)
+                    if (playerColliders[i].GetComponent<IDAgent>() != null)
                     {
-                        int globalID = playerCollider[i].GetComponent<IDAgent>().globalID;
+                        int globalID = playerColliders[i].GetComponent<IDAgent>().globalID;
                         Role filter_Role = BattleManagers.Instance.GetRole(globalID);
 
                         float distance = Vector2.Distance(this.position, filter_Role.position);
@@ -46,7 +46,7 @@ public class enemy_10007 : EnemyMenuView
                         var hit = Physics2D.Raycast(this.position, direction, distance, layer);
                         if (!hit)
                         {
-                            tags = filter_Role;
+                            target = filter_Role;
                             PlayerState = PlayerState.zhuiji;
                             break;
                         }
@@ -56,7 +56,7 @@ public class enemy_10007 : EnemyMenuView
 
             // With no live target it goes back to idle; checked only when grounded, so a hop in
             // progress keeps its state.
-            if (tags == null || !tags._isAlive)
+            if (target == null || !target._isAlive)
             {
                 PlayerState = PlayerState.idle;
             }
@@ -96,9 +96,9 @@ public class enemy_10007 : EnemyMenuView
 
         if (PlayerState == PlayerState.zhuiji)
         {
-            if (_Controller.isGrounded && tags!=null&&tags._isAlive)
+            if (_Controller.isGrounded && target!=null&&target._isAlive)
             {
-                if (tags.position.x - position.x < 0)
+                if (target.position.x - position.x < 0)
                 {
                     dir = Vector2.left;
                 }
@@ -116,11 +116,11 @@ public class enemy_10007 : EnemyMenuView
             }
         }
 
-        if (tags != null && tags._isAlive)
+        if (target != null && target._isAlive)
         {
             // One-way platforms are dropped only when more than one unit above the target, letting
             // it fall through towards it.
-            if (Mathf.Abs(_transform.position.y - tags._transform.position.y) > 1f && _transform.position.y > tags._transform.position.y)
+            if (Mathf.Abs(_transform.position.y - target._transform.position.y) > 1f && _transform.position.y > target._transform.position.y)
             {
                 _Controller.isOne_way = false;
             }
