@@ -10,7 +10,7 @@ public class enemy_10005 : EnemyMenuView
     //移动的初始方向
     Vector2 dir = new Vector2(1, 1);
 
-    float besetime =0.1f;
+    float turnTime =0.1f;
 
     public override void InitializeData()
     {
@@ -42,8 +42,8 @@ public class enemy_10005 : EnemyMenuView
             if (Vector2.Distance(_transform.position, BattleManagers.Instance.player._transform.position) < 1)
             {
 
-                Vector2 dir = (BattleManagers.Instance.player.position - _transform.position).normalized;
-                playSkill(10015, dir);
+                Vector2 atkDir = (BattleManagers.Instance.player.position - _transform.position).normalized;
+                playSkill(10015, atkDir);
 
                 PlayerState = PlayerState.die;
                 EnemyEnd();
@@ -59,12 +59,12 @@ public class enemy_10005 : EnemyMenuView
         {
 
             //随机移动
-            besetime -= dt;
+            turnTime -= dt;
 
-            if (besetime <= 0)
+            if (turnTime <= 0)
             {
                 // Picks a new heading every 2 to 4 whole seconds, since the int Range excludes 5.
-                besetime = Random.Range(2, 5);
+                turnTime = Random.Range(2, 5);
                 float x = Random.Range(-10, 10);
                 float y = Random.Range(-10, 10);
 
@@ -75,8 +75,8 @@ public class enemy_10005 : EnemyMenuView
             return;
         }
 
-        Vector3 dirtmp = (BattleManagers.Instance.player.position- _transform.position).normalized;
-        _Controller.move(dirtmp * _attribute.Config.speed*2,dt);
+        Vector3 toPlayer = (BattleManagers.Instance.player.position- _transform.position).normalized;
+        _Controller.move(toPlayer * _attribute.Config.speed*2,dt);
 
     }
 }
