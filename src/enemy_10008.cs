@@ -44,24 +44,24 @@ public class enemy_10008 : EnemyMenuView
     {
         // The probe radius is offset.y plus one step of travel plus 0.1, so an obstacle is found
         // before the next move reaches it.
-        Collider2D[] playerCollider = Physics2D.OverlapCircleAll(position, _boxCollider.offset.y+ _attribute.Config.speed * dt+0.1f, layer);
-        if (playerCollider.Length > 0)
+        Collider2D[] hits = Physics2D.OverlapCircleAll(position, _boxCollider.offset.y+ _attribute.Config.speed * dt+0.1f, layer);
+        if (hits.Length > 0)
         {
             
-            for (int i = 0; i < playerCollider.Length; i++)
+            for (int i = 0; i < hits.Length; i++)
             {
                     // Its own collider is skipped by globalID so it does not turn away from
                     // itself.
-                    if (playerCollider[i].GetComponent<IDAgent>() != null && playerCollider[i].GetComponent<IDAgent>().globalID != this._idAgent.globalID)
+                    if (hits[i].GetComponent<IDAgent>() != null && hits[i].GetComponent<IDAgent>().globalID != this._idAgent.globalID)
                     {
                     
                         // Several nearby colliders each rotate dir in turn, so the final heading
                         // depends on overlap order.
-                        randomDir(playerCollider[i].ClosestPoint(position));
+                        randomDir(hits[i].ClosestPoint(position));
                     }
-                    if (playerCollider[i].gameObject.layer == LayerMask.NameToLayer("Default") || playerCollider[i].gameObject.layer == LayerMask.NameToLayer("Interaction"))
+                    if (hits[i].gameObject.layer == LayerMask.NameToLayer("Default") || hits[i].gameObject.layer == LayerMask.NameToLayer("Interaction"))
                     {
-                        randomDir(playerCollider[i].ClosestPoint(position));
+                        randomDir(hits[i].ClosestPoint(position));
                     }
                
                 
