@@ -87,15 +87,15 @@ public class enemy_90001 : EnemyMenuView
     public void randomDir(Vector3 pos)
     {
         Vector3 v = (position - pos).normalized;
-        Vector3 v2 = Quaternion.AngleAxis(90, new Vector3(0, 0, 1)) * dir;
-        Vector3 v3 = Quaternion.AngleAxis(-90, new Vector3(0, 0, 1)) * dir;
-        if (Vector3.Distance(v2 + position, pos) > Vector3.Distance(v3 + position, pos))
+        Vector3 left = Quaternion.AngleAxis(90, new Vector3(0, 0, 1)) * dir;
+        Vector3 right = Quaternion.AngleAxis(-90, new Vector3(0, 0, 1)) * dir;
+        if (Vector3.Distance(left + position, pos) > Vector3.Distance(right + position, pos))
         {
-            dir = v2;
+            dir = left;
         }
-        else if (Vector3.Distance(v2 + position, pos) < Vector3.Distance(v3 + position, pos))
+        else if (Vector3.Distance(left + position, pos) < Vector3.Distance(right + position, pos))
         {
-            dir = v3;
+            dir = right;
         }
 
         if (dir.x == 0)
@@ -113,10 +113,10 @@ public class enemy_90001 : EnemyMenuView
         {
             if (collision.gameObject.GetComponent<IDAgent>() != null)
             {
-                Role rs = BattleManagers.Instance.GetRole(collision.gameObject.GetComponent<IDAgent>().globalID);
-                if (rs != null && rs._isAlive)
+                Role role = BattleManagers.Instance.GetRole(collision.gameObject.GetComponent<IDAgent>().globalID);
+                if (role != null && role._isAlive)
                 {
-                    rs.Wound(_attribute.Config.atk, 1, position);
+                    role.Wound(_attribute.Config.atk, 1, position);
                 }
             }
         }
