@@ -77,18 +77,18 @@ public class enemy_10008 : EnemyMenuView
 
         // Both perpendiculars of dir; the one whose tip is farther from the contact point is
         // taken, and on a tie dir stays as it is.
-        Vector3 right = Quaternion.AngleAxis(90, new Vector3(0, 0, 1)) * dir;
+        Vector3 left = Quaternion.AngleAxis(90, new Vector3(0, 0, 1)) * dir;
 
-        Vector3 left = Quaternion.AngleAxis(-90, new Vector3(0, 0, 1)) * dir;
+        Vector3 right = Quaternion.AngleAxis(-90, new Vector3(0, 0, 1)) * dir;
 
 
-        if (Vector3.Distance(right+position,pos)>Vector3.Distance(left+position, pos))
-        {
-            dir = right;
-        }
-        else if (Vector3.Distance(right + position, pos) < Vector3.Distance(left + position, pos))
+        if (Vector3.Distance(left+position,pos)>Vector3.Distance(right+position, pos))
         {
             dir = left;
+        }
+        else if (Vector3.Distance(left + position, pos) < Vector3.Distance(right + position, pos))
+        {
+            dir = right;
         }
     }
     /// <summary>
