@@ -8,11 +8,11 @@ using Spine;
 /// </summary>
 public class enemy_90002 : EnemyMenuView
 {
-    int x = 0;
+    int angle = 0;
     float stateTime = 4;
     float idleTime = 2;
     float dtime = 0, dtime2 = 0;
-    int skillid, unskillid;
+    int skillid, lastSkillid;
     public override void InitializeData()
     {
         randomStart();
@@ -47,14 +47,14 @@ public class enemy_90002 : EnemyMenuView
         {
             // The angle offset grows by 9° every step, so the 15-bullet ring (24° apart) rotates
             // between volleys.
-            x += 9;
+            angle += 9;
             dtime += dt * 2;
             if (dtime > 1)
             {
                 dtime = 0;
                 for (int i = 0; i < 15; i++)
                 {
-                    var v = Quaternion.AngleAxis(24 * i + x, new Vector3(0, 0, 1)) * Vector3.right;
+                    var v = Quaternion.AngleAxis(24 * i + angle, new Vector3(0, 0, 1)) * Vector3.right;
                     v = v.normalized;
                     playSkill(skillid, v);
                 }
@@ -66,10 +66,10 @@ public class enemy_90002 : EnemyMenuView
             if (dtime > 0.2f)
             {
                 dtime = 0;
-                x += 18;
+                angle += 18;
                 for (int i = 0; i < 4; i++)
                 {
-                    var v = Quaternion.AngleAxis(90 * i + x, new Vector3(0, 0, 1)) * Vector3.right;
+                    var v = Quaternion.AngleAxis(90 * i + angle, new Vector3(0, 0, 1)) * Vector3.right;
                     playSkill(10014, v.normalized);
                 }
             }
@@ -85,33 +85,33 @@ public class enemy_90002 : EnemyMenuView
 
     public void randomStart()
     {
-        x = 0;
+        angle = 0;
         idleTime = 2;
         dtime = 0;
-        var v = UnityEngine.Random.Range(0, 4);
-        if (v == 0)
+        var pick = UnityEngine.Random.Range(0, 4);
+        if (pick == 0)
         {
             skillid = 10012;
         }
-        if (v == 1)
+        if (pick == 1)
         {
             skillid = 10013;
         }
-        if (v == 2)
+        if (pick == 2)
         {
             skillid = 10014;
         }
-        if (v == 3)
+        if (pick == 3)
         {
             skillid = 10015;
         }
         // Draws again when the pattern matches the last one, so each pattern differs from the one
         // before.
-        if (unskillid == skillid)
+        if (lastSkillid == skillid)
         {
             randomStart();
             return;
         }
-        unskillid = skillid;
+        lastSkillid = skillid;
     }
 }
