@@ -23,7 +23,7 @@ public class enemy_90003 : EnemyMenuView
     float starttime;
     // 第3个技能设置的技能体
     GameObject Boss_90003_skill3;
-    List<GameObject> firt = new List<GameObject>();
+    List<GameObject> traps = new List<GameObject>();
 
     public override void InitializeData()
     {
@@ -50,25 +50,25 @@ public class enemy_90003 : EnemyMenuView
                     });
                 }
 
-                for (int i = 0; i < firt.Count; i++)
+                for (int i = 0; i < traps.Count; i++)
                 {
-                    firt[i].SetActive(false);
+                    traps[i].SetActive(false);
                 }
             }
         };
 
         //获取阶段2的所有trap
-        Transform[] v = LevelManager.Instance.map.Grid.transform.Find("Boss_90003_phase_2").GetComponentsInChildren<Transform>();
-        for (int i = 0; i < v.Length; i++)
+        Transform[] children = LevelManager.Instance.map.Grid.transform.Find("Boss_90003_phase_2").GetComponentsInChildren<Transform>();
+        for (int i = 0; i < children.Length; i++)
         {
-            if (v[i].tag == "trap")
+            if (children[i].tag == "trap")
             {
-                firt.Add(v[i].gameObject);
+                traps.Add(children[i].gameObject);
             }
         }
-        for (int i = 0; i < firt.Count; i++)
+        for (int i = 0; i < traps.Count; i++)
         {
-            firt[i].SetActive(false);
+            traps[i].SetActive(false);
         }
     }
 
@@ -125,15 +125,15 @@ public class enemy_90003 : EnemyMenuView
     public void randomStart()
     {
         starttime = 10;
-        List<Vector2> v1 = new List<Vector2>();
-        v1.Add(inifPos);
-        v1.Add(inifPos + new Vector2(5, 0));
-        v1.Add(inifPos + new Vector2(-5, 0));
+        List<Vector2> spots = new List<Vector2>();
+        spots.Add(inifPos);
+        spots.Add(inifPos + new Vector2(5, 0));
+        spots.Add(inifPos + new Vector2(-5, 0));
         // Removes the current spot so the boss moves somewhere new; an exact Vector2 match is
         // needed.
-        v1.Remove(_transform.position);
-        int index = UnityEngine.Random.Range(0, v1.Count);
-        _transform.position = v1[index];
+        spots.Remove(_transform.position);
+        int index = UnityEngine.Random.Range(0, spots.Count);
+        _transform.position = spots[index];
 
         // Phase 1 cycles 1, 2, 0; phase 2 alternates 1, 0. A value of 0 casts skill3 at once.
         skillNum++;
@@ -144,13 +144,13 @@ public class enemy_90003 : EnemyMenuView
         else
         {
             skillNum %= 2;
-            for (int i = 0; i < firt.Count; i++)
+            for (int i = 0; i < traps.Count; i++)
             {
-                firt[i].SetActive(true);
-                firt[i].GetComponent<Animator>().SetTrigger("isplay");
+                traps[i].SetActive(true);
+                traps[i].GetComponent<Animator>().SetTrigger("isplay");
             }
             // One trap, picked at random, stays off, leaving a gap the player can use.
-            firt[UnityEngine.Random.Range(0, firt.Count)].SetActive(false);
+            traps[UnityEngine.Random.Range(0, traps.Count)].SetActive(false);
         }
         if (skillNum == 0)
         {
@@ -167,18 +167,18 @@ public class enemy_90003 : EnemyMenuView
         // (0-6, 8-14, 15-21), and column 7 is never a gap.
         float maxY = 10 + inifPos.y;
         float minX = inifPos.x - 10;
-        int num1 = UnityEngine.Random.Range(0, 7);
-        int num2 = UnityEngine.Random.Range(0, 7);
-        int num3 = UnityEngine.Random.Range(8, 15);
-        int num4 = UnityEngine.Random.Range(8, 15);
-        int num5 = UnityEngine.Random.Range(15, 22);
-        int num6 = UnityEngine.Random.Range(15, 22);
+        int gap1 = UnityEngine.Random.Range(0, 7);
+        int gap2 = UnityEngine.Random.Range(0, 7);
+        int gap3 = UnityEngine.Random.Range(8, 15);
+        int gap4 = UnityEngine.Random.Range(8, 15);
+        int gap5 = UnityEngine.Random.Range(15, 22);
+        int gap6 = UnityEngine.Random.Range(15, 22);
         for (int i = 0; i < 22; i++)
         {
-            if (i != num1 && i != num2 && i != num3 && i != num4 && i != num5 && i != num6)
+            if (i != gap1 && i != gap2 && i != gap3 && i != gap4 && i != gap5 && i != gap6)
             {
-                Vector2 v = new Vector2(minX + i, maxY);
-                playSkill(10025, Vector2.down, v);
+                Vector2 startPos = new Vector2(minX + i, maxY);
+                playSkill(10025, Vector2.down, startPos);
             }
         }
     }
@@ -190,24 +190,24 @@ public class enemy_90003 : EnemyMenuView
     {
         int lrnum = UnityEngine.Random.Range(0, 2);
         float posX = 15 + inifPos.x;
-        Vector2 v1 = Vector2.left;
+        Vector2 dir = Vector2.left;
         if (lrnum == 0)
         {
-            v1 = Vector2.right;
+            dir = Vector2.right;
             posX = -15 + inifPos.x;
         }
         // Horizontal wall of 12 rows fired from 15 units to one side. Each of the three gaps is 3
         // rows wide.
         float minY = inifPos.y - 3 + 0.5f;
-        int num1 = UnityEngine.Random.Range(0, 3);
-        int num2 = UnityEngine.Random.Range(4, 7);
-        int num3 = UnityEngine.Random.Range(8, 11);
+        int gap1 = UnityEngine.Random.Range(0, 3);
+        int gap2 = UnityEngine.Random.Range(4, 7);
+        int gap3 = UnityEngine.Random.Range(8, 11);
         for (int i = 0; i < 12; i++)
         {
-            if (i != num1 && i != num2 && i != num3 && i != num1 + 1 && i != num2 + 1 && i != num3 + 1 && i != num1 + 2 && i != num2 + 2 && i != num3 + 2)
+            if (i != gap1 && i != gap2 && i != gap3 && i != gap1 + 1 && i != gap2 + 1 && i != gap3 + 1 && i != gap1 + 2 && i != gap2 + 2 && i != gap3 + 2)
             {
-                Vector2 v = new Vector2(posX, minY + i);
-                playSkill(10025, v1, v);
+                Vector2 startPos = new Vector2(posX, minY + i);
+                playSkill(10025, dir, startPos);
             }
         }
     }
@@ -231,9 +231,9 @@ public class enemy_90003 : EnemyMenuView
             int index = i;
             // Bullet i fires after 1 + 0.5·i s, aimed at the player's position at that moment, and
             // is hidden 0.15 s later.
-            float time = (index) * 0.5f + 1;
+            float delay = (index) * 0.5f + 1;
             bm.bulletObj[index].SetActive(true);
-            GameManager.Instance.openTimeCoroutine(time, () =>
+            GameManager.Instance.openTimeCoroutine(delay, () =>
             {
                 GameManager.Instance.openTimeCoroutine(0.15f, () =>
                  {
