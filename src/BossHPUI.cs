@@ -24,8 +24,8 @@ public class BossHPUI : MonoBehaviour
         else
         {
             // For example 250 of 1000 hp gives a width of 125.
-            float dd = (float)hp / (float)hpmax * size.x;
-            hpImg.GetComponent<RectTransform>().sizeDelta = new Vector2(dd, size.y);
+            float width = (float)hp / hpmax * size.x;
+            hpImg.GetComponent<RectTransform>().sizeDelta = new Vector2(width, size.y);
         }
     }
 
