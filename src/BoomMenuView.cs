@@ -19,18 +19,18 @@ public class BoomMenuView : MonoBehaviour
         }
     }
 
-    Role tag = null;
+    Role target = null;
     public void FixedUpdate()
     {
         if (isProp1043)
         {
             // A target is dropped and searched for again once it dies or drifts past 4 units, the
             // same radius as the overlap query.
-            if (tag == null || tag._isAlive == false|| Vector2.Distance(transform.position,tag.position)>4)
+            if (target == null || target._isAlive == false|| Vector2.Distance(transform.position,target.position)>4)
             {
-                tag = null;
-                int num = (1 << LayerMask.NameToLayer("Enemy"));
-                Collider2D[] objs = Physics2D.OverlapCircleAll(transform.position, 4, num);
+                target = null;
+                int enemyLayer = (1 << LayerMask.NameToLayer("Enemy"));
+                Collider2D[] objs = Physics2D.OverlapCircleAll(transform.position, 4, enemyLayer);
                 if (objs.Length > 0)
                 {
                     for (int i = 0; i < objs.Length; i++)
@@ -39,15 +39,15 @@ public class BoomMenuView : MonoBehaviour
                         // Every collider on the Enemy layer must carry an IDAgent, or this throws.
                         int globalID = objs[i].gameObject.GetComponent<IDAgent>().globalID;
                         Role role = BattleManagers.Instance.GetRole(globalID);
-                        if (tag == null)
+                        if (target == null)
                         {
-                            tag = role;
+                            target = role;
                         }
                         else
                         {
-                            if (Vector2.Distance(transform.position, tag.position) > Vector2.Distance(transform.position, role.position))
+                            if (Vector2.Distance(transform.position, target.position) > Vector2.Distance(transform.position, role.position))
                             {
-                                tag = role;
+                                target = role;
                             }
                         }
                     }
@@ -58,7 +58,7 @@ public class BoomMenuView : MonoBehaviour
             {
                 // Velocity is reset toward the target on every physics step at a fixed speed of 3,
                 // so the path bends as the target moves.
-                gameObject.GetComponent<Rigidbody2D>().velocity = (tag.position - transform.position).normalized * 3;
+                gameObject.GetComponent<Rigidbody2D>().velocity = (target.position - transform.position).normalized * 3;
             }
 
         }
