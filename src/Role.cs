@@ -71,12 +71,12 @@ public abstract class Role
     /// When the skeleton faces right (ScaleX &gt; 0), the effect is turned 180° about Y to match.
     /// Otherwise its rotation is left alone.
     /// </summary>
-    public void SpecialEffects(Transform Obj)
+    public void SpecialEffects(Transform effect)
     {
 
         if (_skeletonAnimation.Skeleton.ScaleX > 0)
         {
-            Obj.transform.localRotation = Quaternion.Euler(new Vector3(0, 180, 0));
+            effect.transform.localRotation = Quaternion.Euler(new Vector3(0, 180, 0));
             return;
         }
         else
@@ -200,13 +200,13 @@ public abstract class Role
         RoleBuffAction roleBuffAction = new RoleBuffAction();
         roleBuffAction.buff = RoleBuff.Burn;
         roleBuffAction.timeMax = time;
-        float _cd = 0;
+        float elapsed = 0;
         roleBuffAction.actionTime = (float x) =>
         {
-            _cd += x;
-            if (_cd >= cd)
+            elapsed += x;
+            if (elapsed >= cd)
             {
-                _cd = 0;
+                elapsed = 0;
                 Wound((int)hp, 1, Vector3.zero);
             }
             // The expiry check runs after the damage tick. A tick that falls on the last frame
@@ -238,13 +238,13 @@ public abstract class Role
         RoleBuffAction roleBuffAction = new RoleBuffAction();
         roleBuffAction.buff = RoleBuff.Venenation;
         roleBuffAction.timeMax = time;
-        float _cd = 0;
+        float elapsed = 0;
         roleBuffAction.actionTime = (float x) =>
         {
-            _cd += x;
-            if (_cd >= cd)
+            elapsed += x;
+            if (elapsed >= cd)
             {
-                _cd = 0;
+                elapsed = 0;
                 Wound((int)hp, 1, Vector3.zero);
             }
             if (roleBuffAction.time >= roleBuffAction.timeMax)
@@ -332,17 +332,17 @@ public abstract class Role
         roleBuffAction.timeMax = 3;
         // While this is true, animations started through updateSpineAni play at half speed.
         isProp1006 = true;
-        float cds = _attribute.Config.cd;
-        _attribute.Config.cd += cds;
+        float addedCd = _attribute.Config.cd;
+        _attribute.Config.cd += addedCd;
 
-        float speeds = _attribute.Config.speed / 2;
-        _attribute.Config.speed -= speeds;
+        float removedSpeed = _attribute.Config.speed / 2;
+        _attribute.Config.speed -= removedSpeed;
         roleBuffAction.actionTime = (float x) =>
         {
             if (roleBuffAction.time >= roleBuffAction.timeMax)
             {
-                _attribute.Config.speed += speeds;
-                _attribute.Config.cd -= cds;
+                _attribute.Config.speed += removedSpeed;
+                _attribute.Config.cd -= addedCd;
                 isProp1006 = false;
                 PoolBeManager.Instance.unSpawn(SlowObj);
                 roleBuffList.Remove(RoleBuff.slow);
