@@ -283,7 +283,7 @@ public abstract class EnemyMenuView : Role
         }
 
         // For skill_type 0 the sprite faces the target side: a negative x flips it.
-        if (_skillShooters[id]._spellCfg.skill_type == 0)
+        if (_skillShooters[id]._spellCfg.skill_type == SkillType.Hero)
         {
             _skeletonAnimation.skeleton.FlipX = tagpos.x < 0;
         }
@@ -329,7 +329,7 @@ public abstract class EnemyMenuView : Role
             return;
         }
 
-        if (_skillShooters[id]._spellCfg.skill_type == 0)
+        if (_skillShooters[id]._spellCfg.skill_type == SkillType.Hero)
         {
             _skeletonAnimation.skeleton.FlipX = tagpos.x < 0;
         }
