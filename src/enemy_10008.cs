@@ -57,11 +57,11 @@ public class enemy_10008 : EnemyMenuView
                     
                         // Several nearby colliders each rotate dir in turn, so the final heading
                         // depends on overlap order.
-                        randomDir(hits[i].ClosestPoint(position));
+                        turnAway(hits[i].ClosestPoint(position));
                     }
                     if (hits[i].gameObject.layer == LayerMask.NameToLayer("Default") || hits[i].gameObject.layer == LayerMask.NameToLayer("Interaction"))
                     {
-                        randomDir(hits[i].ClosestPoint(position));
+                        turnAway(hits[i].ClosestPoint(position));
                     }
                
                 
@@ -72,7 +72,7 @@ public class enemy_10008 : EnemyMenuView
         _Controller.move(dir * _attribute.Config.speed, dt);
     }
 
-    public void randomDir(Vector3 pos)
+    public void turnAway(Vector3 pos)
     {
 
         // Both perpendiculars of dir; the one whose tip is farther from the contact point is

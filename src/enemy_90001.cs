@@ -67,12 +67,12 @@ public class enemy_90001 : EnemyMenuView
             {
                 if (hits[i].GetComponent<IDAgent>() != null && hits[i].GetComponent<IDAgent>().globalID != _idAgent.globalID)
                 {
-                    randomDir(hits[i].ClosestPoint(position));
+                    turnAway(hits[i].ClosestPoint(position));
                     break;
                 }
                 if (hits[i].gameObject.layer == LayerMask.NameToLayer("Default") || hits[i].gameObject.layer == LayerMask.NameToLayer("Interaction"))
                 {
-                    randomDir(hits[i].ClosestPoint(position));
+                    turnAway(hits[i].ClosestPoint(position));
                     break;
                 }
             }
@@ -84,7 +84,7 @@ public class enemy_90001 : EnemyMenuView
     /// Picks whichever 90° rotation of dir ends farther from the hit point. Zero components are set
     /// to -1, which keeps the motion diagonal.
     /// </summary>
-    public void randomDir(Vector3 pos)
+    public void turnAway(Vector3 pos)
     {
         Vector3 v = (position - pos).normalized;
         Vector3 left = Quaternion.AngleAxis(90, new Vector3(0, 0, 1)) * dir;
