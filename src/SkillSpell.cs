@@ -15,9 +15,9 @@ public class SkillSpell
     /// Appends without a duplicate check, unlike examineTag, so a role added here can also be added
     /// by a later search.
     /// </summary>
-    public void addTargerList(Role tag)
+    public void addTargerList(Role role)
     {
-        roles.Add(tag);
+        roles.Add(role);
     }
 
     List<JObject> _spellCfg = new List<JObject>(); // 技能本源
@@ -207,35 +207,35 @@ public class SkillSpell
                 // machines, obstacles and bubbles inside the same circle react to the blast.
                 LayerMask goods_layer = 1 << LayerMask.NameToLayer("Interaction") | 1 << LayerMask.NameToLayer("Traversable") | 1 << LayerMask.NameToLayer("PlayerNOCollide") | 1 << LayerMask.NameToLayer("PlayerCollide");
 
-                Collider2D[] hitObj2 = Physics2D.OverlapCircleAll(_pos, range, goods_layer);
-                if (hitObj2.Length != 0)
+                Collider2D[] hitGoods = Physics2D.OverlapCircleAll(_pos, range, goods_layer);
+                if (hitGoods.Length != 0)
                 {
-                    for (int i = 0; i < hitObj2.Length; i++)
+                    for (int i = 0; i < hitGoods.Length; i++)
                     {
-                        if (hitObj2[i].gameObject.GetComponent<GoodsMenuView>()&&hitObj2[i].gameObject.GetComponent<GoodsMenuView>()._goodBoxEnem == GoodBoxEnem.boom)
+                        if (hitGoods[i].gameObject.GetComponent<GoodsMenuView>()&&hitGoods[i].gameObject.GetComponent<GoodsMenuView>()._goodBoxEnem == GoodBoxEnem.boom)
                         {
-                            hitObj2[i].gameObject.GetComponent<GoodsMenuView>().updateBoom();
+                            hitGoods[i].gameObject.GetComponent<GoodsMenuView>().updateBoom();
                         }
-                        if (hitObj2[i].gameObject.GetComponent<DoorMenuView>()&&hitObj2[i].gameObject.GetComponent<DoorMenuView>().Room.roomType==RoomEnum.hide)
+                        if (hitGoods[i].gameObject.GetComponent<DoorMenuView>()&&hitGoods[i].gameObject.GetComponent<DoorMenuView>().Room.roomType==RoomEnum.hide)
                         {
-                            hitObj2[i].gameObject.GetComponent<DoorMenuView>().openDoor();
+                            hitGoods[i].gameObject.GetComponent<DoorMenuView>().openDoor();
                         }
                         // The "machine" tag is trusted to carry a MachineMenuView. A tagged object
                         // without one throws here.
-                        if (hitObj2[i].gameObject.tag=="machine")
+                        if (hitGoods[i].gameObject.tag=="machine")
                         {
-                            hitObj2[i].gameObject.GetComponent<MachineMenuView>().boomMachine();
+                            hitGoods[i].gameObject.GetComponent<MachineMenuView>().boomMachine();
                         }
 
-                        if (hitObj2[i].gameObject.GetComponent<ObstacleMenuView>())
+                        if (hitGoods[i].gameObject.GetComponent<ObstacleMenuView>())
                         {
-                            hitObj2[i].gameObject.GetComponent<ObstacleMenuView>().broken(_pos);
+                            hitGoods[i].gameObject.GetComponent<ObstacleMenuView>().broken(_pos);
                             GameObject.FindObjectOfType<ExplosionForce>().doExplosion(_pos);
                         }
 
-                        if (hitObj2[i].gameObject.GetComponent<PaoPaoMenuView>())
+                        if (hitGoods[i].gameObject.GetComponent<PaoPaoMenuView>())
                         {
-                            hitObj2[i].gameObject.GetComponent<PaoPaoMenuView>().boom();
+                            hitGoods[i].gameObject.GetComponent<PaoPaoMenuView>().boom();
                         }
                     }
                 }
@@ -330,11 +330,11 @@ public class SkillSpell
         // target was hit.
         if (jObject["att_url"].ToString() != "") // 播放攻击 元素
         {
-            Transform gun = PoolBeManager.Instance.spawnObj("Prefab/bullet", jObject["att_url"].ToString(),
+            Transform attackEffect = PoolBeManager.Instance.spawnObj("Prefab/bullet", jObject["att_url"].ToString(),
                 GameObject.Find("bullet").transform, Vector3.one, pos);
             GameManager.Instance.openTimeCoroutine(2f, () =>
             {
-                PoolBeManager.Instance.unSpawn(gun);
+                PoolBeManager.Instance.unSpawn(attackEffect);
             });
         }
 
@@ -366,8 +366,7 @@ public class SkillSpell
                 {
                     if (UnityEngine.Random.Range(0, 100) <=BattleManagers.Instance.player._attribute.Config.luck)
                     {
-                        Role reserach = ((Role)roles[i]);
-                        reserach._Controller.jitui2(pos, 0.1f);
+                        ((Role)roles[i])._Controller.jitui2(pos, 0.1f);
                     }
                 }
             }
@@ -403,8 +402,8 @@ public class SkillSpell
                         // Bullets spawn at the "atk" bone of the caster's Spine skeleton. The
                         // bone's world coordinates are passed through the role transform, so the
                         // caster must have a SkeletonAnimation with that bone.
-                        var targetBone = ((SkeletonRenderer)skillsRole._transform.gameObject
-                            .GetComponent<SkeletonAnimation>()).Skeleton.FindBone("atk");
+                        var targetBone = skillsRole._transform.gameObject
+                            .GetComponent<SkeletonAnimation>().Skeleton.FindBone("atk");
                         _position =
                             skillsRole._transform.TransformPoint(new Vector3(targetBone.WorldX, targetBone.WorldY, 0));
                     }
@@ -421,7 +420,7 @@ public class SkillSpell
         }
         
           //发射子弹的角色掉装备判定
-            bool isPlayerWeward = true;
+            bool fireDefaultBullet = true;
             if (_bulletCfg["bullet_emitter_url"] != null && _bulletCfg["bullet_emitter_url"].ToString() != "")
             {
 
@@ -479,7 +478,7 @@ public class SkillSpell
                 }
 
                 PoolBeManager.Instance.unSpawn(emitter);
-                isPlayerWeward = false;
+                fireDefaultBullet = false;
             }
 
             //发射子弹的角色掉装备判定
@@ -498,7 +497,7 @@ public class SkillSpell
                 }
 
                 PoolBeManager.Instance.unSpawn(bullet_emitter);
-                isPlayerWeward = false;
+                fireDefaultBullet = false;
             }
             
             if (_spellCfg[0]["prop1032"]!=null&&_spellCfg[0]["prop1032"].Value<bool>())
@@ -526,13 +525,13 @@ public class SkillSpell
                
                 // Even when there is no caster role and no 1032 bullets are made, the default
                 // bullet is still suppressed.
-                isPlayerWeward=false;
+                fireDefaultBullet=false;
             }
             
             
             // A single bullet from _position toward _tagPos is fired only when no emitter or prop
             // pattern ran.
-            if (isPlayerWeward)
+            if (fireDefaultBullet)
             {
                 SkillBullet bullet = new NormalBullet();
                 bullet.inifSkillBullet(_roleid,_tagPos, _position, roleAttribute, _spellCfg,this,_spellNum); // NormalBullet 模块将发射器跟 子弹发射点合并
