@@ -590,9 +590,9 @@ public class SkillSpell
             {
                 // On animation end a fresh spell continues the chain from the object's current
                 // position. The object returns to the pool a second later.
-                SkillSpell slot = new SkillSpell(_roleid, roleAttribute, _spellCfg, _InitspellCfg, _spellNum);
+                SkillSpell spell = new SkillSpell(_roleid, roleAttribute, _spellCfg, _InitspellCfg, _spellNum);
                 Vector3 tag = skillObj.transform.position;
-                slot.action(tag, tag);
+                spell.action(tag, tag);
 
                 GameManager.Instance.openTimeCoroutine(1f, () =>
                 {
@@ -609,25 +609,25 @@ public class SkillSpell
             {
                 if (x == 0)
                 {
-                    SkillSpell slot = new SkillSpell(_roleid, roleAttribute, _spellCfg, _InitspellCfg, skillnum);
+                    SkillSpell spell = new SkillSpell(_roleid, roleAttribute, _spellCfg, _InitspellCfg, skillnum);
                     Vector3 tag = _pos;
-                    slot.action(tag, tag);
+                    spell.action(tag, tag);
                 }
 
                 if (x == 1)
                 {
-                    SkillSpell slot = new SkillSpell(_roleid, roleAttribute, _spellCfg, _InitspellCfg, skillnum);
-                    slot.action(_pos + new Vector2(1, 0), _pos + new Vector2(1, 0));
-                    SkillSpell slot2 = new SkillSpell(_roleid, roleAttribute, _spellCfg, _InitspellCfg, skillnum);
-                    slot2.action(_pos + new Vector2(-1, 0), _pos + new Vector2(-1, 0));
+                    SkillSpell rightSpell = new SkillSpell(_roleid, roleAttribute, _spellCfg, _InitspellCfg, skillnum);
+                    rightSpell.action(_pos + new Vector2(1, 0), _pos + new Vector2(1, 0));
+                    SkillSpell leftSpell = new SkillSpell(_roleid, roleAttribute, _spellCfg, _InitspellCfg, skillnum);
+                    leftSpell.action(_pos + new Vector2(-1, 0), _pos + new Vector2(-1, 0));
                 }
 
                 if (x == 2)
                 {
-                    SkillSpell slot = new SkillSpell(_roleid, roleAttribute, _spellCfg, _InitspellCfg, skillnum);
-                    slot.action(_pos + new Vector2(2, 0), _pos + new Vector2(2, 0));
-                    SkillSpell slot2 = new SkillSpell(_roleid, roleAttribute, _spellCfg, _InitspellCfg, skillnum);
-                    slot2.action(_pos + new Vector2(-2, 0), _pos + new Vector2(-2, 0));
+                    SkillSpell rightSpell = new SkillSpell(_roleid, roleAttribute, _spellCfg, _InitspellCfg, skillnum);
+                    rightSpell.action(_pos + new Vector2(2, 0), _pos + new Vector2(2, 0));
+                    SkillSpell leftSpell = new SkillSpell(_roleid, roleAttribute, _spellCfg, _InitspellCfg, skillnum);
+                    leftSpell.action(_pos + new Vector2(-2, 0), _pos + new Vector2(-2, 0));
                     GameManager.Instance.openTimeCoroutine(1f, () =>
                     {
                         PoolBeManager.Instance.unSpawn(skillObj); // 防止创建空的对象池
@@ -644,9 +644,9 @@ public class SkillSpell
             skillObj.transform.SetParent(BattleManagers.Instance.player._transform);
             skillObj.GetComponent<AnimatorEnd>().Act = () =>
             {
-                SkillSpell slot = new SkillSpell(_roleid, roleAttribute, _spellCfg, _InitspellCfg, skillnum);
+                SkillSpell spell = new SkillSpell(_roleid, roleAttribute, _spellCfg, _InitspellCfg, skillnum);
                 Vector3 tag = skillObj.transform.position;
-                slot.action(tag, tag);
+                spell.action(tag, tag);
             };
             
         }
@@ -656,8 +656,8 @@ public class SkillSpell
             skillObj.GetComponent<LineColor>().setline(_rolePos, _tagPos);
             skillObj.GetComponent<AnimatorEnd>().aniAction = () =>
             {
-                SkillSpell slot = new SkillSpell(_roleid, roleAttribute, _spellCfg, _InitspellCfg, _spellNum);
-                slot.action(_rolePos, _tagPos);
+                SkillSpell spell = new SkillSpell(_roleid, roleAttribute, _spellCfg, _InitspellCfg, _spellNum);
+                spell.action(_rolePos, _tagPos);
                 GameManager.Instance.openTimeCoroutine(1f, () =>
                 {
                     PoolBeManager.Instance.unSpawn(skillObj); // 防止创建空的对象池
@@ -671,22 +671,22 @@ public class SkillSpell
     {
         // "cd" is the tick interval, and "hp" is passed straight to Role.burn for each target.
         float durationTime = _bulletCfg["time"].Value<float>();
-        float burndTime = _bulletCfg["cd"].Value<float>();
+        float burnCd = _bulletCfg["cd"].Value<float>();
         float burnHp = _bulletCfg["hp"].Value<float>();
         for (int i = 0; i < roles.Count; i++)
         {
-            ((Role)roles[i]).burn(durationTime, burndTime, burnHp);
+            ((Role)roles[i]).burn(durationTime, burnCd, burnHp);
         }
     }
 
     public void venenation(JObject _bulletCfg)
     {
         float durationTime = _bulletCfg["time"].Value<float>();
-        float burndTime = _bulletCfg["cd"].Value<float>();
-        float burnHp = _bulletCfg["hp"].Value<float>();
+        float poisonCd = _bulletCfg["cd"].Value<float>();
+        float poisonHp = _bulletCfg["hp"].Value<float>();
         for (int i = 0; i < roles.Count; i++)
         {
-            ((Role)roles[i]).venenation(durationTime, burndTime, burnHp);
+            ((Role)roles[i]).venenation(durationTime, poisonCd, poisonHp);
         }
     }
 
@@ -709,10 +709,10 @@ public class SkillSpell
     public void trapBuff(JObject _bulletCfg)
     {
         float durationTime = _bulletCfg["time"].Value<float>();
-        float burnHp = _bulletCfg["hp"].Value<float>();
+        float trapHp = _bulletCfg["hp"].Value<float>();
         for (int i = 0; i < roles.Count; i++)
         {
-            ((Role)roles[i]).trapBuff(durationTime, burnHp);
+            ((Role)roles[i]).trapBuff(durationTime, trapHp);
         }
     }
 
