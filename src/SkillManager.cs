@@ -544,9 +544,9 @@ public class SkillManager
         // refresh its skill so the extra element takes effect.
         BattleManagers.Instance.player._skillShooters[10007].skillNodes[0].Add(skillCfg);
         Debug.Log(BattleManagers.Instance.player._skillShooters[10007].skillNodes[0].Count);
-        foreach (PatMenuView tpat in BattleManagers.Instance._PatList.Values)
+        foreach (PatMenuView pat in BattleManagers.Instance._PatList.Values)
         {
-            tpat.updateSkill();
+            pat.updateSkill();
         }
     }
 
@@ -563,9 +563,9 @@ public class SkillManager
         skillCfg.Add("hp", 10);
         BattleManagers.Instance.player._skillShooters[10007].skillNodes[0].Add(skillCfg);
         Debug.Log(BattleManagers.Instance.player._skillShooters[10007].skillNodes[0].Count);
-        foreach (PatMenuView tpat in BattleManagers.Instance._PatList.Values)
+        foreach (PatMenuView pat in BattleManagers.Instance._PatList.Values)
         {
-            tpat.updateSkill();
+            pat.updateSkill();
         }
 
         
