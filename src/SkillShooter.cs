@@ -59,9 +59,9 @@ public class SkillShooter
     public void InitSkill(int roleid, int skillID)
     {
         rid = roleid;
-        var _spellCfg2 = GameManager.Instance.config.GetSkillSpell(skillID);
+        var skillCfg = GameManager.Instance.config.GetSkillSpell(skillID);
         _cdStart = false;
-        _spellCfg = _spellCfg2;
+        _spellCfg = skillCfg;
         skillType = _spellCfg.skill_type;
         skillNodes.Clear();
         foreach (var item in _spellCfg.element_list)
@@ -72,9 +72,9 @@ public class SkillShooter
             {
 
                 //操作列表的列表
-                var ff = new List<JObject>();
-                ff.Add(item);
-                skillNodes.Add(ff);
+                var stage = new List<JObject>();
+                stage.Add(item);
+                skillNodes.Add(stage);
             }
             else
             {
@@ -95,8 +95,8 @@ public class SkillShooter
 
         }
 
-        isAni = _spellCfg2.isani;
-        Debug.Log("isAni"+_spellCfg2.isani);
+        isAni = skillCfg.isani;
+        Debug.Log("isAni"+skillCfg.isani);
         // A reinit restarts from the first stage.
         skillnode = 0;
 
@@ -145,11 +145,11 @@ public class SkillShooter
 
         //技能生成
 
-        var _spell = new SkillSpell(rid, attribute, skillNodes[skillnode], _spellCfg, 0);
+        var spell = new SkillSpell(rid, attribute, skillNodes[skillnode], _spellCfg, 0);
 
 
 
-        _spell.action(_Pos, _tagerPos);
+        spell.action(_Pos, _tagerPos);
 
         skillnode++;
         //如果节点数量不够 技能结束
@@ -178,7 +178,7 @@ public class SkillShooter
         if (skillType == SkillType.Hero)
         {
 
-            Role hero = BattleManagers.Instance.GetRole(rid); ;
+            Role hero = BattleManagers.Instance.GetRole(rid);
             // Hero skills take their cooldown from the role's cd stat, and other skills from the
             // skill config. Both are clamped to the range 0 to 100 seconds.
             _cd = Mathf.Clamp(hero._attribute.Config.cd, 0, 100);
@@ -217,7 +217,7 @@ public class SkillShooter
         if (skillType == SkillType.Hero)
         {
 
-            Role hero = BattleManagers.Instance.GetRole(rid); ;
+            Role hero = BattleManagers.Instance.GetRole(rid);
             _cd = Mathf.Clamp(hero._attribute.Config.cd, 0, 100);
         }
         else
