@@ -108,27 +108,27 @@ public abstract class SkillBullet
     /// <summary>
     /// 检测碰撞
     /// </summary>
-    public abstract void onControllerCollider(Collision2D col, Transform buttonObj);
+    public abstract void onControllerCollider(Collision2D col, Transform bulletObj);
     
-    public abstract void onControllerStayCollider(Collision2D col, Transform buttonObj);
+    public abstract void onControllerStayCollider(Collision2D col, Transform bulletObj);
 
-    public abstract void onControllerQuitCollider(Collision2D col, Transform buttonObj);
+    public abstract void onControllerQuitCollider(Collision2D col, Transform bulletObj);
     
     /// <summary>
     /// Passing the root ends the whole shot at once. Passing a child frees only that child, and the
     /// shot ends when the last child is gone.
     /// </summary>
-    public void bulletEnd(Transform BulletObj)
+    public void bulletEnd(Transform bulletObj)
     {
-        if (BulletObj==_transform)
+        if (bulletObj==_transform)
         {
             _end = true;
             PoolBeManager.Instance.unSpawn(_transform);
         }
         else
         {
-            _bulletList.Remove(BulletObj);
-            PoolBeManager.Instance.unSpawn(BulletObj);
+            _bulletList.Remove(bulletObj);
+            PoolBeManager.Instance.unSpawn(bulletObj);
             if (_bulletList.Count<=0)
             {
                 _end = true;
@@ -144,18 +144,18 @@ public abstract class SkillBullet
         // returns it to the pool.
         if (_bulletCfg[_spellNum - 1]["bulletendurl"]!=null&&((JValue)_bulletCfg[_spellNum - 1]["bulletendurl"]).ToString()!="")
         {
-            var obj = PoolBeManager.Instance.spawnObj("Prefab/bullet", ((JValue) _bulletCfg[_spellNum - 1]["bulletendurl"]).ToString());
-            obj.SetParent(GameObject.Find("bullet").transform);
-            obj.transform.position = pos;
-            specialEffectsSize(obj);
+            var endEffect = PoolBeManager.Instance.spawnObj("Prefab/bullet", ((JValue) _bulletCfg[_spellNum - 1]["bulletendurl"]).ToString());
+            endEffect.SetParent(GameObject.Find("bullet").transform);
+            endEffect.position = pos;
+            specialEffectsSize(endEffect);
             //补充改变动画特效
-            if (obj.GetComponent<Player1001BulletEndObj>()!=null)
+            if (endEffect.GetComponent<Player1001BulletEndObj>()!=null)
             {
-                obj.GetComponent<Player1001BulletEndObj>().inif(BattleManagers.Instance.player);
+                endEffect.GetComponent<Player1001BulletEndObj>().inif(BattleManagers.Instance.player);
             }
             GameManager.Instance.openTimeCoroutine(2, () =>
             {
-                PoolBeManager.Instance.unSpawn(obj);
+                PoolBeManager.Instance.unSpawn(endEffect);
             });
         }
 
