@@ -17,11 +17,11 @@ public class NormalBullet : SkillBullet
     public BulletEndEnum bulletEndType = BulletEndEnum.stop; //子弹结束行为
     public int bulletHitType; //穿透
     private Vector3 MoveSpeed; // 物体的运动速度
-    private Vector3 GritySpeed = Vector3.zero; // 垂直方向上受到的重力的速度
+    private Vector3 GravitySpeed = Vector3.zero; // 垂直方向上受到的重力的速度
     public float Power = 8;
     public float Angle = -45;
     public float Gravity = -10;
-    float dTime;
+    float flightTime;
     Vector3 currentAngle;//物体的欧拉角度
     
     float MaximumRotationSpeed = 15; //追踪子弹最大拐弯速度
@@ -104,7 +104,7 @@ public class NormalBullet : SkillBullet
             var bulletsturl = ((JValue) _bulletCfg[_spellNum - 1]["bulletstarturl"]).ToString();
             var bulletstartObj = PoolBeManager.Instance.spawnObj("Prefab/bullet", bulletsturl);
             bulletstartObj.SetParent(GameObject.Find("bullet").transform);
-            bulletstartObj.transform.position = _rolePos;
+            bulletstartObj.position = _rolePos;
             if (bulletstartObj.GetComponent<Player1001BulletStartObj>()!=null)
             {
                 bulletstartObj.GetComponent<Player1001BulletStartObj>().inif(BattleManagers.Instance.player);
@@ -130,7 +130,7 @@ public class NormalBullet : SkillBullet
         if (_roleSide==RoleSide.player)
         {
             var player = BattleManagers.Instance.player;
-            Vector2 dir = player.position;
+            Vector2 origin = player.position;
             // For player shots, a bullet whose line from the player crosses the Default layer ends
             // at once, so it never appears on the far side of a wall.
             LayerMask layerMask = 1 << LayerMask.NameToLayer("Default");
@@ -138,7 +138,7 @@ public class NormalBullet : SkillBullet
             // Walks backwards because bulletEnd removes children from _bulletList.
             for (int i = _bulletList.Count - 1; i >= 0; i--)
             {
-                if (Physics2D.Raycast(dir, _bulletList[i].position - player.position,
+                if (Physics2D.Raycast(origin, _bulletList[i].position - player.position,
                     Vector2.Distance(_bulletList[i].position, player.position), layerMask))
                 {
                     bulletEndEffects(_bulletList[i].position);
@@ -209,21 +209,20 @@ public class NormalBullet : SkillBullet
         }
 
         // Distance per frame is speed * dt times the length of _targetPos.
-        var nowPos = _targetPos * speed*dt;
-        _transform.position += nowPos;
+        _transform.position += _targetPos * speed*dt;
     }
     //匀速圆周运动
     public void BulletRotate(float dt)
     {
         // The centre drifts along _targetPos while the bullet circles it by a fixed 2 degrees per
         // call, whatever dt is.
-        var nowPos = _targetPos * speed*dt;
-        basePos += nowPos;
+        var step = _targetPos * speed*dt;
+        basePos += step;
         if (_transform == null)
         {
             return;
         }
-        _transform.transform.position += nowPos;
+        _transform.position += step;
         _transform.RotateAround(basePos, new Vector3(0, 0, 1), 2);
     }
 
@@ -272,11 +271,11 @@ public class NormalBullet : SkillBullet
         }
         // Steps by Time.fixedDeltaTime, not dt. Vertical velocity is Gravity times elapsed time,
         // for example -5 after 0.5 s.
-        GritySpeed.y = Gravity * (dTime += Time.fixedDeltaTime);
-        _transform.position += (MoveSpeed + GritySpeed) * Time.fixedDeltaTime;
+        GravitySpeed.y = Gravity * (flightTime += Time.fixedDeltaTime);
+        _transform.position += (MoveSpeed + GravitySpeed) * Time.fixedDeltaTime;
         // Atan keeps the facing within ±90° along the current slope. MoveSpeed.x is never 0 at
         // ±45°.
-        currentAngle.z = Mathf.Atan((MoveSpeed.y + GritySpeed.y) / MoveSpeed.x) * Mathf.Rad2Deg;
+        currentAngle.z = Mathf.Atan((MoveSpeed.y + GravitySpeed.y) / MoveSpeed.x) * Mathf.Rad2Deg;
         _transform.eulerAngles = currentAngle;
     }
 
@@ -290,21 +289,21 @@ public class NormalBullet : SkillBullet
         {
             // Homing picks a living opposing role within 5 units. The loop does not break, so the
             // last match in dictionary order wins. It never starts on the return leg.
-            foreach (var t in BattleManagers.Instance._roles.Values)
+            foreach (var role in BattleManagers.Instance._roles.Values)
             {
-                RoleSide detectionRole;
+                RoleSide targetSide;
                 // Player and pet shots hunt enemies, and enemy shots hunt players.
                 if (_roleAttribute.roleSide!=RoleSide.enemy)
                 {
-                    detectionRole = RoleSide.enemy;
+                    targetSide = RoleSide.enemy;
                 }
                 else
                 {
-                    detectionRole = RoleSide.player;
+                    targetSide = RoleSide.player;
                 }
-                if (t._isAlive&& 5>Vector2.Distance(_transform.position,t.position)&&t._attribute.roleSide==detectionRole)
+                if (role._isAlive&& 5>Vector2.Distance(_transform.position,role.position)&&role._attribute.roleSide==targetSide)
                 {
-                    prop1006Roleid = t._idAgent.globalID;
+                    prop1006Roleid = role._idAgent.globalID;
                     bulletType = 2;
                 }
 
@@ -318,8 +317,8 @@ public class NormalBullet : SkillBullet
         if (prop1001&& 0>=bulletTime&&!isprop1001)
         {
             // The owner role must still exist here.
-            Vector3 player = BattleManagers.Instance.GetRole(_roleid).position;
-            _targetPos = (player - _transform.position).normalized;
+            Vector3 ownerPos = BattleManagers.Instance.GetRole(_roleid).position;
+            _targetPos = (ownerPos - _transform.position).normalized;
             rolelists.Clear();
             bulletType = 0;
             isprop1001 = true;
@@ -342,14 +341,14 @@ public class NormalBullet : SkillBullet
     {
         //1 Traversable 2 Furniture
 
-        LayerMask layerMask2 =  1 << LayerMask.NameToLayer("Traversable")| 1 << LayerMask.NameToLayer("Furniture");
+        LayerMask wallLayerMask =  1 << LayerMask.NameToLayer("Traversable")| 1 << LayerMask.NameToLayer("Furniture");
 
         // Wall checks run only for the stop and next end types.
         if (bulletEndType==BulletEndEnum.stop||bulletEndType==BulletEndEnum.next)
         {
             // Radius 0.3 against Traversable and Furniture. The first overlapping collider casts a
             // new SkillSpell toward its closest point and ends the bullet.
-            var hits = Physics2D.OverlapCircleAll(_transform.position, 0.3f, layerMask2);
+            var hits = Physics2D.OverlapCircleAll(_transform.position, 0.3f, wallLayerMask);
 
             //检测是否碰壁
             if (hits.Length!=0)
@@ -402,9 +401,9 @@ public class NormalBullet : SkillBullet
                     prop1003 = false;
                     Vector3 closestPoint =  hit.collider.ClosestPoint(_transform.position);
 
-                    Vector3 newOut = (_transform.position - closestPoint).normalized;
+                    Vector3 normal = (_transform.position - closestPoint).normalized;
                     
-                    _targetPos = Vector2.Reflect(_targetPos,newOut);
+                    _targetPos = Vector2.Reflect(_targetPos,normal);
                     bulletType = 0;
                     return;
                 }
@@ -442,9 +441,9 @@ public class NormalBullet : SkillBullet
       
     }
 
-    public override void onControllerCollider(Collision2D col, Transform buttonObj)
+    public override void onControllerCollider(Collision2D col, Transform bulletObj)
     {
-        // Player and pet shots hit Enemy-layer roles that carry an IDAgent. buttonObj is the
+        // Player and pet shots hit Enemy-layer roles that carry an IDAgent. bulletObj is the
         // bullet that touched, a child in a group shot.
         if (_roleSide == RoleSide.player||_roleSide==RoleSide.pet)
         {
@@ -462,8 +461,8 @@ public class NormalBullet : SkillBullet
                 //子弹穿透类型
                 if (bulletHitType == 0)
                 {
-                    bulletEndEffects(buttonObj.position);
-                    bulletEnd(buttonObj);
+                    bulletEndEffects(bulletObj.position);
+                    bulletEnd(bulletObj);
                 }
 
                 // rolelists holds roles currently touched. It is emptied on the return leg and
@@ -487,8 +486,8 @@ public class NormalBullet : SkillBullet
                 //子弹穿透类型
                 if (bulletHitType == 0)
                 {
-                    bulletEndEffects(buttonObj.position);
-                    bulletEnd(buttonObj);
+                    bulletEndEffects(bulletObj.position);
+                    bulletEnd(bulletObj);
                 }
             }
         }
@@ -497,7 +496,7 @@ public class NormalBullet : SkillBullet
 
     }
     
-    public override void onControllerQuitCollider(Collision2D col,Transform buttonObj)
+    public override void onControllerQuitCollider(Collision2D col,Transform bulletObj)
     {
         GameManager.Log("碰撞结束"+col.gameObject.layer);
         if (col.gameObject.GetComponent<IDAgent>() !=null)
@@ -514,7 +513,7 @@ public class NormalBullet : SkillBullet
         }
     }
 
-    public override void onControllerStayCollider(Collision2D col,Transform buttonObj)
+    public override void onControllerStayCollider(Collision2D col,Transform bulletObj)
     {
     }
 }
