@@ -31,13 +31,13 @@ public class Laser : SkillBullet
 
                 // The start effect is pooled and returned after 2 seconds, independent of the
                 // laser's own lifetime.
-                Transform transform = PoolBeManager.Instance.spawnObj("Prefab/bullet", bullet_start_url).transform;
-                transform.SetParent(GameObject.Find("bullet").transform);
-                transform.transform.position = _rolePos;
-                specialEffectsSize(transform);
-                BattleManagers.Instance.GetRole(_roleid).SpecialEffects(transform);
+                Transform startEffect = PoolBeManager.Instance.spawnObj("Prefab/bullet", bullet_start_url);
+                startEffect.SetParent(GameObject.Find("bullet").transform);
+                startEffect.position = _rolePos;
+                specialEffectsSize(startEffect);
+                BattleManagers.Instance.GetRole(_roleid).SpecialEffects(startEffect);
                 GameManager.Instance.openTimeCoroutine(2, ()=> {
-                    PoolBeManager.Instance.unSpawn(transform);
+                    PoolBeManager.Instance.unSpawn(startEffect);
                     
                 });
             }
@@ -53,7 +53,7 @@ public class Laser : SkillBullet
 
         bulletTime = 1.5f;
 
-        _transform = PoolBeManager.Instance.spawnObj("Prefab/bullet", bullet_url).transform;
+        _transform = PoolBeManager.Instance.spawnObj("Prefab/bullet", bullet_url);
         _transform.SetParent(GameObject.Find("bullet").transform);
         // The origin is at zero because the line points from CreateColliderLine are used as world
         // positions.
@@ -74,53 +74,50 @@ public class Laser : SkillBullet
 
 
 
-        List<Vector3> data = new List<Vector3>() { _rolePos };
+        List<Vector3> points = new List<Vector3>() { _rolePos };
 
         // Enemy is already part of the mask, so the ray stops at the first enemy as well as at
         // land and furniture.
-        LayerMask m = GameManager.Instance.landlayer | (1 << LayerMask.NameToLayer("Furniture")) | (1 << LayerMask.NameToLayer("Enemy"));
+        LayerMask hitMask = GameManager.Instance.landlayer | (1 << LayerMask.NameToLayer("Furniture")) | (1 << LayerMask.NameToLayer("Enemy"));
 
         if (_bulletCfg[_spellNum - 1]["prop1002"] != null && _bulletCfg[_spellNum - 1]["prop1002"].Value<bool>())
         {
-            m = m | (1 << LayerMask.NameToLayer("Enemy"));
+            hitMask = hitMask | (1 << LayerMask.NameToLayer("Enemy"));
         }
-        // _targetPos is passed as a direction with a range of 99. On a miss, data keeps only the
+        // _targetPos is passed as a direction with a range of 99. On a miss, points keeps only the
         // origin, no line is built, and no end effect spawns.
-        RaycastHit2D hit = Physics2D.Raycast(_rolePos, _targetPos, 99, m);
+        RaycastHit2D hit = Physics2D.Raycast(_rolePos, _targetPos, 99, hitMask);
         if (hit)
         {
 
             Vector3 hitpoint = hit.point;
-            data.Add(hitpoint);
-            lineCollider.CreateColliderLine(data);
+            points.Add(hitpoint);
+            lineCollider.CreateColliderLine(points);
             if (prop1003)
             {
                 // Clearing prop1003 limits the laser to a single bounce.
                 prop1003 = false;
-                Transform newline = PoolBeManager.Instance.spawnObj("Prefab/bullet", bullet_url).transform;
-                newline.SetParent(GameObject.Find("bullet").transform);
-                newline.localScale = Vector3.one;
-                _bulletList.Add(newline);
+                Transform bounceLine = PoolBeManager.Instance.spawnObj("Prefab/bullet", bullet_url);
+                bounceLine.SetParent(GameObject.Find("bullet").transform);
+                bounceLine.localScale = Vector3.one;
+                _bulletList.Add(bounceLine);
                 _bulletList[1].GetComponent<BulletTriggerBase>().ControllerCollider = onControllerCollider;
                 lineCollider = _bulletList[1].GetComponent<LineCollider>();
                 lineCollider.drawingLine = _bulletList[1].GetComponent<LineRenderer>();
                 lineCollider.colliderLinePrefab = _bulletList[1].gameObject;
 
-                data.Clear();
+                points.Clear();
 
-                data.Add(hitpoint);
-                Collider2D collider = hit.collider;
+                points.Add(hitpoint);
 
                 // Stepping one unit back along the incoming ray and taking the closest point on
                 // the collider gives a vector from the surface to that point, which is used as the
                 // normal. For a hit on a flat wall facing +x, the offset is (1, 0), and the
                 // reflection flips the x of the direction.
-                Vector3 hitSideCollider=collider.ClosestPoint(hitpoint - _targetPos.normalized);
+                Vector3 hitSideCollider=hit.collider.ClosestPoint(hitpoint - _targetPos.normalized);
                 Vector3 side= hitpoint - _targetPos.normalized-hitSideCollider;
 
-                Vector3 normal = Vector3.zero;
-
-                normal = side.normalized;
+                Vector3 normal = side.normalized;
 
                 _targetPos = Vector2.Reflect(_targetPos, normal);
 
@@ -129,17 +126,16 @@ public class Laser : SkillBullet
                 Debug.DrawLine(hitpoint, hitpoint + _targetPos, Color.red, 3);
                 // The second ray starts one direction length beyond the hit point, which keeps it
                 // from hitting the same collider at distance zero.
-                RaycastHit2D hit2 = Physics2D.Raycast(hitpoint + _targetPos, _targetPos, 99, m);
+                RaycastHit2D bounceHit = Physics2D.Raycast(hitpoint + _targetPos, _targetPos, 99, hitMask);
 
                 _bulletList[1].GetComponent<BulletTriggerBase>().ControllerCollider = onControllerCollider;
 
-                if (hit2)
+                if (bounceHit)
                 {
-                    Vector3 hitpoint2 = hit2.point;
-                    data.Add(hitpoint2);
+                    points.Add(bounceHit.point);
 
 
-                    lineCollider.CreateColliderLine(data);
+                    lineCollider.CreateColliderLine(points);
 
                 }
             }
@@ -147,7 +143,7 @@ public class Laser : SkillBullet
         }
         // The end effect goes at the last point, which is the bounce hit when there is one,
         // otherwise the first hit.
-        if (data.Count > 1)
+        if (points.Count > 1)
         {
             if (_bulletCfg[_spellNum - 1]["bulletendurl"] != null)
             {
@@ -155,13 +151,13 @@ public class Laser : SkillBullet
                 {
                     string bullet_end_url = _bulletCfg[_spellNum - 1]["bulletendurl"].ToString();
 
-                    Transform transform = PoolBeManager.Instance.spawnObj("Prefab/bullet", bullet_end_url).transform;
-                    transform.SetParent(GameObject.Find("bullet").transform);
-                    transform.transform.position = data[data.Count - 1];
-                    specialEffectsSize(transform);
-                    BattleManagers.Instance.GetRole(_roleid).SpecialEffects(transform);
+                    Transform endEffect = PoolBeManager.Instance.spawnObj("Prefab/bullet", bullet_end_url);
+                    endEffect.SetParent(GameObject.Find("bullet").transform);
+                    endEffect.position = points[points.Count - 1];
+                    specialEffectsSize(endEffect);
+                    BattleManagers.Instance.GetRole(_roleid).SpecialEffects(endEffect);
                     GameManager.Instance.openTimeCoroutine(2, () => {
-                        PoolBeManager.Instance.unSpawn(transform);
+                        PoolBeManager.Instance.unSpawn(endEffect);
 
                     });
 
@@ -213,7 +209,7 @@ public class Laser : SkillBullet
 
     }
 
-    public override void onControllerCollider(Collision2D col, Transform buttonObj)
+    public override void onControllerCollider(Collision2D col, Transform bulletObj)
     {
         GameManager.Log("碰撞开始" + col.gameObject.layer);
         if (_roleSide == RoleSide.player && col.gameObject.layer == LayerMask.NameToLayer("Enemy"))
@@ -228,14 +224,14 @@ public class Laser : SkillBullet
                 {
                     SkillSpell skillSpell = new SkillSpell(_roleid, _roleAttribute, _bulletCfg, _spell._InitspellCfg, _spellNum);
                     skillSpell.addTargerList(role);
-                    skillSpell.action(_transform.position, col.collider.ClosestPoint((Vector2)_transform.position));
+                    skillSpell.action(_transform.position, col.collider.ClosestPoint(_transform.position));
                 }
             }
             if (bulletHitType == 0)
             {
                 //一击必杀
-                bulletEndEffects((Vector2)buttonObj.position);
-                bulletEnd(buttonObj);
+                bulletEndEffects(bulletObj.position);
+                bulletEnd(bulletObj);
 
             }
             // A dead or null role still gets added here, and the exit handler only removes roles
@@ -247,18 +243,18 @@ public class Laser : SkillBullet
             // An enemy laser hits the player on every enter, with no check against rolelists.
             SkillSpell skillSpell = new SkillSpell(_roleid, _roleAttribute, _bulletCfg, _spell._InitspellCfg, _spellNum);
             skillSpell.addTargerList(BattleManagers.Instance.player);
-            skillSpell.action(_transform.position, col.collider.ClosestPoint((Vector2)_transform.position));
+            skillSpell.action(_transform.position, col.collider.ClosestPoint(_transform.position));
             if (bulletHitType == 0)
             {
                 //一击必杀
-                bulletEndEffects((Vector2)buttonObj.position);
-                bulletEnd(buttonObj);
+                bulletEndEffects(bulletObj.position);
+                bulletEnd(bulletObj);
             }
 
         }
     }
 
-    public override void onControllerQuitCollider(Collision2D col, Transform buttonObj)
+    public override void onControllerQuitCollider(Collision2D col, Transform bulletObj)
     {
         GameManager.Log("碰撞结束" + col.gameObject.layer);
         if (col.gameObject.GetComponent<IDAgent>() != null)
@@ -279,7 +275,7 @@ public class Laser : SkillBullet
 
     }
 
-    public override void onControllerStayCollider(Collision2D col, Transform buttonObj)
+    public override void onControllerStayCollider(Collision2D col, Transform bulletObj)
     {
 
     }
