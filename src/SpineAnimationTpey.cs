@@ -21,7 +21,7 @@ public class SpineAnimationTpey
     /// <param name="g"></param>
     /// <param name="spineName"></param>
     /// <returns></returns>
-    public static TrackEntry playSpine(GameObject g, string spineName, bool b, playerspine ps)
+    public static TrackEntry playSpine(GameObject g, string spineName, bool loop, playerspine notFound)
     {
         if (spinename.ContainsKey(g))
         {
@@ -32,16 +32,16 @@ public class SpineAnimationTpey
                 // ClearTracks stops every track, not just track 0, so no earlier animation keeps
                 // mixing in.
                 skeletonAnim.AnimationState.ClearTracks();
-                var t = skeletonAnim.AnimationState.SetAnimation(0, spineName, b);
-                skeletonAnim.loop = b;
-                return t;
+                var entry = skeletonAnim.AnimationState.SetAnimation(0, spineName, loop);
+                skeletonAnim.loop = loop;
+                return entry;
             }
             else
             {
                
-                if (ps != null)
+                if (notFound != null)
                 {
-                    ps();
+                    notFound();
                 }
             }
 
@@ -50,28 +50,28 @@ public class SpineAnimationTpey
         {
             // First call for g: the name list is built once from the skeleton data and reused on
             // every later call.
-            List<string> spinelist = new List<string>();
+            List<string> animationNames = new List<string>();
             for (int i = 0; i < g.GetComponent<SkeletonAnimation>().skeleton.Data.Animations.Count; i++)
             {
 
-                spinelist.Add(g.GetComponent<SkeletonAnimation>().skeleton.Data.Animations.Items[i].Name);
+                animationNames.Add(g.GetComponent<SkeletonAnimation>().skeleton.Data.Animations.Items[i].Name);
 
             }
-            spinename.Add(g, spinelist);
+            spinename.Add(g, animationNames);
             if (spinename[g].Contains(spineName))
             {
                 SkeletonAnimation skeletonAnim = g.GetComponent<SkeletonAnimation>();
                 skeletonAnim.AnimationState.ClearTracks();
-                var t = skeletonAnim.AnimationState.SetAnimation(0, spineName, b);
-                skeletonAnim.loop = b;
-                return t;
+                var entry = skeletonAnim.AnimationState.SetAnimation(0, spineName, loop);
+                skeletonAnim.loop = loop;
+                return entry;
             }
             else
             {
                 
-                if (ps != null)
+                if (notFound != null)
                 {
-                    ps();
+                    notFound();
                 }
             }
         }
@@ -87,56 +87,56 @@ public class SpineAnimationTpey
     /// </summary>
     /// <param name="g"></param>
     /// <param name="spine"></param>
-    public static TrackEntry playObjSpine(GameObject g, string spineName, bool b ,float time)
+    public static TrackEntry playObjSpine(GameObject g, string spineName, bool loop ,float time)
     {
         // No name check here, unlike playSpine. timeScale stays on the component after this call,
         // and playSpine does not reset it.
         SkeletonAnimation skeletonAnim = g.GetComponent<SkeletonAnimation>();
         skeletonAnim.AnimationState.ClearTracks();
-        var t = skeletonAnim.AnimationState.SetAnimation(0, spineName, b);
-        skeletonAnim.loop = b;
+        var entry = skeletonAnim.AnimationState.SetAnimation(0, spineName, loop);
+        skeletonAnim.loop = loop;
         skeletonAnim.timeScale = time;
-        return t;
+        return entry;
     }
     /// <summary>
     /// UI播放spine，不用循环播放
     /// </summary>
     /// <param name="g"></param>
     /// <param name="spine"></param>
-    public static TrackEntry playUISpine(GameObject g, string spineName, bool b)
+    public static TrackEntry playUISpine(GameObject g, string spineName, bool loop)
     {
         // The UI overloads reset timeScale to 1, except the overload that takes animatorSpeed.
-        TrackEntry t = g.GetComponent<SkeletonGraphic>().AnimationState.SetAnimation(0, spineName, b);
-        g.GetComponent<SkeletonGraphic>().startingLoop = b;
+        TrackEntry entry = g.GetComponent<SkeletonGraphic>().AnimationState.SetAnimation(0, spineName, loop);
+        g.GetComponent<SkeletonGraphic>().startingLoop = loop;
         g.GetComponent<SkeletonGraphic>().timeScale = 1;
-        return t;
+        return entry;
     }
     /// <summary>
     /// UI播放spine，不用循环播放
     /// </summary>
     /// <param name="g"></param>
     /// <param name="spine"></param>
-    public static TrackEntry playUISpine(Transform g, string spineName, bool b)
+    public static TrackEntry playUISpine(Transform g, string spineName, bool loop)
     {
 
-        TrackEntry t =g.GetComponent<SkeletonGraphic>().AnimationState.SetAnimation(0, spineName, b);
-        g.GetComponent<SkeletonGraphic>().startingLoop = b;
+        TrackEntry entry =g.GetComponent<SkeletonGraphic>().AnimationState.SetAnimation(0, spineName, loop);
+        g.GetComponent<SkeletonGraphic>().startingLoop = loop;
         g.GetComponent<SkeletonGraphic>().timeScale = 1;
 
-        return t;
+        return entry;
     }
     /// <summary>
     /// UI播放spine，不用循环播放,可选速率
     /// </summary>
     /// <param name="g"></param>
     /// <param name="spine"></param>
-    public static TrackEntry playUISpine(Transform g, string spineName, bool b, float animatorSpeed)
+    public static TrackEntry playUISpine(Transform g, string spineName, bool loop, float animatorSpeed)
     {
 
-        TrackEntry t = g.GetComponent<SkeletonGraphic>().AnimationState.SetAnimation(0, spineName, b);
-        g.GetComponent<SkeletonGraphic>().startingLoop = b;
+        TrackEntry entry = g.GetComponent<SkeletonGraphic>().AnimationState.SetAnimation(0, spineName, loop);
+        g.GetComponent<SkeletonGraphic>().startingLoop = loop;
         g.GetComponent<SkeletonGraphic>().timeScale = animatorSpeed;
-        return t;
+        return entry;
     }
 
 
@@ -167,8 +167,8 @@ public class SpineAnimationTpey
             var sourceAttachment = visorSkin.GetAttachment(slotIndex, visorKey[i]);
             // Renderer.material gives this renderer its own material instance, and the clones are
             // remapped against it.
-            var kmat = g.GetComponent<MeshRenderer>().material;
-            Attachment attachment = sourceAttachment.GetRemappedClone(newimg, kmat, premultiplyAlpha: true);
+            var material = g.GetComponent<MeshRenderer>().material;
+            Attachment attachment = sourceAttachment.GetRemappedClone(newimg, material, premultiplyAlpha: true);
 
 
             visorTintedOutlineSkin.SetAttachment(slotIndex, visorKey[i], attachment);
@@ -200,11 +200,11 @@ public class SpineAnimationTpey
             var newimg = UnityEngine.Object.Instantiate(Resources.Load<Sprite>("Image/10001/" + spriteUrl[i]));
             int slotIndex = skeleton.FindSlotIndex(visorSlot[i]);
             var sourceAttachment = visorSkin.GetAttachment(slotIndex, visorKey[i]);//这里得到图片
-            var kmat = g.GetComponent<MeshRenderer>().material;
+            var material = g.GetComponent<MeshRenderer>().material;
          
             // Unlike Apply, this passes the two further optional flags of GetRemappedClone as
             // true.
-            Attachment attachment = sourceAttachment.GetRemappedClone(newimg, kmat, true, true, true);
+            Attachment attachment = sourceAttachment.GetRemappedClone(newimg, material, true, true, true);
 
            
 
