@@ -55,7 +55,7 @@ public abstract class SkillBullet
         // direction that is multiplied by speed, not as a point.
         targerpos = new Vector3(targerpos.x, targerpos.y, 0);
         //给定速度和位置参数
-        if (_spell._InitspellCfg.skill_type == 0)
+        if (_spell._InitspellCfg.skill_type == SkillType.Hero)
         {
             // Normal attacks (skill_type 0) take speed and range from the role config. Other
             // skills read them from the bullet entry, and a missing key leaves the field as it
@@ -169,7 +169,7 @@ public abstract class SkillBullet
 
     public void specialEffectsSize(Transform obj)
     {
-        if (_spell._InitspellCfg.skill_type==0)
+        if (_spell._InitspellCfg.skill_type==SkillType.Hero)
         {
             // Scale applies only to normal attacks. For example, atk 20 gives 1 + 2 * 0.2 = 1.4.
             var x = 1.0f + (_roleAttribute.Config.atk/10 * 0.2f);
