@@ -735,10 +735,10 @@ public class SkillSpell
     {
         float range = _bulletCfg["range"].Value<float>();
         // Only the other side's bullets (by layer) that have not ended and lie within range are ended.
-        LayerMask layer = (LayerMask)LayerMask.NameToLayer("EnemyBullet");
+        LayerMask layer = LayerMask.NameToLayer("EnemyBullet");
         if (_roleSide == RoleSide.enemy)
         {
-            layer = (LayerMask)LayerMask.NameToLayer("PlayerBullet");
+            layer = LayerMask.NameToLayer("PlayerBullet");
         }
 
         // Matches are gathered first and ended afterwards, so _Bullet is not changed while it is
