@@ -48,7 +48,7 @@ public class NormalBullet : SkillBullet
             // Group shot. The emitter's BulletMenuView lists slots, and one bullet is parented to
             // each slot so it moves with the emitter. The emitter root is not in _bulletList.
             _transform = PoolBeManager.Instance.spawnObj("Prefab/bullet/emitter",
-                bulletControlUrl).transform;
+                bulletControlUrl);
             _transform.SetParent(GameObject.Find("bullet").transform);
             // Local x is turned toward _targetPos, taken as a direction.
             _transform.rotation = Quaternion.FromToRotation(Vector3.right, _targetPos);
@@ -59,7 +59,7 @@ public class NormalBullet : SkillBullet
 
             for (int i = 0; i < bulletMenu.bulletObj.Count; i++)
             {
-                var bulletObj = PoolBeManager.Instance.spawnObj("Prefab/bullet", bulleturl).transform;
+                var bulletObj = PoolBeManager.Instance.spawnObj("Prefab/bullet", bulleturl);
                 bulletObj.SetParent(bulletMenu.bulletObj[i].transform);
                 bulletObj.rotation = bulletMenu.bulletObj[i].transform.rotation;
                 bulletObj.position = bulletMenu.bulletObj[i].transform.position;
@@ -81,7 +81,7 @@ public class NormalBullet : SkillBullet
         }
         else
         {
-            _transform = PoolBeManager.Instance.spawnObj("Prefab/bullet", bulleturl).transform;
+            _transform = PoolBeManager.Instance.spawnObj("Prefab/bullet", bulleturl);
             _transform.SetParent(GameObject.Find("bullet").transform);
             _transform.rotation = Quaternion.FromToRotation(Vector3.right, _targetPos);
             _transform.position = _rolePos;
