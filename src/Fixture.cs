@@ -83,11 +83,11 @@ public class Fixture : SkillBullet
             }
         }
     }
-    public override void onControllerCollider(Collision2D col, Transform buttonObj)
+    public override void onControllerCollider(Collision2D col, Transform bulletObj)
     {
 
     }
-    public override void onControllerStayCollider(Collision2D col, Transform buttonObj)
+    public override void onControllerStayCollider(Collision2D col, Transform bulletObj)
     {
 
         // This runs on every stay callback. Nothing here adds to rolelists, so the Contains check
@@ -102,7 +102,7 @@ public class Fixture : SkillBullet
                 {
                     SkillSpell	skillSpell = new SkillSpell(_roleid, _roleAttribute, _bulletCfg, _spell._InitspellCfg, _spellNum);
                     skillSpell.addTargerList(role);
-                    skillSpell.action(_transform.position, col.collider.ClosestPoint((Vector2)_transform.position));
+                    skillSpell.action(_transform.position, col.collider.ClosestPoint(_transform.position));
                 }
             }
             // Hit type 0 ends the object on its first enemy contact, even when the role is dead or
@@ -110,8 +110,8 @@ public class Fixture : SkillBullet
             if (bulletHitType == 0)
             {
                 //一击必杀
-                bulletEndEffects((Vector2)buttonObj.position);            
-                bulletEnd(buttonObj);  
+                bulletEndEffects(bulletObj.position);            
+                bulletEnd(bulletObj);  
                 
             }
         }
@@ -121,19 +121,19 @@ public class Fixture : SkillBullet
         {
             SkillSpell skillSpell = new SkillSpell(_roleid, _roleAttribute, _bulletCfg, _spell._InitspellCfg, _spellNum);
             skillSpell.addTargerList(BattleManagers.Instance.player);
-            skillSpell.action(_transform.position, col.collider.ClosestPoint((Vector2)_transform.position));
+            skillSpell.action(_transform.position, col.collider.ClosestPoint(_transform.position));
 
             if (bulletHitType == 0)
             {
                 //一击必杀
-                bulletEndEffects((Vector2)buttonObj.position);
-                bulletEnd(buttonObj);
+                bulletEndEffects(bulletObj.position);
+                bulletEnd(bulletObj);
 
             }
         }
     }
 
-    public override void onControllerQuitCollider(Collision2D col, Transform buttonObj)
+    public override void onControllerQuitCollider(Collision2D col, Transform bulletObj)
     {
 
     }
