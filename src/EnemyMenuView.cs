@@ -29,7 +29,7 @@ public abstract class EnemyMenuView : Role
         {
             // Complete fires on every finish, but the handler only acts on non-looping tracks, so
             // looping animations are ignored.
-            this._skeletonAnimation.AnimationState.Complete += AniamlEnd_Event; //循环动画只被触发一次   // 动画执行完成
+            this._skeletonAnimation.AnimationState.Complete += AnimationEnd_Event; //循环动画只被触发一次   // 动画执行完成
             this._transform.GetComponent<SkeletonAnimation>().AnimationState.Event += Skill_Event;//释放技能
         }
         GameManager.Log("初始化结束");
@@ -195,7 +195,7 @@ public abstract class EnemyMenuView : Role
     /// A non-looping attack animation returns the enemy to idle; a non-looping death animation
     /// finishes the removal.
     /// </summary>
-    public void AniamlEnd_Event(TrackEntry trackEntry)
+    public void AnimationEnd_Event(TrackEntry trackEntry)
     {
         if (PlayerState == PlayerState.end) return;
         if (!trackEntry.Loop)

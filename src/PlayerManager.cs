@@ -74,7 +74,7 @@ public class PlayerManager : Role
         _skeletonAnimation = _transform.GetComponent<Spine.Unity.SkeletonAnimation>();
         if (_skeletonAnimation != null)
         {
-            _skeletonAnimation.AnimationState.Complete += AniamlEnd_Event;
+            _skeletonAnimation.AnimationState.Complete += AnimationEnd_Event;
             _transform.GetComponent<Spine.Unity.SkeletonAnimation>().AnimationState.Event += Skill_Event;
 
         }
@@ -103,7 +103,7 @@ public class PlayerManager : Role
 
         _boxCollider = _transform.gameObject.GetComponent<CapsuleCollider2D>();
 
-        // tagpos holds the bind pose of the aim bone, and updateTagskeke restores it after aiming.
+        // tagpos holds the bind pose of the aim bone, and resetTagBone restores it after aiming.
         Bone tag = _transform.GetComponent<Spine.Unity.SkeletonAnimation>().Skeleton.FindBone("tag");
 
         tagpos = tag.GetLocalPosition();
@@ -420,7 +420,7 @@ public class PlayerManager : Role
             updateSpineAni(0, "sprint", false);
             spinename = "sprint";
 
-            updateTagskeke();
+            resetTagBone();
             updateAtkLine(new Vector2(0, 0), new Vector2(0, 0));
         }
 
@@ -494,7 +494,7 @@ public class PlayerManager : Role
     }
 
 
-    public void AniamlEnd_Event(Spine.TrackEntry trackEntry)
+    public void AnimationEnd_Event(Spine.TrackEntry trackEntry)
     {
         if (PlayerState == PlayerState.end)
         {
@@ -631,7 +631,7 @@ public class PlayerManager : Role
         }
     }
 
-    public void updateTagskeke()
+    public void resetTagBone()
     {
         Bone tagBone = _transform.GetComponent<Spine.Unity.SkeletonAnimation>().Skeleton.FindBone("tag");
 
@@ -732,7 +732,7 @@ public class PlayerManager : Role
                 return;
             }
             PlayerState = PlayerState.normal;
-            updateTagskeke();
+            resetTagBone();
             updateAtkLine(new Vector2(0, 0), new Vector2(0, 0));
         }
     }
